@@ -168,7 +168,7 @@ public class BoardManager
         for (int index = 0; index < 4; index++)
         {
             GameObject token;
-            if (GamePlayManager.currentTokenType == GamePlayManager.TokenType.LOCATIONTYPE)
+            if (GamePlayManager.currentTokenType == GamePlayManager.OnlineGamePlayTokenType.LOCATION_TYPE_TOKEN)
             {
                 // The token is the root object. Its first child carries the TokenHandler and the
                 // ColorDot, so the child's parent is what gets moved.

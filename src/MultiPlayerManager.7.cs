@@ -31,6 +31,22 @@ public partial class MultiPlayerManager : MonoBehaviour
         AT_HOME,AT_MATCHMAKING_ONLINE,AT_MATCHMAKING_FRIEND, 
         AT_GAMEPLAY_ONLINE, AT_GAMEPLAY_OFFLINE,AT_GAMEPLAY_COMPUTER
     }
+
+    /// <summary>
+    /// The server's player_status codes, as RoomPlayers.playerStatus holds them.
+    /// </summary>
+    public static class PlayerStatus
+    {
+        public const int Default = (int)GamePlayManager.PlayerStatus.PLAYING, LEFT = (int)GamePlayManager.PlayerStatus.LEFT, WINNER = (int)GamePlayManager.PlayerStatus.WIN;
+    }
+
+    /// <summary>
+    /// The screen codes that RequestCurrentScreenStatus sends.
+    /// </summary>
+    public static class CurrentScreenActivity
+    {
+        public const int OFFLINE_GAME_PLAY_WITH_LOCAL_PLAYER = (int)UserCurrentScreenStatus.AT_GAMEPLAY_OFFLINE, OFFLINE_GAME_PLAY_WITH_COMPUTER_PLAYER = (int)UserCurrentScreenStatus.AT_GAMEPLAY_COMPUTER;
+    }
     private void ResponseSetNewUserInFriendRoom(Socket socket, Packet packet, params object[] args)
     {
         JSONNode messageFromTheServer = JSON.Parse(packet.ToString());

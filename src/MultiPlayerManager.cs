@@ -125,14 +125,6 @@ public partial class MultiPlayerManager : MonoBehaviour {
 
 	public static OnlineGamePlayMode onlineGamePlayMode;
 
-	public enum OnlineGamePlayMode
-    {
-		None, 
-		Play_With_Computer,
-		Play_With_2Player,
-		Play_With_3Player, 
-		Play_With_4Player
-    }
 
 
 

@@ -165,7 +165,7 @@ public class OfflineBoardManager
         for (int i = 0; i < 4; i++)
         {
             GameObject tempObject;
-            if (OfflineGamePlayManager.currentTokenType == GlobalStorage.TokenType.LOCATION_TYPE)
+            if (OfflineGamePlayManager.currentTokenType == OfflineGamePlayManager.OfflineGamePlayTokenType.LOCATION_TYPE_TOKEN)
             {
                 tempObject = Object.Instantiate(OfflineGamePlayManager.instance.locationTypeTokenPrefab, playerObj.myTokenParent.transform);
             }

@@ -46,6 +46,7 @@ public class EngineJobsTests
         using (Play play = new Play())
         {
             StackManager stack = StackManager.instance;
+            StackManager.stack.Clear();
             GameObject first = new GameObject("first"), second = new GameObject("second");
             stack.Push(first);
             stack.Push(second);

@@ -6,6 +6,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -45,8 +47,27 @@ namespace UnityEngine
             Input.pressedKeys.Clear();
         }
 
+        /// <summary>Runs tasks' continuations (Task.ContinueWith in frame code) on the frame loop.</summary>
+        sealed class FrameScheduler : TaskScheduler
+        {
+            protected override void QueueTask(Task task) { Post(() => TryExecuteTask(task)); }
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) { return !taskWasPreviouslyQueued && TryExecuteTask(task); }
+            protected override IEnumerable<Task> GetScheduledTasks() { return Enumerable.Empty<Task>(); }
+        }
+        static readonly FrameScheduler frameScheduler = new FrameScheduler();
+
+        /// <summary>Runs work as part of the frame loop (the host's commands run so); its exception is thrown on.</summary>
+        public static void Execute(Action work)
+        {
+            Task task = new Task(work);
+            task.RunSynchronously(frameScheduler);
+            if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+        }
+
         /// <summary>One frame: queued work, Start, Update, coroutines, Invoke, tweens, then destroys.</summary>
-        public static void Step(float dt)
+        public static void Step(float dt) { Execute(() => Frame(dt)); }
+
+        static void Frame(float dt)
         {
             deltaTime = dt;
             time += dt;
@@ -179,7 +200,21 @@ namespace UnityEngine
                 asset.name = name;
                 return asset;
             }
-            return null;
+            return BlankData(type);
+        }
+
+        /// <summary>What Unity's serializer gives a serialized field of plain data: "" for a string, an empty
+        /// list or array, a [Serializable] class with its own fields so made.</summary>
+        internal static object BlankData(Type type)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (!type.IsClass || type.IsAbstract || !type.IsSerializable || typeof(Object).IsAssignableFrom(type) || IsEngineType(type)) return null;
+            object data = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (f.GetValue(data) == null && !f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(data, BlankData(f.FieldType));
+            return data;
         }
 
         internal static Object Clone(Object original, Transform parent)

@@ -146,6 +146,9 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } =
             Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static readonly List<string> openedUrls = new List<string>();
+        /// <summary>Set when the game asks to quit; the host then ends.</summary>
+        public static bool quitRequested;
+        public static void Quit() { quitRequested = true; Console.Out.WriteLine("[device] quit"); }
         public static void OpenURL(string url) { openedUrls.Add(url); Console.Out.WriteLine("[device] open URL " + url); }
     }
 
@@ -272,7 +275,7 @@ namespace UnityEngine
                 foreach (JsonNode item in node.AsArray()) list.Add(FromNode(item, type.GetGenericArguments()[0]));
                 return list;
             }
-            object result = Activator.CreateInstance(type);
+            object result = type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             foreach (FieldInfo f in Fields(type))
                 if (node is JsonObject o && o.TryGetPropertyValue(f.Name, out JsonNode v)) f.SetValue(result, FromNode(v, f.FieldType));
             return result;
