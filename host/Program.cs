@@ -27,7 +27,7 @@ public static class Program
         Engine.Step(Frame);
         Stopwatch clock = Stopwatch.StartNew();
         float waitUntil = 0f;
-        while (true)
+        while (!Application.quitRequested)
         {
             float behind = (float)clock.Elapsed.TotalSeconds - Engine.time;
             if (behind >= Frame) Engine.Step(Frame);
@@ -40,8 +40,9 @@ public static class Program
             }
             Console.Out.WriteLine("> " + command);
             if (command.Trim() == "quit") break;
-            try { waitUntil = Run(command.Trim()); }
+            try { Engine.Execute(() => waitUntil = Run(command.Trim())); }
             catch (Exception e) { Console.Out.WriteLine("! " + (e.InnerException ?? e).Message); }
+            if (Application.quitRequested) break;
         }
         Engine.Quit();
         return 0;
@@ -99,16 +100,35 @@ public static class Program
         return method.Invoke(method.IsStatic ? null : component, values);
     }
 
-    /// <summary>What a person would see: the open panels, top first, and the texts shown in each.</summary>
+    /// <summary>What a person would see: the screens shown, the open panels (top first) with the texts
+    /// shown in each, and the seats on the board with their dice and tokens.</summary>
     public static string Show()
     {
         var text = new System.Text.StringBuilder();
+        UIManager ui = UIManager.instance;
+        foreach (FieldInfo field in typeof(UIManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+        {
+            GameObject screen = field.GetValue(ui) as GameObject;
+            if (screen == null || !screen.activeInHierarchy || StackManager.stack.Contains(screen) || screen.transform.parent != ui.transform) continue;
+            text.AppendLine("[screen] " + screen.name);
+            foreach (Text t in Texts(screen.transform)) text.AppendLine("  " + t.name + ": " + t.text);
+        }
         foreach (GameObject panel in StackManager.stack.Where(p => p != null))
         {
             text.AppendLine("[panel] " + panel.name + (panel.activeInHierarchy ? "" : " (hidden)"));
             foreach (Text t in Texts(panel.transform)) text.AppendLine("  " + t.name + ": " + t.text);
         }
         if (StackManager.stack.Count == 0) text.AppendLine("[no panel open]");
+        foreach (GameObject seat in Engine.AllObjects.Where(g => g.activeInHierarchy && (g.GetComponents<OfflinePlayerManager>().Any() || g.GetComponents<PlayerManager>().Any())))
+        {
+            Transform dice = seat.transform.Find("DiceHandller");
+            var tokens = Engine.AllObjects.Where(g => g.name.StartsWith(seat.name + "_Token") && g.activeInHierarchy)
+                .Select(g => g.transform.GetChild(0).gameObject)
+                .Select(t => t.transform.parent.name + "=" + (t.GetComponent<OfflineTokenHandler>()?.currentPositionIndex ?? t.GetComponent<TokenHandler>()?.currentPositionIndex ?? 0)
+                    + (t.GetComponent<BoxCollider2D>().enabled ? " (tap " + t.transform.parent.name + "/" + t.name + ")" : ""));
+            text.AppendLine("[board] " + Scene.PathOf(seat.transform) + (dice.gameObject.activeSelf ? " dice " + dice.Find("DiceSprite").GetComponent<SpriteRenderer>().sprite?.name
+                + (dice.GetComponent<BoxCollider2D>().enabled ? " (tap " + seat.name + "/DiceHandller)" : "") : "") + " tokens " + string.Join(" ", tokens));
+        }
         return text.ToString();
     }
 

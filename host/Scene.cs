@@ -1,13 +1,22 @@
-// The scene that Unity would load, built in code: one root object per manager with its component, and
-// the few values the scene would hold that the code cannot run without (design.md, "The scene").
+// The scene that Unity would load, built in code: one root object per manager with its component, the
+// player seats with their tokens for the online, offline and tutorial boards, and the few parents,
+// lists and prefabs the scene shows or holds that the code cannot run without (design.md, "The scene").
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scene
 {
     /// <summary>Components that live on objects the code or the scene makes, not on a root of their own.</summary>
-    static readonly Type[] notRoots = { typeof(CoroutinerInstance), typeof(DestroyObjectDemo), typeof(TutorialTokenHandler) };
+    static readonly Type[] notRoots =
+    {
+        typeof(CoroutinerInstance), typeof(DestroyObjectDemo), typeof(TutorialTokenHandler), typeof(AnimationScript),
+        typeof(PlayerManager), typeof(TokenHandler), typeof(DiceHandler),
+        typeof(OfflinePlayerManager), typeof(OfflineTokenHandler), typeof(OfflineDiceHandler),
+        typeof(InputfieldSlideScreen), typeof(GameplayChatManager),
+    };
 
     public static void Build()
     {
@@ -18,12 +27,111 @@ public static class Scene
                      .OrderBy(t => t.Name))
             new GameObject(type.Name).AddComponent(type);
 
+        DemoScene();
+        UIManager ui = Find<UIManager>();
+        ui.userUpperProfileInfoPanel.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
+        foreach (GameObject shown in new[] { ui.mainMenuCanvasParent, ui.userUpperProfileInfoPanel, ui.plainPanelWithLogo }) shown.SetActive(true);
+        ListsWithTemplates(ui);
+        ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo");
+        for (int i = 1; i < 4; i++) ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_PlayerWinInfo_" + (i + 1));
+
+        ChatManager chat = Find<ChatManager>();
+        chat.chatPanelParent.transform.Find("PanelGameplayChat").gameObject.AddComponent<InputfieldSlideScreen>();
+        chat.globalChatPanel.transform.Find("PanelGlobalChat").gameObject.AddComponent<InputfieldSlideScreen>();
+
+        OnlineBoard(Find<GamePlayManager>(), ui.gamePlayParent.transform.Find("LudoBoard"));
+        OfflineBoard(Find<OfflineGamePlayManager>(), ui.offlineGamePlayParent.transform.Find("OfflineLudoBoard"));
+        TutorialBoard(Find<TutorialGamePlayManager>());
+    }
+
+    static void DemoScene()
+    {
         DateTimeDemo dateTimeDemo = Find<DateTimeDemo>();
         dateTimeDemo.objectPrefab.AddComponent<DestroyObjectDemo>();
         dateTimeDemo.objectPrefab.SetActive(true);
         EffectsManager effects = Find<EffectsManager>();
         effects.effectPrefab.SetActive(true);
         effects.winEffectPrefab.SetActive(true);
+    }
+
+    /// <summary>Lists whose child 0 is the row the code copies and keeps.</summary>
+    static void ListsWithTemplates(UIManager ui)
+    {
+        foreach (GameObject list in new[] { ui.friendRequestContentParentRef, GlobalChatManager.instance.chatListPanelNotificationParentRef })
+            list.transform.Find("Template").gameObject.SetActive(false);
+    }
+
+    /// <summary>A token prefab: the root (moved on the board) and child 0 (the token a player taps).</summary>
+    static GameObject TokenPrefab(GameObject prefab, Type handler)
+    {
+        prefab.AddComponent<Animation>();
+        GameObject token = prefab.transform.Find("Token").gameObject;
+        token.AddComponent<BoxCollider2D>().enabled = false;
+        foreach (string part in new[] { "ColorDot", "location", "PlayerHolderBlack32", "AnimChip", "CenterIcon" })
+            token.transform.Find(part).gameObject.AddComponent<SpriteRenderer>();
+        token.AddComponent(handler);
+        return token;
+    }
+
+    static GameObject Seat(Transform board, int playerId, Type seatType, Type diceType)
+    {
+        GameObject seat = new GameObject("Player_" + (playerId + 1));
+        seat.transform.SetParent(board, false);
+        seat.SetActive(playerId == 0);
+        GameObject dice = seat.transform.Find("DiceHandller").gameObject;
+        dice.transform.Find("DiceSprite").gameObject.AddComponent<SpriteRenderer>();
+        dice.AddComponent<BoxCollider2D>().enabled = false;
+        dice.SetActive(false);
+        dice.AddComponent(diceType);
+        seat.AddComponent(seatType);
+        return seat;
+    }
+
+    static void OnlineBoard(GamePlayManager game, Transform board)
+    {
+        game.ludoBoard = board.gameObject;
+        game.boardImage.transform.SetParent(board, false);
+        TokenPrefab(game.locationTypeTokenPrefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = game.locationTypeTokenPrefab.transform.Find("Token/AnimChip").gameObject;
+        TokenPrefab(game.roundTypeTokenPrefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = game.roundTypeTokenPrefab.transform.Find("Token/AnimChip").gameObject;
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject seat = Seat(board, i, typeof(PlayerManager), typeof(DiceHandler));
+            PlayerManager player = seat.GetComponent<PlayerManager>();
+            player.playerId = i;
+            player.myTokenParent.transform.SetParent(board, false);
+            player.myTokenParent.SetActive(true);
+            player.myTokenParent.name = "Tokens_" + (i + 1);
+            DiceHandler dice = seat.transform.Find("DiceHandller").GetComponent<DiceHandler>();
+            dice.diceSprite = seat.transform.Find("DiceHandller/DiceSprite").GetComponent<SpriteRenderer>();
+            dice.diceUndoButton = player.myProfileParent.transform.Find("Button_UndoDice").GetComponent<Button>();
+            game.allPlayers.Add(seat);
+        }
+    }
+
+    static void OfflineBoard(OfflineGamePlayManager game, Transform board)
+    {
+        game.offlineLudoBoard = board.gameObject;
+        game.boardImage.transform.SetParent(board, false);
+        foreach (GameObject prefab in new[] { game.locationTypeTokenPrefab, game.roundTypeTokenPrefab })
+        {
+            OfflineTokenHandler token = TokenPrefab(prefab, typeof(OfflineTokenHandler)).GetComponent<OfflineTokenHandler>();
+            token.tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject seat = Seat(board, i, typeof(OfflinePlayerManager), typeof(OfflineDiceHandler));
+            OfflinePlayerManager player = seat.GetComponent<OfflinePlayerManager>();
+            player.playerId = i;
+            player.myTokenParent.transform.SetParent(board, false);
+            player.myTokenParent.SetActive(true);
+            player.myTokenParent.name = "Tokens_" + (i + 1);
+            seat.transform.Find("DiceHandller").GetComponent<OfflineDiceHandler>().diceSprite = seat.transform.Find("DiceHandller/DiceSprite").GetComponent<SpriteRenderer>();
+            game.allPlayers.Add(seat);
+        }
+    }
+
+    static void TutorialBoard(TutorialGamePlayManager tutorial)
+    {
     }
 
     public static T Find<T>() where T : Component

@@ -28,7 +28,7 @@ namespace UnityEngine
         public static event Action Resetting;
 
         internal static IEnumerable<GameObject> Objects { get { return objects.ToList(); } }
-        public static IReadOnlyList<GameObject> AllObjects { get { return objects; } }
+        public static IReadOnlyList<GameObject> AllObjects { get { return objects.ToList(); } }
         internal static void Register(GameObject go) { objects.Add(go); }
         internal static bool IsEngineType(Type type) { return type.Assembly == typeof(Engine).Assembly; }
 
