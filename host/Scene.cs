@@ -15,7 +15,7 @@ public static class Scene
         typeof(CoroutinerInstance), typeof(DestroyObjectDemo), typeof(TutorialTokenHandler), typeof(AnimationScript),
         typeof(PlayerManager), typeof(TokenHandler), typeof(DiceHandler),
         typeof(OfflinePlayerManager), typeof(OfflineTokenHandler), typeof(OfflineDiceHandler),
-        typeof(InputfieldSlideScreen), typeof(GameplayChatManager),
+        typeof(InputfieldSlideScreen), typeof(GameplayChatManager), typeof(MainMenuCanvas),
     };
 
     public static void Build()
@@ -31,9 +31,16 @@ public static class Scene
         UIManager ui = Find<UIManager>();
         ui.userUpperProfileInfoPanel.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
         foreach (GameObject shown in new[] { ui.mainMenuCanvasParent, ui.userUpperProfileInfoPanel, ui.plainPanelWithLogo }) shown.SetActive(true);
+        // The main menu's script is on the main menu, so it is idle while a game is shown.
+        ui.mainMenuCanvasParent.AddComponent<MainMenuCanvas>();
         ListsWithTemplates(ui);
         ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo");
         for (int i = 1; i < 4; i++) ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_PlayerWinInfo_" + (i + 1));
+
+        Transform settings = ui.settingPanel.transform.Find("Panel_Setting");
+        settings.Find("Toggle_SoundOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.SoundOnOff);
+        settings.Find("Toggle_VibrationOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.VibrationOnOff);
+        settings.Find("Toggle_ChatOnOff").GetComponent<Toggle>().onValueChanged.AddListener(ChatManager.instance.ChatOnOff);
 
         ChatManager chat = Find<ChatManager>();
         chat.chatPanelParent.transform.Find("PanelGameplayChat").gameObject.AddComponent<InputfieldSlideScreen>();

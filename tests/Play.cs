@@ -13,8 +13,11 @@ public class Play : IDisposable
     readonly TextWriter console = Console.Out, errors = Console.Error;
     public readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 
-    public Play(bool start = true)
+    public Play(bool start = true, bool online = false)
     {
+        Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        UnityEngine.Random.queued.Clear();
+        Application.quitRequested = false;
         PlayerPrefs.path = prefs;
         Console.SetOut(log);
         Console.SetError(log);
@@ -29,8 +32,11 @@ public class Play : IDisposable
 
     public string Log { get { return log.ToString(); } }
     public void Wait(float seconds) { Engine.Run(seconds); }
-    public object Call(string target, params string[] args) { return Program.Call(target, args); }
-    public void Run(string command) { Program.Run(command); }
+    public void Call(string target, params string[] args) { Engine.Execute(() => Program.Call(target, args)); }
+    public void Run(string command) { Engine.Execute(() => Program.Run(command)); }
+    public string Show() { return Program.Show(); }
+    /// <summary>The next dice rolls (and any other Random.Range(int, int)) come in this order.</summary>
+    public void Dice(params int[] values) { foreach (int v in values) UnityEngine.Random.queued.Enqueue(v); }
 
     public void Dispose()
     {

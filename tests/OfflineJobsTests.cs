@@ -1,0 +1,160 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class OfflineJobsTests
+{
+    static OfflineTokenHandler Token(int seat, int token)
+    {
+        return OfflineGamePlayManager.instance.allPlayers[seat].GetComponent<OfflinePlayerManager>().myTokens[token].GetComponent<OfflineTokenHandler>();
+    }
+
+    static void StartAgainstComputer(Play play)
+    {
+        play.Call("MainMenuCanvas.OfflinePlayButtonForComputerGamePlay");
+        play.Call("MainMenuCanvas.PlayButtonForOffline");
+        play.Wait(0.5f);
+    }
+
+    [Fact]
+    public void StartingOfflineMakesAGuestWithAHundredCoinsAndTheNextStartLoadsTheStoredProfile()
+    {
+        using (Play play = new Play())
+        {
+            Assert.Contains("Text_UserCoin: 100", play.Show());
+            string stored = PlayerPrefs.GetString(MultiPlayerManager.PREFS_GUEST_MY_DATA_STORAGE);
+            PlayerPrefs.SetString(MultiPlayerManager.PREFS_GUEST_MY_DATA_STORAGE, stored.Replace("\"userCoin\":\"100\"", "\"userCoin\":\"250\""));
+
+            play.Start();
+            Assert.Contains("Text_UserCoin: 250", play.Show());
+        }
+    }
+
+    [Fact]
+    public void AgainstTheComputerASixBringsATokenOutAndRollsAgainThenTheComputerPlays()
+    {
+        using (Play play = new Play())
+        {
+            StartAgainstComputer(play);
+            Assert.Contains("tap Player_1/DiceHandller", play.Show());
+
+            play.Dice(6);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(1.5f);
+            Assert.Equal(0, Token(0, 0).currentPositionIndex);
+
+            play.Dice(4, 6, 2);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(1.5f);
+            Assert.Equal(4, Token(0, 0).currentPositionIndex);
+            play.Wait(4f);
+            Assert.Equal(2, Token(2, 0).currentPositionIndex);
+            Assert.Contains("tap Player_1/DiceHandller", play.Show());
+        }
+    }
+
+    [Fact]
+    public void ALandingOnAnOpponentOutsideASafeSquareSendsItHomeAndTheChoiceIsOffered()
+    {
+        using (Play play = new Play())
+        {
+            StartAgainstComputer(play);
+            OfflineBoardManager board = new OfflineBoardManager();
+            board.SetTokenAtThePosition(0, 0, 27);
+            board.SetTokenAtThePosition(0, 1, 10);
+            board.SetTokenAtThePosition(2, 0, 4);
+
+            play.Dice(3);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(1f);
+            Assert.Contains("(tap Player_1_Token0/Token 0_Sprite)", play.Show());
+            play.Run("tap Player_1_Token0/Token 0_Sprite");
+            play.Wait(2f);
+            Assert.Equal(30, Token(0, 0).currentPositionIndex);
+            Assert.Equal(-1, Token(2, 0).currentPositionIndex);
+            Assert.Contains("tap Player_1/DiceHandller", play.Show());
+        }
+    }
+
+    [Fact]
+    public void TheLastTokenHomeWinsAndTheGameOverPanelLeadsBackToTheMainMenu()
+    {
+        using (Play play = new Play())
+        {
+            StartAgainstComputer(play);
+            OfflineBoardManager board = new OfflineBoardManager();
+            for (int i = 0; i < 3; i++) board.SetTokenAtThePosition(0, i, 56);
+            board.SetTokenAtThePosition(0, 3, 50);
+
+            play.Dice(6);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(3f);
+            Assert.Contains("[panel] gameOverPanelParent", play.Show());
+            Assert.Contains("Text_PlayerName: You", play.Show());
+
+            play.Run("key escape");
+            play.Wait(0.1f);
+            Assert.Contains("[screen] mainMenuCanvasParent", play.Show());
+            Assert.Empty(OfflineGamePlayManager.instance.playerOnBoard);
+        }
+    }
+
+    [Fact]
+    public void FourLocalPlayersPlayInTurnAndARemovedPlayerIsShownLeft()
+    {
+        using (Play play = new Play())
+        {
+            play.Call("MainMenuCanvas.OfflinePlayButtonForLocalGamePlay");
+            play.Call("MainMenuCanvas.ChoosePlayerSizeForOffline", "4");
+            play.Call("MainMenuCanvas.PlayButtonForOffline");
+            play.Wait(0.5f);
+            Assert.Equal(4, OfflineGamePlayManager.instance.playerOnBoard.Count);
+
+            play.Call("OfflineGamePlayManager.OpenRemovePlayerConfirmationPanel", "1");
+            Assert.Contains("Are you sure you want to remove", play.Show());
+            play.Run("press Panel_RemoveConfirmationDialogue/Button_Yes");
+            Assert.Equal(3, OfflineGamePlayManager.instance.playerOnBoard.Count);
+            Assert.True(OfflineGamePlayManager.instance.allPlayers[1].GetComponent<OfflinePlayerManager>().myProfileParent.transform.Find("Image_Left").gameObject.activeSelf);
+
+            play.Dice(2);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(1.5f);
+            Assert.Contains("tap Player_3/DiceHandller", play.Show());
+        }
+    }
+
+    [Fact]
+    public void SettingsAreStoredAndAppliedAtTheNextStart()
+    {
+        using (Play play = new Play())
+        {
+            play.Run("toggle Panel_Setting/Toggle_SoundOnOff off");
+            play.Run("toggle Panel_Setting/Toggle_ChatOnOff off");
+            Assert.Equal(0, PlayerPrefs.GetInt(SoundManager.PREFS_SOUNDSTATUS));
+            Assert.True(SoundManager.instance.audioSource.mute);
+
+            play.Start();
+            play.Wait(0.1f);
+            Assert.True(SoundManager.instance.audioSource.mute);
+            Assert.False(UIManager.instance.settingPanel.transform.Find("Panel_Setting/Toggle_ChatOnOff").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        }
+    }
+
+    [Fact]
+    public void EscapeOnTheMainMenuAsksToQuitNoClosesItAndYesQuits()
+    {
+        using (Play play = new Play())
+        {
+            play.Run("key escape");
+            play.Wait(0.1f);
+            Assert.Contains("[panel] confirmationPanel", play.Show());
+            play.Call("UIManager.UserConfirmation", "false");
+            Assert.Contains("[no panel open]", play.Show());
+
+            play.Run("key escape");
+            play.Wait(0.1f);
+            play.Call("UIManager.UserConfirmation", "true");
+            Assert.True(Application.quitRequested);
+        }
+    }
+}
