@@ -37,6 +37,12 @@ public static class Scene
         ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo");
         for (int i = 1; i < 4; i++) ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_PlayerWinInfo_" + (i + 1));
 
+        PositionAnimation rewards = Find<PositionAnimation>();
+        rewards.upperProfilePanelCoinTextRef = ui.userUpperProfileInfoPanel.transform.Find("Image_CoinBackPanel/Text_UserCoin").GetComponent<Text>();
+        rewards.upperProfilePanelDiamondTextRef = ui.userUpperProfileInfoPanel.transform.Find("Image_DiamondBackPanel/Text_UserDiamonds").GetComponent<Text>();
+        rewards.coinImage.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
+        rewards.diamondImage.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
+
         Transform settings = ui.settingPanel.transform.Find("Panel_Setting");
         settings.Find("Toggle_SoundOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.SoundOnOff);
         settings.Find("Toggle_VibrationOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.VibrationOnOff);
@@ -48,7 +54,7 @@ public static class Scene
 
         OnlineBoard(Find<GamePlayManager>(), ui.gamePlayParent.transform.Find("LudoBoard"));
         OfflineBoard(Find<OfflineGamePlayManager>(), ui.offlineGamePlayParent.transform.Find("OfflineLudoBoard"));
-        TutorialBoard(Find<TutorialGamePlayManager>());
+        TutorialBoard(Find<TutorialGamePlayManager>(), ui.offlineGamePlayParent.transform.Find("TutorialLudoBoard"));
     }
 
     static void DemoScene()
@@ -137,8 +143,38 @@ public static class Scene
         }
     }
 
-    static void TutorialBoard(TutorialGamePlayManager tutorial)
+    /// <summary>The tutorial's prepared board: two seats with their tokens in the yard (it builds none itself).</summary>
+    static void TutorialBoard(TutorialGamePlayManager tutorial, Transform board)
     {
+        tutorial.tutorialLudoBoard = board.gameObject;
+        board.gameObject.SetActive(false);
+        TokenPrefab(tutorial.locationTypeTokenPrefab, typeof(OfflineTokenHandler)).GetComponent<OfflineTokenHandler>().tokenAnimChip = tutorial.locationTypeTokenPrefab.transform.Find("Token/AnimChip").gameObject;
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject seat = Seat(board, i, typeof(OfflinePlayerManager), typeof(OfflineDiceHandler));
+            seat.name = "Tutorial_Player_" + (i + 1);
+            OfflinePlayerManager player = seat.GetComponent<OfflinePlayerManager>();
+            player.playerId = i;
+            seat.transform.Find("DiceHandller").GetComponent<OfflineDiceHandler>().diceSprite = seat.transform.Find("DiceHandller/DiceSprite").GetComponent<SpriteRenderer>();
+            tutorial.allPlayers.Add(seat);
+            if (i % 2 == 1) continue;
+            seat.SetActive(true);
+            tutorial.playerOnBoard.Add(seat);
+            for (int t = 0; t < 4; t++)
+            {
+                GameObject token = UnityEngine.Object.Instantiate(tutorial.locationTypeTokenPrefab, board);
+                token.name = seat.name + "_Token" + t;
+                OfflineTokenHandler handler = token.transform.GetChild(0).GetComponent<OfflineTokenHandler>();
+                handler.myId = t;
+                handler.currentPositionIndex = -1;
+                handler.myPlayer = seat;
+                player.myTokens.Add(handler.gameObject);
+                token.transform.localPosition = GlobalStorage.instance.playerInitialPositions[i][t];
+                token.SetActive(true);
+            }
+        }
+        tutorial.myTokens = tutorial.allPlayers[0].GetComponent<OfflinePlayerManager>().myTokens.ToArray();
+        tutorial.diceSprite = tutorial.allPlayers[0].transform.Find("DiceHandller").GetComponent<OfflineDiceHandler>().diceSprite;
     }
 
     public static T Find<T>() where T : Component

@@ -117,8 +117,9 @@ public class TutorialGamePlayManager : MonoBehaviour
 
     public void DiceTapped()
     {
-        // Random.Range with int bounds excludes the upper bound, giving 1 to 6.
-        diceValue = Random.Range(1, 7);
+        // Random.Range with int bounds excludes the upper bound, giving 1 to 6. CheckMovableToken and
+        // the token move read the roll from OfflineDiceHandler.
+        OfflineDiceHandler.diceValue = diceValue = Random.Range(1, 7);
         Debug.Log("Dice Value = " + diceValue);
         StartCoroutine(PlayDiceAnimation());
     }

@@ -99,3 +99,31 @@ public class EngineJobsTests
         }
     }
 }
+
+public class MenuAndDiagnosticsTests
+{
+    [Fact]
+    public void ThePlayButtonChipsKeepCyclingThroughTheirSprites()
+    {
+        using (Play play = new Play())
+        {
+            var seen = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 30; i++)
+            {
+                play.Wait(0.02f);
+                seen.Add(MainMenuCanvas.instance.onlinePlayButtonRotationChip.sprite.name);
+            }
+            Assert.Equal(GlobalStorage.instance.playButtonRotationSprites.Length, seen.Count);
+        }
+    }
+
+    [Fact]
+    public void UnexpectedStatesAreReportedToCrashlytics()
+    {
+        using (Play play = new Play())
+        {
+            UIManager.instance.PrintCustomExceptionMessageForInformation("BoardManager", "SetTokenAtThePosition", "222", "tokenGameObject Is Null");
+            Assert.Contains("[crashlytics] Custom : BoardManager : SetTokenAtThePosition : Line No.: 222: tokenGameObject Is Null", play.Log);
+        }
+    }
+}

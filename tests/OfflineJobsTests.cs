@@ -158,3 +158,63 @@ public class OfflineJobsTests
         }
     }
 }
+
+public class TutorialAndMenuTests
+{
+    [Fact]
+    public void TheTutorialChecksTheDiceItRolledAndPassesTheTurnWithoutASix()
+    {
+        using (Play play = new Play())
+        {
+            UIManager.instance.offlineGamePlayParent.SetActive(true);
+            TutorialGamePlayManager.instance.tutorialLudoBoard.SetActive(true);
+            play.Call("TutorialGamePlayManager.StartGame");
+            Assert.Contains("tap Tutorial_Player_1/DiceHandller", play.Show());
+
+            OfflineDiceHandler.diceValue = 6;
+            play.Dice(2);
+            play.Call("TutorialGamePlayManager.DiceTapped");
+            play.Wait(1.5f);
+            Assert.Same(TutorialGamePlayManager.instance.allPlayers[2], TutorialGamePlayManager.currentPlayerTurn);
+        }
+    }
+
+    [Fact]
+    public void TheRateUsDialogueOpensADayAfterTheLastOneAndItsButtonOpensTheStore()
+    {
+        using (Play play = new Play())
+        {
+            MultiPlayerManager.isUserIsWinAtFirstRank = true;
+            play.Call("MainMenuCanvas.CheckAllowToShowRateUsDialogue");
+            Assert.DoesNotContain("rateUsDialoguePanel", play.Show());
+
+            PlayerPrefs.SetString("date_time_for_show_rate_us_dialogue", System.DateTime.Now.AddHours(-25).ToString());
+            play.Call("MainMenuCanvas.CheckAllowToShowRateUsDialogue");
+            Assert.Contains("[panel] rateUsDialoguePanel", play.Show());
+            play.Call("MainMenuCanvas.RateUsButtonOfRateUsDialoguePanel");
+            Assert.Contains(FirebaseManager.playLink, Application.openedUrls);
+        }
+    }
+}
+
+public class RewardAnimationTests
+{
+    [Fact]
+    public void CollectedCoinsAndDiamondsFlyToTheProfileWhichCountsUpAndThePanelCloses()
+    {
+        using (Play play = new Play())
+        {
+            MultiPlayerManager.myData.userCoin = "115";
+            MultiPlayerManager.myData.userDiamonds = "12";
+            play.Call("UIManager.SetRewardsCollectionOnPanel", "15", "2", "true", "false", "A reward");
+            UIManager.instance.OpenPanel(UIManager.instance.rewardsCollectionPanelParent);
+            play.Call("UIManager.CollectCoinAndDiamondBothReward");
+            play.Wait(0.5f);
+            Assert.NotEqual("115", PositionAnimation.instance.upperProfilePanelCoinTextRef.text);
+            play.Wait(2.5f);
+            Assert.Contains("Text_UserCoin: 115", play.Show());
+            Assert.Contains("Text_UserDiamonds: 12", play.Show());
+            Assert.DoesNotContain("rewardsCollectionPanelParent", play.Show());
+        }
+    }
+}
