@@ -106,7 +106,7 @@ public static class Program
     {
         var text = new System.Text.StringBuilder();
         UIManager ui = UIManager.instance;
-        foreach (FieldInfo field in typeof(UIManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+        foreach (FieldInfo field in typeof(UIManager).GetFields().Where(f => f.FieldType == typeof(GameObject) && !f.Name.EndsWith("ParentRef")))
         {
             GameObject screen = field.GetValue(ui) as GameObject;
             if (screen == null || !screen.activeInHierarchy || StackManager.stack.Contains(screen) || screen.transform.parent != ui.transform) continue;

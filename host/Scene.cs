@@ -67,11 +67,19 @@ public static class Scene
         effects.winEffectPrefab.SetActive(true);
     }
 
-    /// <summary>Lists whose child 0 is the row the code copies and keeps.</summary>
+    /// <summary>The lists of the panels: shown, with child 0 the row that the code keeps when it clears them.</summary>
     static void ListsWithTemplates(UIManager ui)
     {
-        foreach (GameObject list in new[] { ui.friendRequestContentParentRef, GlobalChatManager.instance.chatListPanelNotificationParentRef })
-            list.transform.Find("Template").gameObject.SetActive(false);
+        foreach (MonoBehaviour manager in Engine.AllObjects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponents<MonoBehaviour>()))
+            foreach (var field in manager.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && (f.Name.EndsWith("ParentRef") || f.Name.Contains("ContentParent"))))
+            {
+                GameObject list = (GameObject)field.GetValue(manager);
+                list.SetActive(true);
+                list.transform.Find("Template").gameObject.SetActive(false);
+            }
+        Find<ChatManager>().inbuiltChatMessageContentRef.transform.Find("Text_Message");
+        for (int i = 0; i < 4; i++) ui.winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_Winner_" + (i + 1) + "/Image_BackRotationImage");
+        for (int i = 0; i < 4; i++) ui.winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_Winner_" + (i + 1) + "/Panel_PlayerInfo");
     }
 
     /// <summary>A token prefab: the root (moved on the board) and child 0 (the token a player taps).</summary>

@@ -26,12 +26,25 @@ public class Play : IDisposable
 
     public void Start()
     {
+        Engine.Quit();
         Scene.Build();
         Engine.Step(0.02f);
     }
 
     public string Log { get { return log.ToString(); } }
     public void Wait(float seconds) { Engine.Run(seconds); }
+
+    /// <summary>Runs frames, giving the network real time, until the condition holds (or fails after ten seconds).</summary>
+    public void Until(System.Func<bool> condition, string what)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition())
+        {
+            if (clock.Elapsed.TotalSeconds > 10) throw new System.TimeoutException("never: " + what + "\n" + Show());
+            Engine.Step(0.02f);
+            System.Threading.Thread.Sleep(5);
+        }
+    }
     public void Call(string target, params string[] args) { Engine.Execute(() => Program.Call(target, args)); }
     public void Run(string command) { Engine.Execute(() => Program.Run(command)); }
     public string Show() { return Program.Show(); }
@@ -40,6 +53,7 @@ public class Play : IDisposable
 
     public void Dispose()
     {
+        Engine.Quit();
         Console.SetOut(console);
         Console.SetError(errors);
         File.Delete(prefs);

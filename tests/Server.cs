@@ -1,0 +1,107 @@
+// The game server stand-in for online tests: started on a free port with the remote-config settings
+// pointing the game at it, and a plain socket.io client for a second player.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+
+public sealed class Server : IDisposable
+{
+    readonly Process process;
+    readonly string config = Path.Combine(Path.GetTempPath(), "remote-config-" + Guid.NewGuid() + ".json");
+    public readonly int port;
+    public string Url { get { return "http://127.0.0.1:" + port; } }
+
+    public static string Root
+    {
+        get
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "stubs", "server", "server.js"))) dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+    }
+
+    public Server(int turnSeconds = 20, string latestAppVersion = "1.0", string remoteConfig = "")
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var start = new ProcessStartInfo("node", "server.js " + port)
+        {
+            WorkingDirectory = Path.Combine(Root, "stubs", "server"),
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        start.Environment["TURN_SECONDS"] = turnSeconds.ToString();
+        start.Environment["LATEST_APP_VERSION"] = latestAppVersion;
+        process = Process.Start(start);
+        string line = process.StandardOutput.ReadLine();
+        if (line == null || !line.Contains("listening")) throw new Exception("server stand-in did not start: " + process.StandardError.ReadToEnd());
+        File.WriteAllText(config, "{\"server_live_url\":\"" + Url + "\"" + remoteConfig + "}");
+        Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", config);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", null);
+        try { process.Kill(true); } catch (InvalidOperationException) { }
+        File.Delete(config);
+    }
+}
+
+/// <summary>A second player: a plain socket.io client that sends JSON text and keeps what it receives.</summary>
+public sealed class Peer : IDisposable
+{
+    readonly SocketIOClient.SocketIO client;
+    public readonly ConcurrentQueue<(string name, JsonNode data)> received = new ConcurrentQueue<(string, JsonNode)>();
+
+    public Peer(Server server)
+    {
+        client = new SocketIOClient.SocketIO(new Uri(server.Url));
+        client.OnAny((name, context) =>
+        {
+            string raw = context.RawText;
+            JsonArray frame = JsonNode.Parse(raw.Substring(raw.IndexOf('['))).AsArray();
+            received.Enqueue((name, frame.Count > 1 ? frame[1]?.DeepClone() : null));
+            return Task.CompletedTask;
+        });
+        client.ConnectAsync().Wait(10000);
+    }
+
+    public void Emit(string name, object data)
+    {
+        client.EmitAsync(name, new object[] { System.Text.Json.JsonSerializer.Serialize(data) }).Wait(5000);
+    }
+
+    /// <summary>The first event of that name received so far, waiting for it up to ten seconds.</summary>
+    public JsonNode Get(string name, Func<JsonNode, bool> match = null)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < 10)
+        {
+            var found = received.FirstOrDefault(e => e.name == name && (match == null || match(e.data)));
+            if (found.name != null) return found.data;
+            Thread.Sleep(20);
+        }
+        throw new TimeoutException("no " + name + " received");
+    }
+
+    /// <summary>Logs in as a new guest and returns the user data.</summary>
+    public JsonNode LoginAsGuest()
+    {
+        Emit("add_guestuser", new { os = "Android", device_id = Guid.NewGuid().ToString(), user_dp_id = 1, country = "" });
+        string token = Get("auth_token")["auth_token"].GetValue<string>();
+        Emit("get_userdata", new { auth_token = token, app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
+        return Get("user_data")["data"];
+    }
+
+    public void Dispose() { client.Dispose(); }
+}
