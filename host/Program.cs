@@ -95,8 +95,8 @@ public static class Program
         Component component = Scene.Find(typeName) ?? throw new ArgumentException("no component " + typeName);
         MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length) ?? throw new ArgumentException("no method " + target);
-        object[] values = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
-            ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        object[] values = method.GetParameters().Select((p, i) => p.ParameterType == typeof(GameObject) ? Need(args[i])
+            : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         return method.Invoke(method.IsStatic ? null : component, values);
     }
 
@@ -105,14 +105,14 @@ public static class Program
     public static string Show()
     {
         var text = new System.Text.StringBuilder();
-        UIManager ui = UIManager.instance;
-        foreach (FieldInfo field in typeof(UIManager).GetFields().Where(f => f.FieldType == typeof(GameObject) && !f.Name.EndsWith("ParentRef")))
-        {
-            GameObject screen = field.GetValue(ui) as GameObject;
-            if (screen == null || !screen.activeInHierarchy || StackManager.stack.Contains(screen) || screen.transform.parent != ui.transform) continue;
-            text.AppendLine("[screen] " + screen.name);
-            foreach (Text t in Texts(screen.transform)) text.AppendLine("  " + t.name + ": " + t.text);
-        }
+        foreach (MonoBehaviour manager in Engine.AllObjects.Where(g => g.transform.parent == null || g == UIManager.instance.mainMenuCanvasParent).SelectMany(g => g.GetComponents<MonoBehaviour>()))
+            foreach (FieldInfo field in manager.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && !f.Name.EndsWith("ParentRef") && !f.Name.Contains("ContentParent") && !f.Name.EndsWith("Prefab")))
+            {
+                GameObject screen = field.GetValue(manager) as GameObject;
+                if (screen == null || !screen.activeInHierarchy || StackManager.stack.Contains(screen) || screen.transform.parent != manager.transform) continue;
+                text.AppendLine("[screen] " + screen.name);
+                foreach (Text t in Texts(screen.transform)) text.AppendLine("  " + t.name + ": " + t.text);
+            }
         foreach (GameObject panel in StackManager.stack.Where(p => p != null))
         {
             text.AppendLine("[panel] " + panel.name + (panel.activeInHierarchy ? "" : " (hidden)"));

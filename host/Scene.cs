@@ -43,10 +43,15 @@ public static class Scene
         rewards.coinImage.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
         rewards.diamondImage.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
 
+        FirebaseManager firebase = Find<FirebaseManager>();
+        foreach (Component part in new Component[] { firebase.panelDialogueTitleTextRef, firebase.panelDialogueTextMessageRef, firebase.updateButton, firebase.letterButton, firebase.downloadButton, firebase.okButton })
+            part.transform.SetParent(firebase.panelUpdateOrMaintenanceDialog.transform, false);
+
         Transform settings = ui.settingPanel.transform.Find("Panel_Setting");
         settings.Find("Toggle_SoundOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.SoundOnOff);
         settings.Find("Toggle_VibrationOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.VibrationOnOff);
         settings.Find("Toggle_ChatOnOff").GetComponent<Toggle>().onValueChanged.AddListener(ChatManager.instance.ChatOnOff);
+        settings.Find("Button_FacebookLogOut").GetComponent<Button>().onClick.AddListener(UserManager.instance.FBLogout);
 
         ChatManager chat = Find<ChatManager>();
         chat.chatPanelParent.transform.Find("PanelGameplayChat").gameObject.AddComponent<InputfieldSlideScreen>();

@@ -42,7 +42,7 @@ public class GamePlayManager : MonoBehaviour
     /// <summary>
     /// The seat of each peer (server slot): mappingArray[peerId] = playerId. Null until the room is known.
     /// </summary>
-    [HideInInspector]
+    [NonSerialized]
     public int[] mappingArray;
 
     public static GameObject currentPlayerTurn;

@@ -173,9 +173,10 @@ namespace UnityEngine
             for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsDefined(typeof(HideInInspector));
+                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute));
                     if (!serialized || f.IsInitOnly || f.GetValue(mb) != null) continue;
-                    object blank = MakeBlank(f.FieldType, f.Name, mb.gameObject);
+                    // A hidden field is still serialized, but nobody could have set a reference in it.
+                    object blank = f.IsDefined(typeof(HideInInspector)) ? BlankData(f.FieldType) : MakeBlank(f.FieldType, f.Name, mb.gameObject);
                     if (blank != null) f.SetValue(mb, blank);
                 }
         }

@@ -1,0 +1,119 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public static class Online
+{
+    /// <summary>From the start to the main menu as a new guest of the server stand-in.</summary>
+    public static void LoginAsGuest(Play play)
+    {
+        play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
+        play.Call("UIManager.GuestLogin");
+        play.Until(() => play.Show().Contains("Text_UserCoin: 1,000"), "main menu with the server's coins");
+    }
+
+    public static string Message(Play play) { return UIManager.instance.messageDialoguePanel.transform.Find("Panel_PanelImage/Text_DialogueMessage").GetComponent<Text>().text; }
+}
+
+public class OnlineAccountTests
+{
+    [Fact]
+    public void AnOlderAppIsToldToUpdateAndTheUpdateButtonOpensTheStore()
+    {
+        using (Server server = new Server(latestAppVersion: "2.0"))
+        using (Play play = new Play(online: true))
+        {
+            play.Until(() => FirebaseManager.instance.panelUpdateOrMaintenanceDialog.activeSelf, "update dialogue");
+            Assert.Contains("panelDialogueTitleTextRef: Update", play.Show());
+            Assert.DoesNotContain("loginPanel", play.Show());
+            play.Call("FirebaseManager.UpdateApp");
+            Assert.Contains(FirebaseManager.playLink, Application.openedUrls);
+        }
+    }
+
+    [Fact]
+    public void UnderMaintenanceTheGameShowsItsDialogueAndDoesNotConnect()
+    {
+        using (Server server = new Server(remoteConfig: ",\"isunder_maintenance\":true"))
+        using (Play play = new Play(online: true))
+        {
+            play.Until(() => FirebaseManager.instance.panelUpdateOrMaintenanceDialog.activeSelf, "maintenance dialogue");
+            Assert.Contains("panelDialogueTitleTextRef: Maintenance", play.Show());
+            play.Wait(1f);
+            Assert.False(MultiPlayerManager.instance.IsSocketAvailableAndOpen());
+        }
+    }
+
+    [Fact]
+    public void WithoutAgreeingToThePrivacyPolicyThereIsNoLogin()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
+            play.Run("toggle privacyPolicyAgreementToggleButton off");
+            play.Call("UIManager.GuestLogin");
+            Assert.Equal("Please read and agree privacy policy.", Online.Message(play));
+            Assert.False(PlayerPrefs.HasKey(MultiPlayerManager.PREFS_AUTH_GUESTTOKEN));
+        }
+    }
+
+    [Fact]
+    public void FacebookLoginBringsTheFriendsWhoPlayAndLogoutGoesBackToTheLoginPanel()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer ravi = new Peer(server))
+        {
+            ravi.Emit("add_facebookuser", new { user_id = "1000002", user_name = "Ravi", user_email = "", os = "Android", device_id = "ravi" });
+            Assert.NotNull(ravi.Get("auth_token"));
+
+            play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
+            play.Call("UIManager.FacebookLogin");
+            play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+            play.Until(() => UserManager.instance.myFriends.myFbFriends.Any(f => f.fbId == "1000002"), "Ravi in the friend list");
+
+            play.Call("UIManager.OpenPanel", "settingPanel");
+            play.Run("press Panel_Setting/Button_FacebookLogOut");
+            Assert.Contains("[panel] loginPanel", play.Show());
+            Assert.Equal(MultiPlayerManager.LOGOUT, PlayerPrefs.GetInt(MultiPlayerManager.PREFS_LOGINWITH));
+        }
+    }
+
+    [Fact]
+    public void ASessionTakenOverElsewhereExpiresWithItsMessageThenTheLoginPanel()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer elsewhere = new Peer(server))
+        {
+            Online.LoginAsGuest(play);
+            elsewhere.Emit("get_userdata", new { auth_token = PlayerPrefs.GetString(MultiPlayerManager.PREFS_AUTH_GUESTTOKEN), app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
+            play.Until(() => Online.Message(play) == "You have logged in on another device.", "session expired message");
+            play.Run("press messageDialoguePanel/Panel_PanelImage/Button_Ok");
+            Assert.Contains("[panel] loginPanel", play.Show());
+        }
+    }
+
+    [Fact]
+    public void EditedNameAndAvatarAreSavedAndAnEmptyNameIsRefused()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Call("EditProfileManager.OpenEditProfilePanel");
+            play.Run("type userNameInputField  ");
+            play.Call("EditProfileManager.SaveProfileData");
+            Assert.Equal("Please enter your name.", Online.Message(play));
+            play.Call("UIManager.CloseCurrentActivePanel");
+
+            play.Run("type userNameInputField Neo");
+            play.Call("EditProfileManager.SelectProfileAvatar", "3");
+            play.Call("EditProfileManager.SaveProfileData");
+            play.Until(() => play.Show().Contains("Text_UserName: Neo"), "the new name in the profile bar");
+            Assert.Equal(3, MultiPlayerManager.myData.profileDpIndex);
+        }
+    }
+}
