@@ -18,6 +18,7 @@ public class Play : IDisposable
         Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         UnityEngine.Random.queued.Clear();
         Application.quitRequested = false;
+        Application.openedUrls.Clear();
         PlayerPrefs.path = prefs;
         Console.SetOut(log);
         Console.SetError(log);

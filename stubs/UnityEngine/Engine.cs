@@ -38,7 +38,11 @@ namespace UnityEngine
         /// <summary>Drops the whole scene and restarts the clock (each test builds its own scene).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) go.destroyed = true;
+            foreach (GameObject go in objects.ToList())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); invokes.Clear(); destroys.Clear();
             while (mainThreadWork.TryDequeue(out _)) { }
             Resetting?.Invoke();

@@ -1,0 +1,151 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class OnlineRewardsTests
+{
+    [Fact]
+    public void TheDailyBonusIsClaimedOnceWithAReminderForTomorrow()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            Assert.Contains("[screen] dailyBonusButtonOnMainMenu", play.Show());
+            play.Call("UIManager.OpenPanel", "dailyBonusPanelParent");
+            play.Call("MainMenuCanvas.ClaimDailyBonus");
+            Assert.Contains("[device] notification 1 in 86400 s", play.Log);
+            play.Until(() => play.Show().Contains("Text_ClaimCoinAmount: 100"), "the opened chest");
+            Assert.DoesNotContain("[screen] dailyBonusButtonOnMainMenu", play.Show());
+            play.Call("MainMenuCanvas.CollectDailyBonus");
+            play.Wait(3f);
+            Assert.Contains("Text_UserCoin: 1,100", play.Show());
+        }
+    }
+
+    [Fact]
+    public void AReferralCodeMustBeAnotherPlayersAndAFriendsCodePays()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer friend = new Peer(server))
+        {
+            string friendsCode = friend.LoginAsGuest()["referral_code"].GetValue<string>();
+            Online.LoginAsGuest(play);
+
+            play.Call("MainMenuCanvas.SubmitReferralCode");
+            Assert.Equal("Please enter referral code..", Online.Message(play));
+            play.Call("UIManager.CloseCurrentActivePanel");
+            play.Run("type enterReferralCodeForSubmitCodeInputField " + MainMenuCanvas.ownReferralCode);
+            play.Call("MainMenuCanvas.SubmitReferralCode");
+            Assert.Equal("Please don't enter your own referral code..", Online.Message(play));
+            play.Call("UIManager.CloseCurrentActivePanel");
+
+            play.Run("type enterReferralCodeForSubmitCodeInputField " + friendsCode);
+            play.Call("MainMenuCanvas.SubmitReferralCode");
+            play.Until(() => play.Show().Contains("[panel] referralBonusPanelParent"), "referral bonus");
+            Assert.Equal("1050", MultiPlayerManager.myData.userCoin);
+        }
+    }
+
+    [Fact]
+    public void WatchingAVideoToTheEndPaysItsCoins()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Call("AdmobManager.ShowRewardVideo");
+            Assert.Contains("[ads] rewarded video watched to the end", play.Log);
+            play.Until(() => play.Show().Contains("[panel] rewardsCollectionPanelParent"), "the rewards panel");
+            Assert.Equal("1050", MultiPlayerManager.myData.userCoin);
+        }
+    }
+
+    [Fact]
+    public void AShareOnFacebookIsRewardedByTheServer()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
+            play.Call("UIManager.FacebookLogin");
+            play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+            play.Call("ShareTextOrScreenShotManager.ShareOnFacebook");
+            Assert.Contains(Application.openedUrls, u => u.StartsWith("https://www.facebook.com/sharer"));
+            play.Until(() => play.Show().Contains("[panel] rewardsCollectionPanelParent"), "the rewards panel");
+            Assert.Equal("1100", MultiPlayerManager.myData.userCoin);
+        }
+    }
+
+    [Fact]
+    public void TheShopListsTheServersProductsAndAPurchaseIsAnsweredUnpaidOrRefusedByTheServer()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Until(() => UIManager.instance.getMoreCoinsContentPanelListParentRef.transform.childCount == 3, "two coin packs");
+            Transform pack = UIManager.instance.getMoreCoinsContentPanelListParentRef.transform.GetChild(1);
+            Assert.Equal("1,000 Coins", pack.Find("Text_NoOfCoins").GetComponent<Text>().text);
+
+            play.Call("UIManager.OpenPanel", "getMoreCoinsOrDiamondsPanel");
+            play.Run("press 1,000_0.99/Button_NoOfRupees");
+            play.Until(() => Online.Message(play) == "Purchase failed: PaymentDeclined", "the store's refusal");
+            play.Call("UIManager.CloseCurrentActivePanel");
+
+            UnityEngine.Purchasing.UnityPurchasing.PayNextPurchaseForTest();
+            play.Run("press 1,000_0.99/Button_NoOfRupees");
+            play.Until(() => Online.Message(play) == "The purchase receipt could not be validated.", "the server's refusal");
+            Assert.Equal("1000", MultiPlayerManager.myData.userCoin);
+            Assert.Equal("", PlayerPrefs.GetString(InAppManager.PREFS_LASTPURCHASERECIPT));
+        }
+    }
+
+    [Fact]
+    public void TheLeaderboardRanksThePlayers()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            other.LoginAsGuest();
+            Online.LoginAsGuest(play);
+            play.Call("MultiPlayerManager.RequestForLeaderBoardData");
+            play.Until(() => play.Show().Contains("[panel] leaderBoardPanel"), "the leaderboard");
+            Assert.Equal(3, UIManager.instance.leaderBoardContentGlobalListParentRef.transform.childCount);
+        }
+    }
+
+    [Fact]
+    public void AChallengeFromAFriendArrivesAsANotification()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer friend = new Peer(server))
+        {
+            JsonNodeUser(friend.LoginAsGuest(), out string friendId);
+            Online.LoginAsGuest(play);
+            friend.Emit("request_challenge_friend", new { sender_userid = friendId, sender_username = "Ravi", receiver_userid = MultiPlayerManager.USER_ID, room_code = "12345", room_coin = 100, game_mode = 0 });
+            play.Until(() => UIManager.instance.friendRequestContentParentRef.transform.childCount == 2, "the request in the request panel");
+            Assert.Contains("Ravi", play.Log);
+        }
+    }
+
+    static void JsonNodeUser(System.Text.Json.Nodes.JsonNode user, out string id) { id = user["user_id"].GetValue<string>(); }
+
+    [Fact]
+    public void SupportPrivacyAndSocialLinksOpenOnTheDevice()
+    {
+        using (Play play = new Play())
+        {
+            play.Call("UserManager.SendSupportEmail");
+            play.Call("UserManager.PrivacyPolicyButton");
+            play.Call("UserManager.InstagramFollowUsButton");
+            play.Call("UserManager.FBLikeButton");
+            Assert.Contains(Application.openedUrls, u => u.StartsWith("mailto:" + MultiPlayerManager.supportEmailId));
+            Assert.Equal(4, Application.openedUrls.Count);
+        }
+    }
+}
