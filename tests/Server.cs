@@ -62,6 +62,8 @@ public sealed class Peer : IDisposable
 {
     readonly SocketIOClient.SocketIO client;
     public readonly ConcurrentQueue<(string name, JsonNode data)> received = new ConcurrentQueue<(string, JsonNode)>();
+    int seen;
+    public string roomId;
 
     public Peer(Server server)
     {
@@ -92,6 +94,28 @@ public sealed class Peer : IDisposable
             Thread.Sleep(20);
         }
         throw new TimeoutException("no " + name + " received");
+    }
+
+    /// <summary>The next event of that name after the last one Next returned, waiting for it up to ten seconds.</summary>
+    public JsonNode Next(string name, Func<JsonNode, bool> match = null)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < 10)
+        {
+            var all = received.ToArray();
+            for (int i = seen; i < all.Length; i++)
+                if (all[i].name == name && (match == null || match(all[i].data))) { seen = i + 1; return all[i].data; }
+            Thread.Sleep(20);
+        }
+        throw new TimeoutException("no further " + name + " received");
+    }
+
+    /// <summary>Waits for this peer's turn, then rolls and, when a token is given, moves it to that square.</summary>
+    public void Play(int peer, int dice, int token = -1, int to = 0)
+    {
+        Next("current_turn", d => d["current_turn_peer_id"].GetValue<int>() == peer);
+        Emit("send_dice", new { room_id = roomId, peer_id = peer, dice_value = dice });
+        if (token >= 0) Emit("send_token_move", new { peer_id = peer, room_id = roomId, token_id = token, token_local_position = to });
     }
 
     /// <summary>Logs in as a new guest and returns the user data.</summary>
