@@ -96,6 +96,7 @@ public static class Program
         MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length) ?? throw new ArgumentException("no method " + target);
         object[] values = method.GetParameters().Select((p, i) => p.ParameterType == typeof(GameObject) ? Need(args[i])
+            : typeof(Component).IsAssignableFrom(p.ParameterType) ? Need(args[i]).GetComponent(p.ParameterType)
             : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         return method.Invoke(method.IsStatic ? null : component, values);
     }

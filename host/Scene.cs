@@ -53,8 +53,14 @@ public static class Scene
         settings.Find("Toggle_ChatOnOff").GetComponent<Toggle>().onValueChanged.AddListener(ChatManager.instance.ChatOnOff);
         settings.Find("Button_FacebookLogOut").GetComponent<Button>().onClick.AddListener(UserManager.instance.FBLogout);
 
+        BoostDiceManager boost = Find<BoostDiceManager>();
+        boost.allBoostDiceButtonRefOfSelectBoostDicePanel = new[] { "Odd", "Even", "Low", "Medium", "High" }
+            .Select(name => ui.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_" + name + "Dices").gameObject).ToArray();
+
         ChatManager chat = Find<ChatManager>();
         chat.chatPanelParent.transform.Find("PanelGameplayChat").gameObject.AddComponent<InputfieldSlideScreen>();
+        chat.chatPanelParent.transform.Find("PanelGameplayChat/InputField").gameObject.AddComponent<InputField>();
+        chat.emojiesSpriteReference = Enumerable.Range(1, 12).Select(i => new Sprite { name = "Emoji_" + i }).ToArray();
         chat.globalChatPanel.transform.Find("PanelGlobalChat").gameObject.AddComponent<InputfieldSlideScreen>();
 
         OnlineBoard(Find<GamePlayManager>(), ui.gamePlayParent.transform.Find("LudoBoard"));

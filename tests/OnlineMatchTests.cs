@@ -7,15 +7,16 @@ using Xunit;
 public static class Match
 {
     /// <summary>The game (peer 0) and a plain client (peer 1) in a started 2-player room of 1,000 coins.</summary>
-    public static string Start(Play play, Peer other, int gameMode = 0)
+    public static string Start(Play play, Peer other, int gameMode = 0, int stake = 1000)
     {
         JsonNode user = other.LoginAsGuest();
         Online.LoginAsGuest(play);
         play.Call("MainMenuCanvas.OnlinePlayButton");
         if (gameMode == 1) play.Call("MainMenuCanvas.ChooseOnlineGamePlayMode", "1");
+        MainMenuCanvas.selectedRoomAmount = stake;
         play.Call("MainMenuCanvas.PlayButton");
         play.Until(() => UIManager.instance.waitingForPlayerPanel.activeSelf, "the waiting panel");
-        other.Emit("request_join", new { user_id = user["user_id"].GetValue<string>(), room_size = 2, room_coin = 1000, user_token_color = 1, game_mode = gameMode });
+        other.Emit("request_join", new { user_id = user["user_id"].GetValue<string>(), room_size = 2, room_coin = stake, user_token_color = 1, game_mode = gameMode });
         play.Until(() => play.Show().Contains("tap Player_1/DiceHandller"), "the game started with the first turn");
         other.roomId = MultiPlayerManager.ROOM_ID;
         return user["user_id"].GetValue<string>();
@@ -90,6 +91,118 @@ public class OnlineMatchTests
             Assert.Equal(4, Match.Token(0, 0).currentPositionIndex);
             Assert.Equal(-1, Match.Token(2, 0).currentPositionIndex);
             play.Until(() => play.Show().Contains("tap Player_1/DiceHandller"), "another turn after the kill");
+        }
+    }
+}
+
+public class OnlineMatchPlayTests
+{
+    [Fact]
+    public void AStakeAboveOnesCoinsIsRefusedWithTheShop()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Call("MainMenuCanvas.OnlinePlayButton");
+            MultiPlayerManager.myData.userCoin = "10";
+            play.Call("MainMenuCanvas.PlayButton");
+            Assert.Contains("[panel] getMoreCoinsOrDiamondsPanel", play.Show());
+            Assert.False(UIManager.instance.waitingForPlayerPanel.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ABoosterDiceCostsDiamondsAndRollsOneOfItsFaces()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            play.Call("BoostDiceManager.OpenPowerUpDicePanel");
+            play.Call("BoostDiceManager.SelectPowerUpDiceArrayFromPanel", "1");
+            play.Dice(2);
+            play.Run("tap Player_1/DiceHandller");
+            play.Until(() => MultiPlayerManager.myData.userDiamonds == "18", "two diamonds charged");
+            Assert.Equal(6, DiceHandler.diceValue);
+            Assert.Equal(6, other.Next("receive_dice", d => d["peer_id"].GetValue<int>() == 0)["dice_value"].GetValue<int>());
+        }
+    }
+
+    [Fact]
+    public void ChatAndEmojiReachTheOtherPlayerButNotWithChatOffOrFromABlockedPlayer()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            play.Call("ChatManager.SendChatMessage", "Well played!");
+            Assert.Equal("Well played!", System.Uri.UnescapeDataString(other.Next("receive_chat")["chat_message"].GetValue<string>()));
+            play.Run("type chatPanelParent/PanelGameplayChat/InputField ");
+            play.Call("ChatManager.SendChatMessageFromTheChatPanel", "chatPanelParent/PanelGameplayChat/InputField");
+            play.Call("ChatManager.SendChatEmoji", "3");
+            Assert.Equal(3, other.Next("receive_emoji")["emoji_id"].GetValue<int>());
+            Assert.DoesNotContain(other.received, e => e.name == "receive_chat" && e.data["chat_message"].GetValue<string>() == "");
+
+            Text otherMessage = GamePlayManager.instance.GetPlayer(2).GetComponent<PlayerManager>().myProfileParent.transform.Find("Panel_MessageShown_Single_Fix/Text_Message").GetComponent<Text>();
+            other.Emit("send_chat", new { room_id = other.roomId, peer_id = 1, chat_message = "Hello" });
+            play.Until(() => otherMessage.text == "Hello", "the other player's message on their seat");
+
+            play.Run("toggle Panel_Setting/Toggle_ChatOnOff off");
+            other.Emit("send_chat", new { room_id = other.roomId, peer_id = 1, chat_message = "Hurry" });
+            Match.Settle(play, 1f);
+            Assert.Equal("Hello", otherMessage.text);
+
+            play.Run("toggle Panel_Setting/Toggle_ChatOnOff on");
+            play.Call("UIManager.BlockUnblockPerticularUser", "2", "true");
+            other.Emit("send_chat", new { room_id = other.roomId, peer_id = 1, chat_message = "Blocked" });
+            Match.Settle(play, 1f);
+            Assert.Equal("Hello", otherMessage.text);
+        }
+    }
+
+    [Fact]
+    public void AGiftCostsTheSenderCoinsAndFliesToTheOtherPlayer()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other, stake: 100);
+            play.Call("UIManager.ShowPlayerProfileDataOnPanel", "2");
+            Assert.Contains("[panel] playerProfileInfoPanel", play.Show());
+            play.Call("UIManager.CloseCurrentActivePanel");
+            play.Call("GiftManager.OpenGiftPanel", "2");
+            play.Call("GiftManager.SendGift", "4");
+            JsonNodeCheck(other.Next("receive_gift"));
+            play.Until(() => MultiPlayerManager.instance.roomPlayers[0].userCoin == "890", "the gift's price taken");
+            play.Until(() => GameObject.Find("Gift_0_4") != null, "the gift flying to the other player");
+        }
+    }
+
+    static void JsonNodeCheck(System.Text.Json.Nodes.JsonNode gift)
+    {
+        Assert.Equal(1, gift["receiver_peer_id"].GetValue<int>());
+        Assert.Equal(4, gift["content_gift_index"].GetValue<int>());
+    }
+
+    [Fact]
+    public void WhenTheTurnTimeRunsOutTheServerMovesForThePlayerUntilTheResumeButton()
+    {
+        using (Server server = new Server(turnSeconds: 1))
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            play.Until(() => GamePlayManager.instance.myCurrentStatus == GamePlayManager.PlayerStatus.AUTO_PLAYING, "auto move after the time-out");
+            Assert.True(GamePlayManager.instance.autoMoveButton.gameObject.activeSelf);
+            Assert.True(other.Next("receive_dice", d => d["peer_id"].GetValue<int>() == 0)["is_auto_send"].GetValue<bool>());
+
+            play.Run("press autoMoveButton");
+            play.Until(() => GamePlayManager.instance.myCurrentStatus == GamePlayManager.PlayerStatus.PLAYING, "manual play again");
+            Assert.False(GamePlayManager.instance.autoMoveButton.gameObject.activeSelf);
         }
     }
 }
