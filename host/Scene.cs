@@ -34,6 +34,7 @@ public static class Scene
         // The main menu's script is on the main menu, so it is idle while a game is shown.
         ui.mainMenuCanvasParent.AddComponent<MainMenuCanvas>();
         ListsWithTemplates(ui);
+        ui.confirmationMessageTextRef.transform.SetParent(ui.confirmationPanel.transform.Find("Panel_Confirmation"), false);
         ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo");
         for (int i = 1; i < 4; i++) ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_PlayerWinInfo_" + (i + 1));
 

@@ -206,3 +206,79 @@ public class OnlineMatchPlayTests
         }
     }
 }
+
+public class OnlineMatchEndTests
+{
+    [Fact]
+    public void WhenTheOtherPlayerLeavesTheyAreShownLeftAndTheLastPlayerWinsTheStakes()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            string otherId = Match.Start(play, other, stake: 100);
+            other.Emit("request_leave_game", new { room_id = other.roomId, user_id = otherId, peer_id = 1 });
+            play.Until(() => GamePlayManager.instance.GetPlayer(2).GetComponent<PlayerManager>().playerStatus == GamePlayManager.PlayerStatus.LEFT, "the other player shown as left");
+            Assert.True(GamePlayManager.instance.GetPlayer(2).GetComponent<PlayerManager>().myProfileParent.transform.Find("Image_Left").gameObject.activeSelf);
+            play.Until(() => play.Show().Contains("[panel] gameOverPanelParent"), "the game result");
+            Assert.Contains("Text_CoinAmount: 180", play.Show());
+            Assert.True(MultiPlayerManager.isUserIsWinAtFirstRank);
+        }
+    }
+
+    [Fact]
+    public void LeavingAfterTheConfirmationReturnsToTheMenuAndTheOtherPlayerSeesIt()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            play.Run("key escape");
+            play.Wait(0.1f);
+            Assert.Contains("Are you sure you want to leave room?", play.Show());
+            play.Call("UIManager.UserConfirmation", "true");
+            Assert.Contains("[screen] mainMenuCanvasParent", play.Show());
+            Assert.Equal(0, other.Next("response_leave_game")["peer_id"].GetValue<int>());
+        }
+    }
+
+    [Fact]
+    public void AnUnfinishedMatchIsRejoinedAfterARestartWithTheTokensWhereTheyWere()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            Match.Roll(play, 6);
+            play.Until(() => Match.Token(0, 0).currentPositionIndex == 0, "a token out");
+
+            play.Start();
+            play.Until(() => UIManager.instance.gamePlayParent.activeSelf && GamePlayManager.instance.mappingArray != null
+                && GamePlayManager.instance.GetPlayer(0).GetComponent<PlayerManager>().myTokens.Count == 4, "the match rebuilt");
+            play.Until(() => Match.Token(0, 0).currentPositionIndex == 0, "the token where it was");
+            Assert.Equal(-1, Match.Token(0, 1).currentPositionIndex);
+        }
+    }
+
+    [Fact]
+    public void InQuickModeTheHomePathStaysLockedUntilAKillSoATokenGoesRoundAgain()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other, gameMode: 1);
+            PlayerManager me = GamePlayManager.instance.GetPlayer(0).GetComponent<PlayerManager>();
+            Assert.True(me.myPathBlockImage.activeSelf);
+            Assert.False(me.isAllowToEnterTokenIntoHomePath);
+            TokenHandler token = Match.Token(0, 0);
+            token.currentPositionIndex = 48;
+            Assert.Equal(-2, GamePlayManager.instance.GetTokenReachPositionIndex(token, 3));
+            Assert.Equal(1, GamePlayManager.instance.GetTokenReachPositionIndex(token, 5));
+            me.isAllowToEnterTokenIntoHomePath = true;
+            Assert.Equal(53, GamePlayManager.instance.GetTokenReachPositionIndex(token, 5));
+        }
+    }
+}

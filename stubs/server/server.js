@@ -206,6 +206,11 @@ function playerWins(room, peer) {
 }
 function checkGameOver(room, fromPeer) {
   const left = playing(room);
+  if (left.length === 1 && room.winners.length === 0) {
+    // Everyone else left: the last player in the room wins.
+    playerWins(room, room.players.indexOf(left[0]));
+    return;
+  }
   if (left.length <= 1) {
     room.ended = true;
     clearTimeout(room.timer);
