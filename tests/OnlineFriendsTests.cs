@@ -158,3 +158,68 @@ public class OnlineFriendsTests
         }
     }
 }
+
+public class OnlineFacebookFriendsTests
+{
+    static void LoginWithFacebook(Play play)
+    {
+        play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
+        play.Call("UIManager.FacebookLogin");
+        play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+    }
+
+    [Fact]
+    public void AGuestSwitchingToFacebookIsLoggedOutAsGuestAndInAsTheFacebookUser()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Call("UIManager.FacebookLogin");
+            play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+            Assert.Equal(MultiPlayerManager.FACEBOOK_LOGIN, PlayerPrefs.GetInt(MultiPlayerManager.PREFS_LOGINWITH));
+            Assert.Equal("1000001", MultiPlayerManager.USER_ID);
+        }
+    }
+
+    [Fact]
+    public void AFriendChallengedFromTheMenuGetsTheNewTablesCode()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer ravi = new Peer(server))
+        {
+            ravi.Emit("add_facebookuser", new { user_id = "1000002", user_name = "Ravi", user_email = "", os = "Android", device_id = "ravi" });
+            ravi.Emit("get_userdata", new { auth_token = ravi.Get("auth_token")["auth_token"].GetValue<string>(), app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
+            ravi.Get("user_data");
+            LoginWithFacebook(play);
+
+            play.Call("UserManager.SendGamePlayRequestToTheFriend", "1000002");
+            Assert.Contains("[panel] playWithFriendsPanel", play.Show());
+            play.Call("MainMenuCanvas.CreateTableForPlayWithFriends");
+            var challenge = ravi.Next("challenge_received");
+            Assert.Equal("1000001", challenge["sender_userid"].GetValue<string>());
+            play.Until(() => UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Text_RoomCode").GetComponent<UnityEngine.UI.Text>().text == challenge["room_code"].GetValue<string>(), "the same table code");
+        }
+    }
+
+    [Fact]
+    public void AFacebookFriendGoingOfflineIsAnnounced()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Peer ravi = new Peer(server);
+            ravi.Emit("add_facebookuser", new { user_id = "1000002", user_name = "Ravi", user_email = "", os = "Android", device_id = "ravi" });
+            ravi.Emit("get_userdata", new { auth_token = ravi.Get("auth_token")["auth_token"].GetValue<string>(), app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
+            ravi.Get("user_data");
+            LoginWithFacebook(play);
+            play.Until(() => UserManager.instance.myFriends.myFbFriends.Any(f => f.fbId == "1000002" && f.isLive), "Ravi online in the friend list");
+
+            ravi.Dispose();
+            play.Until(() => UserManager.instance.myFriends.myFbFriends.Any(f => f.fbId == "1000002" && !f.isLive), "Ravi offline in the friend list");
+            play.Until(() => UIManager.instance.userIsOfflinePopUpPanel.activeSelf, "the offline pop-up");
+            Assert.Equal("Ravi is offline ", UIManager.instance.userIsOfflinePopUpPanel.transform.Find("Text_FriendName").GetComponent<UnityEngine.UI.Text>().text);
+        }
+    }
+}

@@ -239,6 +239,7 @@ public class OnlineMatchEndTests
             Assert.Contains("Are you sure you want to leave room?", play.Show());
             play.Call("UIManager.UserConfirmation", "true");
             Assert.Contains("[screen] mainMenuCanvasParent", play.Show());
+            Assert.Contains("[ads] interstitial shown and closed", play.Log);
             Assert.Equal(0, other.Next("response_leave_game")["peer_id"].GetValue<int>());
         }
     }
@@ -279,6 +280,27 @@ public class OnlineMatchEndTests
             Assert.Equal(1, GamePlayManager.instance.GetTokenReachPositionIndex(token, 5));
             me.isAllowToEnterTokenIntoHomePath = true;
             Assert.Equal(53, GamePlayManager.instance.GetTokenReachPositionIndex(token, 5));
+        }
+    }
+}
+
+public class OnlineNetworkTests
+{
+    [Fact]
+    public void WhenTheNetworkDropsInAMatchTheReconnectingPanelShowsUntilTheSessionIsRestored()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            Application.internetReachability = NetworkReachability.NotReachable;
+            play.Until(() => play.Show().Contains("Text_Message: Reconnecting.."), "the reconnecting panel");
+            play.Until(() => !MultiPlayerManager.instance.IsSocketAvailableAndOpen(), "the connection dropped");
+
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            play.Until(() => MultiPlayerManager.instance.IsSocketAvailableAndOpen() && !UIManager.instance.progressPanel.activeSelf, "the session restored");
+            play.Until(() => play.Show().Contains("tap Player_1/DiceHandller") || play.Show().Contains("Player_3 dice"), "the match going on");
         }
     }
 }

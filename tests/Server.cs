@@ -45,7 +45,8 @@ public sealed class Server : IDisposable
         process = Process.Start(start);
         string line = process.StandardOutput.ReadLine();
         if (line == null || !line.Contains("listening")) throw new Exception("server stand-in did not start: " + process.StandardError.ReadToEnd());
-        File.WriteAllText(config, "{\"server_live_url\":\"" + Url + "\"" + remoteConfig + "}");
+        string defaults = File.ReadAllText(Path.Combine(Root, "stubs", "Firebase", "remote-config.json")).Replace("http://127.0.0.1:3000", Url).TrimEnd();
+        File.WriteAllText(config, defaults.Substring(0, defaults.Length - 1) + remoteConfig + "}");
         Environment.SetEnvironmentVariable("GAME_REMOTE_CONFIG", config);
     }
 
@@ -91,7 +92,8 @@ public sealed class Peer : IDisposable
         {
             var found = received.FirstOrDefault(e => e.name == name && (match == null || match(e.data)));
             if (found.name != null) return found.data;
-            Thread.Sleep(20);
+            UnityEngine.Engine.Step(0.02f);
+            Thread.Sleep(5);
         }
         throw new TimeoutException("no " + name + " received");
     }
@@ -105,7 +107,8 @@ public sealed class Peer : IDisposable
             var all = received.ToArray();
             for (int i = seen; i < all.Length; i++)
                 if (all[i].name == name && (match == null || match(all[i].data))) { seen = i + 1; return all[i].data; }
-            Thread.Sleep(20);
+            UnityEngine.Engine.Step(0.02f);
+            Thread.Sleep(5);
         }
         throw new TimeoutException("no further " + name + " received");
     }

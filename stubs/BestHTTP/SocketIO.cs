@@ -64,7 +64,16 @@ namespace BestHTTP.SocketIO
                 ConnectionTimeout = TimeSpan.FromSeconds(5),
             });
             Socket = new Socket(this);
+            Application.NetworkChanged += OnNetworkChanged;
             if (options.AutoConnect) Open();
+        }
+
+        /// <summary>The connection drops with the device's network and is made again when it comes back.</summary>
+        void OnNetworkChanged(bool online)
+        {
+            if (Socket.closed) return;
+            if (online) Open();
+            else Task.Run(async () => { try { await client.DisconnectAsync(); } catch (Exception) { } });
         }
 
         public void Open()
@@ -78,6 +87,7 @@ namespace BestHTTP.SocketIO
 
         public void Close()
         {
+            Application.NetworkChanged -= OnNetworkChanged;
             Socket.closed = true;
             try { client.DisconnectAsync().Wait(2000); } catch (Exception) { }
             client.Dispose();

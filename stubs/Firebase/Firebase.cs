@@ -76,8 +76,9 @@ namespace Firebase.RemoteConfig
             string file = Environment.GetEnvironmentVariable("GAME_REMOTE_CONFIG") ?? Path.Combine(AppContext.BaseDirectory, "remote-config.json");
             try
             {
-                fetched = JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateObject()
-                    .ToDictionary(p => p.Name, p => p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText());
+                fetched = new Dictionary<string, string>();
+                foreach (JsonProperty p in JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateObject())
+                    fetched[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
                 Info.LastFetchStatus = LastFetchStatus.Success;
             }
             catch (Exception e) when (e is IOException || e is JsonException)

@@ -143,8 +143,14 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
         /// <summary>The device's network; reachable unless the setting GAME_OFFLINE=1 says not (the host and
         /// tests also switch it).</summary>
-        public static NetworkReachability internetReachability { get; set; } =
-            Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability
+        {
+            get { return reachability; }
+            set { if (reachability == value) return; reachability = value; NetworkChanged?.Invoke(value != NetworkReachability.NotReachable); }
+        }
+        static NetworkReachability reachability = Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>Raised when the device's network goes or comes back: connections drop with it.</summary>
+        public static event Action<bool> NetworkChanged;
         public static readonly List<string> openedUrls = new List<string>();
         /// <summary>Set when the game asks to quit; the host then ends.</summary>
         public static bool quitRequested;
