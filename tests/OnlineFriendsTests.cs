@@ -80,6 +80,9 @@ public class OnlineFriendsTests
             foreach (string room in new[] { "55555", code })
                 friend.Emit("request_challenge_friend", new { sender_userid = friendId, sender_username = "Ravi", receiver_userid = MultiPlayerManager.USER_ID, room_code = room, room_coin = 100, game_mode = 0 });
             play.Until(() => UIManager.instance.friendRequestContentParentRef.transform.childCount == 3, "two requests");
+            play.Run("press 55555/Button_RejectRequest");
+            play.Wait(0.1f);
+            Assert.Equal(2, UIManager.instance.friendRequestContentParentRef.transform.childCount);
             play.Call("UserManager.ClearAllRequestsFromFriendRequestPanel");
             play.Wait(0.1f);
             Assert.Equal(1, UIManager.instance.friendRequestContentParentRef.transform.childCount);

@@ -304,3 +304,43 @@ public class OnlineNetworkTests
         }
     }
 }
+
+public class OnlinePreviousRoomTests
+{
+    [Fact]
+    public void AfterARestartWhileWaitingForPlayersTheWaitingRoomComesBack()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Call("MainMenuCanvas.OnlinePlayButton");
+            MainMenuCanvas.selectedRoomAmount = 100;
+            play.Call("MainMenuCanvas.PlayButton");
+            play.Until(() => UIManager.instance.waitingForPlayerPanel.activeSelf, "the waiting panel");
+            string room = MultiPlayerManager.ROOM_ID;
+
+            play.Start();
+            play.Until(() => UIManager.instance.waitingForPlayerPanel.activeSelf && MultiPlayerManager.ROOM_ID == room, "the waiting room again");
+        }
+    }
+
+    [Fact]
+    public void AfterARestartInAFriendsLobbyTheLobbyComesBackWithItsCode()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            play.Call("MainMenuCanvas.PlayWithFriendsButton");
+            play.Call("MainMenuCanvas.CreateTableForPlayWithFriends");
+            Text code = UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Text_RoomCode").GetComponent<Text>();
+            play.Until(() => code.text.Length == 5, "the room code");
+            string roomCode = code.text;
+
+            play.Start();
+            code = UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Text_RoomCode").GetComponent<Text>();
+            play.Until(() => UIManager.instance.gamePlayParent.activeSelf && code.text == roomCode, "the lobby with its code again");
+        }
+    }
+}
