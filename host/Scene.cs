@@ -120,20 +120,26 @@ public static class Scene
         return seat;
     }
 
+    /// <summary>A seat's tokens stand on the board, in its frame.</summary>
+    static void TokenParent(GameObject parent, Transform board, int playerId)
+    {
+        parent.transform.SetParent(board, false);
+        parent.SetActive(true);
+        parent.name = "Tokens_" + (playerId + 1);
+    }
+
     static void OnlineBoard(GamePlayManager game, Transform board)
     {
         game.ludoBoard = board.gameObject;
         game.boardImage.transform.SetParent(board, false);
-        TokenPrefab(game.locationTypeTokenPrefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = game.locationTypeTokenPrefab.transform.Find("Token/AnimChip").gameObject;
-        TokenPrefab(game.roundTypeTokenPrefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = game.roundTypeTokenPrefab.transform.Find("Token/AnimChip").gameObject;
+        foreach (GameObject prefab in new[] { game.locationTypeTokenPrefab, game.roundTypeTokenPrefab })
+            TokenPrefab(prefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;
         for (int i = 0; i < 4; i++)
         {
             GameObject seat = Seat(board, i, typeof(PlayerManager), typeof(DiceHandler));
             PlayerManager player = seat.GetComponent<PlayerManager>();
             player.playerId = i;
-            player.myTokenParent.transform.SetParent(board, false);
-            player.myTokenParent.SetActive(true);
-            player.myTokenParent.name = "Tokens_" + (i + 1);
+            TokenParent(player.myTokenParent, board, i);
             DiceHandler dice = seat.transform.Find("DiceHandller").GetComponent<DiceHandler>();
             dice.diceSprite = seat.transform.Find("DiceHandller/DiceSprite").GetComponent<SpriteRenderer>();
             dice.diceUndoButton = player.myProfileParent.transform.Find("Button_UndoDice").GetComponent<Button>();
@@ -146,18 +152,13 @@ public static class Scene
         game.offlineLudoBoard = board.gameObject;
         game.boardImage.transform.SetParent(board, false);
         foreach (GameObject prefab in new[] { game.locationTypeTokenPrefab, game.roundTypeTokenPrefab })
-        {
-            OfflineTokenHandler token = TokenPrefab(prefab, typeof(OfflineTokenHandler)).GetComponent<OfflineTokenHandler>();
-            token.tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;
-        }
+            TokenPrefab(prefab, typeof(OfflineTokenHandler)).GetComponent<OfflineTokenHandler>().tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;
         for (int i = 0; i < 4; i++)
         {
             GameObject seat = Seat(board, i, typeof(OfflinePlayerManager), typeof(OfflineDiceHandler));
             OfflinePlayerManager player = seat.GetComponent<OfflinePlayerManager>();
             player.playerId = i;
-            player.myTokenParent.transform.SetParent(board, false);
-            player.myTokenParent.SetActive(true);
-            player.myTokenParent.name = "Tokens_" + (i + 1);
+            TokenParent(player.myTokenParent, board, i);
             seat.transform.Find("DiceHandller").GetComponent<OfflineDiceHandler>().diceSprite = seat.transform.Find("DiceHandller/DiceSprite").GetComponent<SpriteRenderer>();
             game.allPlayers.Add(seat);
         }

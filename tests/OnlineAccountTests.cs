@@ -13,6 +13,14 @@ public static class Online
         play.Until(() => play.Show().Contains("Text_UserCoin: 1,000"), "main menu with the server's coins");
     }
 
+    /// <summary>From the start to the main menu as the Facebook user of the profile settings.</summary>
+    public static void LoginWithFacebook(Play play)
+    {
+        play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
+        play.Call("UIManager.FacebookLogin");
+        play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+    }
+
     public static string Message(Play play) { return UIManager.instance.messageDialoguePanel.transform.Find("Panel_PanelImage/Text_DialogueMessage").GetComponent<Text>().text; }
 }
 
@@ -66,12 +74,8 @@ public class OnlineAccountTests
         using (Play play = new Play(online: true))
         using (Peer ravi = new Peer(server))
         {
-            ravi.Emit("add_facebookuser", new { user_id = "1000002", user_name = "Ravi", user_email = "", os = "Android", device_id = "ravi" });
-            Assert.NotNull(ravi.Get("auth_token"));
-
-            play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
-            play.Call("UIManager.FacebookLogin");
-            play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+            ravi.LoginWithFacebook("1000002", "Ravi");
+            Online.LoginWithFacebook(play);
             play.Until(() => UserManager.instance.myFriends.myFbFriends.Any(f => f.fbId == "1000002"), "Ravi in the friend list");
 
             play.Call("UIManager.OpenPanel", "settingPanel");

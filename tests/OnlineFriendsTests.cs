@@ -164,13 +164,6 @@ public class OnlineFriendsTests
 
 public class OnlineFacebookFriendsTests
 {
-    static void LoginWithFacebook(Play play)
-    {
-        play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
-        play.Call("UIManager.FacebookLogin");
-        play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
-    }
-
     [Fact]
     public void AGuestSwitchingToFacebookIsLoggedOutAsGuestAndInAsTheFacebookUser()
     {
@@ -192,10 +185,8 @@ public class OnlineFacebookFriendsTests
         using (Play play = new Play(online: true))
         using (Peer ravi = new Peer(server))
         {
-            ravi.Emit("add_facebookuser", new { user_id = "1000002", user_name = "Ravi", user_email = "", os = "Android", device_id = "ravi" });
-            ravi.Emit("get_userdata", new { auth_token = ravi.Get("auth_token")["auth_token"].GetValue<string>(), app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
-            ravi.Get("user_data");
-            LoginWithFacebook(play);
+            ravi.LoginWithFacebook("1000002", "Ravi");
+            Online.LoginWithFacebook(play);
 
             play.Call("UserManager.SendGamePlayRequestToTheFriend", "1000002");
             Assert.Contains("[panel] playWithFriendsPanel", play.Show());
@@ -213,10 +204,8 @@ public class OnlineFacebookFriendsTests
         using (Play play = new Play(online: true))
         {
             Peer ravi = new Peer(server);
-            ravi.Emit("add_facebookuser", new { user_id = "1000002", user_name = "Ravi", user_email = "", os = "Android", device_id = "ravi" });
-            ravi.Emit("get_userdata", new { auth_token = ravi.Get("auth_token")["auth_token"].GetValue<string>(), app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
-            ravi.Get("user_data");
-            LoginWithFacebook(play);
+            ravi.LoginWithFacebook("1000002", "Ravi");
+            Online.LoginWithFacebook(play);
             play.Until(() => UserManager.instance.myFriends.myFbFriends.Any(f => f.fbId == "1000002" && f.isLive), "Ravi online in the friend list");
 
             ravi.Dispose();

@@ -69,9 +69,7 @@ public class OnlineRewardsTests
         using (Server server = new Server())
         using (Play play = new Play(online: true))
         {
-            play.Until(() => play.Show().Contains("[panel] loginPanel"), "login panel");
-            play.Call("UIManager.FacebookLogin");
-            play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
+            Online.LoginWithFacebook(play);
             play.Call("ShareTextOrScreenShotManager.ShareOnFacebook");
             Assert.Contains(Application.openedUrls, u => u.StartsWith("https://www.facebook.com/sharer"));
             play.Until(() => play.Show().Contains("[panel] rewardsCollectionPanelParent"), "the rewards panel");

@@ -121,10 +121,22 @@ public sealed class Peer : IDisposable
         if (token >= 0) Emit("send_token_move", new { peer_id = peer, room_id = roomId, token_id = token, token_local_position = to });
     }
 
+    /// <summary>Logs in with a Facebook id and returns the user data.</summary>
+    public JsonNode LoginWithFacebook(string id, string name)
+    {
+        Emit("add_facebookuser", new { user_id = id, user_name = name, user_email = "", os = "Android", device_id = name });
+        return Login();
+    }
+
     /// <summary>Logs in as a new guest and returns the user data.</summary>
     public JsonNode LoginAsGuest()
     {
         Emit("add_guestuser", new { os = "Android", device_id = Guid.NewGuid().ToString(), user_dp_id = 1, country = "" });
+        return Login();
+    }
+
+    JsonNode Login()
+    {
         string token = Get("auth_token")["auth_token"].GetValue<string>();
         Emit("get_userdata", new { auth_token = token, app_version = "1.0", fcm_token = "", isfinding_previousroom = false });
         return Get("user_data")["data"];
