@@ -38,7 +38,9 @@ public class OfflineTokenHandler : MonoBehaviour
     {
         Debug.Log(gameObject.transform.parent.name + " Clicked");
 
-        OfflineGamePlayManager.instance.StopMovableTokenAnimation();
+        // The tutorial's board uses these tokens too; its moves are played by the tutorial.
+        bool isTutorialToken = TutorialGamePlayManager.instance.allPlayers.Contains(myPlayer);
+        if (isTutorialToken) TutorialGamePlayManager.instance.StopMovableTokenAnimation(); else OfflineGamePlayManager.instance.StopMovableTokenAnimation();
 
         int myPlayerId = myPlayer.GetComponent<OfflinePlayerManager>().playerId;
         int tokenMovePositionIndex = currentPositionIndex + OfflineDiceHandler.diceValue;
@@ -76,7 +78,8 @@ public class OfflineTokenHandler : MonoBehaviour
         Debug.Log("====> TokenCurrentPositionIndex = " + currentPositionIndex);
         Debug.Log("====> TokenToReachPositionIndex = " + tokenMovePositionIndex);
 
-        OfflineGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
+        if (isTutorialToken) TutorialGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
+        else OfflineGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
     }
 
     void CallCheckTokenOnSameSquare()

@@ -176,6 +176,12 @@ public class TutorialAndMenuTests
             play.Call("TutorialGamePlayManager.DiceTapped");
             play.Wait(1.5f);
             Assert.Same(TutorialGamePlayManager.instance.allPlayers[2], TutorialGamePlayManager.currentPlayerTurn);
+
+            play.Dice(6);
+            play.Call("TutorialGamePlayManager.DiceTapped");
+            play.Wait(1.5f);
+            Assert.Equal(0, TutorialGamePlayManager.instance.myTokens[0].GetComponent<OfflineTokenHandler>().currentPositionIndex);
+            Assert.Same(TutorialGamePlayManager.instance.allPlayers[2], TutorialGamePlayManager.currentPlayerTurn);
         }
     }
 
