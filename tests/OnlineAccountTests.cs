@@ -77,6 +77,10 @@ public class OnlineAccountTests
             ravi.LoginWithFacebook("1000002", "Ravi");
             Online.LoginWithFacebook(play);
             play.Until(() => UserManager.instance.myFriends.myFbFriends.Any(f => f.fbId == "1000002"), "Ravi in the friend list");
+            play.Call("MultiPlayerManager.RequestForLeaderBoardData");
+            play.Until(() => play.Show().Contains("[panel] leaderBoardPanel"), "the leaderboard");
+            Assert.Equal(3, UIManager.instance.leaderBoardContentFbFriendListParentRef.transform.childCount);
+            play.Call("UIManager.CloseCurrentActivePanel");
 
             play.Call("UIManager.OpenPanel", "settingPanel");
             play.Run("press Panel_Setting/Button_FacebookLogOut");
