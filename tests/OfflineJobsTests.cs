@@ -114,7 +114,7 @@ public class OfflineJobsTests
             Assert.Contains("Are you sure you want to remove", play.Show());
             play.Run("press Panel_RemoveConfirmationDialogue/Button_Yes");
             Assert.Equal(3, OfflineGamePlayManager.instance.playerOnBoard.Count);
-            Assert.True(OfflineGamePlayManager.instance.allPlayers[1].GetComponent<OfflinePlayerManager>().myProfileParent.transform.Find("Image_Left").gameObject.activeSelf);
+            Assert.False(OfflineGamePlayManager.instance.allPlayers[1].GetComponent<OfflinePlayerManager>().myTokens[0].activeSelf);
 
             play.Dice(2);
             play.Run("tap Player_1/DiceHandller");

@@ -219,7 +219,7 @@ public class OnlineMatchEndTests
             string otherId = Match.Start(play, other, stake: 100);
             other.Emit("request_leave_game", new { room_id = other.roomId, user_id = otherId, peer_id = 1 });
             play.Until(() => GamePlayManager.instance.GetPlayer(2).GetComponent<PlayerManager>().playerStatus == GamePlayManager.PlayerStatus.LEFT, "the other player shown as left");
-            Assert.True(GamePlayManager.instance.GetPlayer(2).GetComponent<PlayerManager>().myProfileParent.transform.Find("Image_Left").gameObject.activeSelf);
+            Assert.False(Match.Token(2, 0).transform.parent.gameObject.activeSelf);
             play.Until(() => play.Show().Contains("[panel] gameOverPanelParent"), "the game result");
             Assert.Contains("Text_CoinAmount: 180", play.Show());
             Assert.True(MultiPlayerManager.isUserIsWinAtFirstRank);
