@@ -130,7 +130,6 @@ public static class Scene
 
     static void OnlineBoard(GamePlayManager game, Transform board)
     {
-        game.ludoBoard = board.gameObject;
         game.boardImage.transform.SetParent(board, false);
         foreach (GameObject prefab in new[] { game.locationTypeTokenPrefab, game.roundTypeTokenPrefab })
             TokenPrefab(prefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;

@@ -14,7 +14,6 @@ public class GamePlayManager : MonoBehaviour
     public static GamePlayManager instance;
 
     [Header("Ludo Board")]
-    public GameObject ludoBoard;
     public GameObject boardImage;
 
     [Header("Game Play Upper Panel References")]

@@ -49,18 +49,6 @@ public class PlayerManager : MonoBehaviour
         LeanTween.move(coin.GetComponent<RectTransform>(), Vector3.zero, 0.9f).setEaseOutCubic().setDestroyOnComplete(true);
     }
 
-    public bool CheckIsAllTokenAtFinalPosition()
-    {
-        for (int i = 0; i < myTokens.Count; ++i)
-        {
-            if (myTokens[i].GetComponent<TokenHandler>().currentPositionIndex != GamePlayManager.FINAL_POSITION)
-            {
-                return false;
-            }
-        }
-        return true;
-    }
-
     public void ResetPlayerThings()
     {
         Debug.Log("Into ResetPlayerThings = " + gameObject.name);

@@ -40,7 +40,6 @@ namespace Firebase.RemoteConfig
         public string StringValue { get { return text; } }
         public bool BooleanValue { get { return text == "true" || text == "1"; } }
         public double DoubleValue { get { return double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : 0.0; } }
-        public long LongValue { get { return (long)DoubleValue; } }
     }
 
     public static class FirebaseRemoteConfig

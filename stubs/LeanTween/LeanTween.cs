@@ -130,5 +130,4 @@ public static class LeanTween
 
     public static void cancel(GameObject gameObject) { tweens.RemoveAll(t => ReferenceEquals(t.target, gameObject)); }
     public static void cancel(RectTransform rectTransform) { cancel(rectTransform.gameObject); }
-    public static bool isTweening(GameObject gameObject) { return tweens.Any(t => ReferenceEquals(t.target, gameObject)); }
 }

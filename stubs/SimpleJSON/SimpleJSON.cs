@@ -36,8 +36,6 @@ namespace SimpleJSON
             }
         }
         public float AsFloat { get { return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0f; } }
-        public double AsDouble { get { return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0.0; } }
-        public long AsLong { get { return long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out long l) ? l : (long)AsDouble; } }
         public bool AsBool { get { return bool.TryParse(Value, out bool b) ? b : !string.IsNullOrEmpty(Value) && Value != "0"; } }
 
         public override string ToString() { return "null"; }
@@ -99,7 +97,6 @@ namespace SimpleJSON
         }
         public override int Count { get { return members.Count; } }
         public override IEnumerable<JSONNode> Children { get { return members.Select(m => m.Value); } }
-        public IEnumerable<string> Keys { get { return members.Select(m => m.Key); } }
         public override void Add(string key, JSONNode item)
         {
             int at = members.FindIndex(m => m.Key == key);

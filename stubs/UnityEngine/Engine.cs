@@ -22,12 +22,10 @@ namespace UnityEngine
         /// <summary>The engine's clock, in seconds, advanced only by <see cref="Step"/>.</summary>
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static int frameCount { get; private set; }
         /// <summary>Run once a frame after the coroutines (LeanTween hooks in here).</summary>
         public static event Action<float> LateTick;
         public static event Action Resetting;
 
-        internal static IEnumerable<GameObject> Objects { get { return objects.ToList(); } }
         public static IReadOnlyList<GameObject> AllObjects { get { return objects.ToList(); } }
         internal static void Register(GameObject go) { objects.Add(go); }
         internal static bool IsEngineType(Type type) { return type.Assembly == typeof(Engine).Assembly; }
@@ -46,7 +44,7 @@ namespace UnityEngine
             objects.Clear(); invokes.Clear(); destroys.Clear();
             while (mainThreadWork.TryDequeue(out _)) { }
             Resetting?.Invoke();
-            time = 0f; frameCount = 0;
+            time = 0f;
             EventSystems.EventSystem.current = null;
             Input.pressedKeys.Clear();
         }
@@ -75,7 +73,6 @@ namespace UnityEngine
         {
             deltaTime = dt;
             time += dt;
-            frameCount++;
             while (mainThreadWork.TryDequeue(out Action work)) Guard(work);
             List<MonoBehaviour> live = objects.ToList().Where(g => !g.destroyed && g.activeInHierarchy)
                 .SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();

@@ -93,7 +93,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return Engine.Objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
+            return Engine.AllObjects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
         }
     }
 
@@ -143,7 +143,6 @@ namespace UnityEngine
             parentTransform.children.Remove(this);
             parentTransform.children.Insert(Math.Max(0, Math.Min(index, parentTransform.children.Count)), this);
         }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 
         /// <summary>Finds a child by a "a/b/c" path, inactive ones included. The scene is not written, so a
         /// missing step is made as a blank active child (design.md, scene rule 2).</summary>

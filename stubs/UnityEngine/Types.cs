@@ -120,7 +120,6 @@ namespace UnityEngine
             return max <= min ? min : generator.Next(min, max);
         }
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
-        public static float value { get { return (float)generator.NextDouble(); } }
         public static Vector3 insideUnitSphere { get { return new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)) * 0.57f; } }
     }
 
@@ -203,7 +202,6 @@ namespace UnityEngine
         static void Set(string key, JsonNode value) { Values[key] = value; Save(); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             JsonObject all = new JsonObject();
@@ -215,17 +213,12 @@ namespace UnityEngine
         {
             return Values.TryGetValue(key, out JsonNode v) && v is JsonValue j && j.TryGetValue(out int i) ? i : defaultValue;
         }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out JsonNode v) && v is JsonValue j && j.TryGetValue(out float f) ? f : defaultValue;
-        }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
             return Values.TryGetValue(key, out JsonNode v) && v is JsonValue j && j.TryGetValue(out string s) ? s : defaultValue;
         }
         public static void SetInt(string key, int value) { Set(key, JsonValue.Create(value)); }
-        public static void SetFloat(string key, float value) { Set(key, JsonValue.Create(value)); }
         public static void SetString(string key, string value) { Set(key, JsonValue.Create(value)); }
     }
 
