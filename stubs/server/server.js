@@ -14,6 +14,7 @@ const LATEST_APP_VERSION = process.env.LATEST_APP_VERSION || '1.0';
 const SAFE_SQUARES = [0, 8, 13, 21, 26, 34, 39, 47];
 const STAKES = [50, 100, 500, 1000];
 const GIFT_COINS = 10;
+const BOOSTERS_PER_GAME = 3;
 const BOOSTERS = [{ booster_id: 0, booster_val: 2 }, { booster_id: 1, booster_val: 2 }, { booster_id: 2, booster_val: 3 }, { booster_id: 3, booster_val: 3 }, { booster_id: 4, booster_val: 5 }];
 const PRODUCTS = {
   ludo_inapp_coin: [{ product_name: 'coins_1000', product_price: '0.99', product_value: '1000', product_display_value: '1,000', best_offer_available: false },
@@ -36,7 +37,7 @@ function makeUser(userId, name, loginType, dpId) {
     user_id: userId, user_name: name, login_type: loginType, user_dp_id: dpId || 0, user_coin: 1000, user_diamond: 20,
     total_gameplay: 0, win_game: 0, win_2play_game: 0, win_4play_game: 0, user_level: 1, app_version: '1.0',
     display_userid: String(100000 + users.size + 1), referral_code: 'REF' + (1000 + users.size + 1), referred: false,
-    fb_friends: [], buddies: new Set(), status: 0, bonus_claimed_on: '', referral_count: 0,
+    fb_friends: [], buddies: new Set(), status: 0, bonus_claimed_on: '', referral_count: 0, pending_reward: 0,
   };
   users.set(userId, user);
   return user;
@@ -72,6 +73,12 @@ function gameSetting() {
   };
 }
 const today = () => new Date().toISOString().slice(0, 10);
+const rewardsOf = (u, coins, message) => ({ status: true, message, reward_coins: String(coins), reward_diamond: '0', user_coin: String(u.user_coin), user_diamond: String(u.user_diamond), iscoin_diamond_flag: 1 });
+function sendPendingReward(u) {
+  if (!u.pending_reward || !isOnline(u.user_id)) return;
+  toUser(u.user_id, 'response_rewards', rewardsOf(u, u.pending_reward, 'A friend joined with your referral code.'));
+  u.pending_reward = 0;
+}
 
 // ---------- rules ----------
 const seatOf = (room, peer) => (room.size === 2 ? peer * 2 : peer);
@@ -104,24 +111,25 @@ function newPlayer(user, color) {
 }
 const roomUserData = (room) => room.players.map((p) => ({ ...userFields(users.get(p.user_id)), player_status: p.status, is_anytoken_killed: p.killed, user_token_color: p.color }));
 function prizes(room) {
-  return room.size === 2 ? [Math.floor(room.coin * 1.8), 0] : [Math.floor(room.coin * 2.4), Math.floor(room.coin * 1.2), 0, 0].slice(0, room.size);
+  const setting = gameSetting();
+  return room.size === 2 ? [Math.floor(room.coin * setting.bet_win_value_2player), 0] : [Math.floor(room.coin * setting.bet_win_value_4player), Math.floor(room.coin * 1.2), 0, 0].slice(0, room.size);
 }
 function roomInfo(room, fromPrevious) {
-  return { room_entry_coin: room.coin, winnner_coin_info: prizes(room), gift_coin_amount: String(GIFT_COINS), booster_pergame: 3,
+  return { room_entry_coin: room.coin, winnner_coin_info: prizes(room), gift_coin_amount: String(GIFT_COINS), booster_pergame: BOOSTERS_PER_GAME,
     isfrom_previousroom: !!fromPrevious, booster_list: BOOSTERS };
 }
 function joinSocketsToRoom(room) { room.players.forEach((p) => socketsOf(p.user_id).forEach((s) => s.join(room._id))); }
 function emitRoom(room, event, data, exceptUserId) {
-  room.players.forEach((p) => { if (p.user_id !== exceptUserId) toUser(p.user_id, event, data); });
+  room.players.forEach((p) => { if (p.user_id !== exceptUserId && p.status !== 1) toUser(p.user_id, event, data); });
 }
 function takeStakes(room) { room.players.forEach((p) => { users.get(p.user_id).user_coin -= room.coin; }); }
 
 function startGame(room, friendStart) {
   room.started = true;
   room.size = room.players.length;
+  if (friendStart) emitRoom(room, 'friend_game_started', { room_id: room._id, room_size: room.size, room_coin: room.coin, userdata: roomUserData(room) });
   takeStakes(room);
   room.players.forEach((p) => { const u = users.get(p.user_id); u.total_gameplay++; u.status = 3; });
-  if (friendStart) emitRoom(room, 'friend_game_started', { room_id: room._id, room_size: room.size, room_coin: room.coin, userdata: roomUserData(room) });
   emitRoom(room, 'room_info', roomInfo(room));
   if (!friendStart) emitRoom(room, 'game_start', {});
   setTimeout(() => giveTurn(room, 0), 300);
@@ -129,12 +137,14 @@ function startGame(room, friendStart) {
 
 function giveTurn(room, peer) {
   if (room.ended) return;
-  clearTimeout(room.timer);
   room.turn = peer; room.dice = 0; room.rolled = false;
   emitRoom(room, 'current_turn', { current_turn_peer_id: peer });
-  const player = room.players[peer];
+  armTimer(room, peer, room.players[peer].auto ? 1 : TURN_SECONDS);
+}
+function armTimer(room, peer, seconds) {
+  clearTimeout(room.timer);
   room.turnStarted = Date.now();
-  room.timer = setTimeout(() => timeOut(room, peer), (player.auto ? 1 : TURN_SECONDS) * 1000);
+  room.timer = setTimeout(() => timeOut(room, peer), seconds * 1000);
 }
 function nextTurn(room, again) {
   if (room.ended) return;
@@ -148,7 +158,11 @@ function nextTurn(room, again) {
 function timeOut(room, peer) {
   if (room.ended || room.turn !== peer) return;
   const player = room.players[peer];
-  if (!player.auto) { player.auto = true; toUser(player.user_id, 'stop_user_action', {}); }
+  if (!player.auto) {
+    player.auto = true;
+    toUser(player.user_id, 'stop_user_action', {});
+    toUser(player.user_id, 'response_change_automove', { is_automove: true, peer_id: peer });
+  }
   autoPlay(room, peer);
 }
 function autoPlay(room, peer) {
@@ -216,7 +230,7 @@ function checkGameOver(room, fromPeer) {
     clearTimeout(room.timer);
     const list = room.winners.slice();
     left.forEach((p) => list.push(winnerEntry(room, room.players.indexOf(p), list.length + 1)));
-    room.players.forEach((p, peer) => { if (p.status === 1 && !list.some((w) => w.peer_id === peer)) list.push(winnerEntry(room, peer, list.length + 1)); });
+    room.players.forEach((p, peer) => { if (p.status === 1 && !list.some((w) => w.peer_id === peer)) list.push({ ...winnerEntry(room, peer, list.length + 1), winning_coin: '0' }); });
     room.result = list;
     room.players.forEach((p) => { users.get(p.user_id).status = 0; });
     emitRoom(room, 'game_result', { status: true, message: '', game_result_list: list });
@@ -276,6 +290,7 @@ io.on('connection', (socket) => {
     socket.emit('game_setting', gameSetting());
     if (u.bonus_claimed_on !== today()) socket.emit('daily_bonus_founded', {});
     socket.emit('receive_gamebuddylist', buddiesOf(u).map(friendFields));
+    sendPendingReward(u);
     const room = roomOfUser(u.user_id);
     if (room) socket.join(room._id);
     tellFriendsOfStatus(u);
@@ -296,15 +311,19 @@ io.on('connection', (socket) => {
     const u = users.get(d.user_id);
     const sender = [...users.values()].find((x) => x.referral_code === d.referral_code);
     if (!u || !sender || sender === u || u.referred) { socket.emit('response_referral', { status: false, message: 'This referral code is not valid.' }); return; }
-    u.referred = true; u.user_coin += 50; sender.user_coin += 100; sender.referral_count++;
-    socket.emit('response_referral', { status: true, message: 'You got 50 coins.', ref_type: 0, new_referral_count: String(sender.referral_count),
-      receiver_referral_baseamount: '50', receiver_referral_totalamount: '50', user_coin: String(u.user_coin) });
+    const setting = gameSetting();
+    const bonus = setting.referral_receiver_coin_amount;
+    u.referred = true; u.user_coin += bonus; sender.user_coin += setting.referral_sender_coin_amount; sender.referral_count++;
+    socket.emit('response_referral', { status: true, message: 'You got ' + bonus + ' coins.', ref_type: 0, new_referral_count: String(sender.referral_count),
+      receiver_referral_baseamount: String(bonus), receiver_referral_totalamount: String(bonus), user_coin: String(u.user_coin) });
+    sender.pending_reward += setting.referral_sender_coin_amount;
+    sendPendingReward(sender);
   });
   on('request_share_refer', (d) => {
     const u = users.get(d.user_id);
     if (!u) return;
     u.user_coin += 100;
-    socket.emit('response_rewards', { status: true, message: 'Thanks for sharing!', reward_coins: '100', reward_diamond: '0', user_coin: String(u.user_coin), user_diamond: String(u.user_diamond), iscoin_diamond_flag: 1 });
+    socket.emit('response_rewards', rewardsOf(u, 100, 'Thanks for sharing!'));
   });
   on('request_video_rewards', (d) => {
     const u = users.get(d.user_id);
@@ -368,6 +387,7 @@ io.on('connection', (socket) => {
     const room = rooms.get(d.room_id);
     if (!room || !room.players[d.peer_id]) return;
     room.players[d.peer_id].auto = !!d.is_automove;
+    if (room.turn === d.peer_id && !d.is_automove) armTimer(room, d.peer_id, TURN_SECONDS);
     socket.emit('response_change_automove', { is_automove: !!d.is_automove, peer_id: d.peer_id });
   });
   on('send_chat', (d) => { const room = rooms.get(d.room_id); if (room) emitRoom(room, 'receive_chat', { peer_id: d.peer_id, chat_message: d.chat_message }, socket.data.userId); });
@@ -377,6 +397,8 @@ io.on('connection', (socket) => {
     const booster = BOOSTERS.find((b) => b.booster_id === d.booster_id);
     if (!u || !booster || u.user_diamond < booster.booster_val) { socket.emit('response_booster_dice', { status: false, message: 'You do not have enough diamonds.', user_diamond: String(u ? u.user_diamond : 0) }); return; }
     u.user_diamond -= booster.booster_val;
+    const room = rooms.get(d.room_id);
+    if (room && room.players[d.peer_id]) room.players[d.peer_id].boosters++;
     socket.emit('response_booster_dice', { status: true, message: '', user_diamond: String(u.user_diamond) });
   });
   on('send_gift', (d) => {
@@ -419,7 +441,7 @@ io.on('connection', (socket) => {
     }
     const elapsed = (Date.now() - (room.turnStarted || Date.now())) / 1000;
     socket.emit('response_previous_room', { status: true, message: '', screen_flag: 0, data: { _id: room._id, game_mode: room.game_mode, room_coin: room.coin,
-      with_friend: room.friend, room_size: room.size, remain_booster_dicecount: 3, userdata: roomUserData(room), tokendata: room.players.map((p) => p.tokens),
+      with_friend: room.friend, room_size: room.size, remain_booster_dicecount: BOOSTERS_PER_GAME - room.players[peer].boosters, userdata: roomUserData(room), tokendata: room.players.map((p) => p.tokens),
       is_automove: room.players[peer].auto, current_turn_peerid: room.turn, current_timer_time: Math.max(0, TURN_SECONDS - elapsed), current_dice_value: room.rolled ? room.dice : 0 } });
     socket.emit('room_info', roomInfo(room, true));
   });
