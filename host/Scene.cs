@@ -131,6 +131,8 @@ public static class Scene
     static void OnlineBoard(GamePlayManager game, Transform board)
     {
         game.boardImage.transform.SetParent(board, false);
+        // The resume button shows only while the server plays for the player.
+        game.autoMoveButton.gameObject.SetActive(false);
         foreach (GameObject prefab in new[] { game.locationTypeTokenPrefab, game.roundTypeTokenPrefab })
             TokenPrefab(prefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;
         for (int i = 0; i < 4; i++)

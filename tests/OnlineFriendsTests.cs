@@ -31,6 +31,7 @@ public class OnlineFriendsTests
             play.Call("MultiPlayerManager.RequestForStartFriendRoomGamePlay");
             play.Until(() => play.Show().Contains("tap Player_1/DiceHandller"), "the game started");
             Assert.Equal(2, friend.Next("friend_game_started")["room_size"].GetValue<int>());
+            Assert.All(MultiPlayerManager.instance.roomPlayers, p => Assert.Equal("950", p.userCoin));
         }
     }
 

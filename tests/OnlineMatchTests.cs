@@ -189,20 +189,25 @@ public class OnlineMatchPlayTests
     }
 
     [Fact]
-    public void WhenTheTurnTimeRunsOutTheServerMovesForThePlayerUntilTheResumeButton()
+    public void WhenTheTurnTimeRunsOutTheServerMovesForThePlayerUntilTheResumeButtonGivesTheTurnBack()
     {
-        using (Server server = new Server(turnSeconds: 1))
+        using (Server server = new Server(turnSeconds: 2))
         using (Play play = new Play(online: true))
         using (Peer other = new Peer(server))
         {
             Match.Start(play, other);
-            play.Until(() => GamePlayManager.instance.myCurrentStatus == GamePlayManager.PlayerStatus.AUTO_PLAYING, "auto move after the time-out");
-            Assert.True(GamePlayManager.instance.autoMoveButton.gameObject.activeSelf);
+            Assert.False(GamePlayManager.instance.autoMoveButton.gameObject.activeSelf);
+            play.Until(() => GamePlayManager.instance.autoMoveButton.gameObject.activeSelf, "the resume button after the time-out");
+            Assert.Equal(GamePlayManager.PlayerStatus.AUTO_PLAYING, GamePlayManager.instance.myCurrentStatus);
             Assert.True(other.Next("receive_dice", d => d["peer_id"].GetValue<int>() == 0)["is_auto_send"].GetValue<bool>());
 
+            other.Play(1, 1);
+            other.Next("current_turn", d => d["current_turn_peer_id"].GetValue<int>() == 0);
             play.Run("press autoMoveButton");
             play.Until(() => GamePlayManager.instance.myCurrentStatus == GamePlayManager.PlayerStatus.PLAYING, "manual play again");
             Assert.False(GamePlayManager.instance.autoMoveButton.gameObject.activeSelf);
+            Match.Roll(play, 3);
+            other.Next("receive_dice", d => d["peer_id"].GetValue<int>() == 0 && !d["is_auto_send"].GetValue<bool>());
         }
     }
 }
@@ -227,6 +232,47 @@ public class OnlineMatchEndTests
     }
 
     [Fact]
+    public void AFourPlayerResultPaysTheFirstPrizeOfTheSettingsAndRanksLeaversLastWithNothing()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer a = new Peer(server))
+        using (Peer b = new Peer(server))
+        using (Peer c = new Peer(server))
+        {
+            Peer[] others = { a, b, c };
+            string[] ids = others.Select(p => p.LoginAsGuest()["user_id"].GetValue<string>()).ToArray();
+            Online.LoginAsGuest(play);
+            play.Call("MainMenuCanvas.OnlinePlayButton");
+            play.Call("MainMenuCanvas.ChoosePlayerSize", "4");
+            MainMenuCanvas.selectedRoomAmount = 1000;
+            play.Call("MainMenuCanvas.PlayButton");
+            play.Until(() => UIManager.instance.waitingForPlayerPanel.activeSelf, "the waiting panel");
+            foreach (Peer p in others)
+            {
+                p.Emit("request_join", new { user_id = ids[System.Array.IndexOf(others, p)], room_size = 4, room_coin = 1000, user_token_color = 1, game_mode = 0 });
+                p.roomId = p.Get("response_match_making")["current_room_data"]["_id"].GetValue<string>();
+            }
+            play.Until(() => play.Show().Contains("tap Player_1/DiceHandller"), "the game started");
+            play.Call("UIManager.OpenPanel", "roomInfoPanel");
+            Assert.Contains("Text_Rank1Coins: 3,600", play.Show());
+            play.Call("UIManager.CloseCurrentActivePanel");
+
+            a.Emit("request_leave_game", new { room_id = a.roomId, user_id = ids[0], peer_id = 1 });
+            play.Until(() => GamePlayManager.instance.GetPlayer(GamePlayManager.instance.GetPlayerId(1)).GetComponent<PlayerManager>().playerStatus == GamePlayManager.PlayerStatus.LEFT, "the first leaver shown left");
+            int turnsSeenByTheLeaver = a.received.Count(e => e.name == "current_turn");
+            Match.Roll(play, 1);
+            b.Next("current_turn", d => d["current_turn_peer_id"].GetValue<int>() == 2);
+            b.Emit("request_leave_game", new { room_id = b.roomId, user_id = ids[1], peer_id = 2 });
+            c.Emit("request_leave_game", new { room_id = c.roomId, user_id = ids[2], peer_id = 3 });
+            play.Until(() => play.Show().Contains("[panel] gameOverPanelParent"), "the game result");
+            Assert.Equal(new[] { "3,600", "0", "0", "0" }, play.Show().Split('\n').Where(l => l.Contains("Text_CoinAmount: ")).Select(l => l.Split(": ")[1].Trim()));
+            Assert.Equal(turnsSeenByTheLeaver, a.received.Count(e => e.name == "current_turn"));
+            Assert.DoesNotContain(a.received, e => e.name == "game_result");
+        }
+    }
+
+    [Fact]
     public void LeavingAfterTheConfirmationReturnsToTheMenuAndTheOtherPlayerSeesIt()
     {
         using (Server server = new Server())
@@ -241,6 +287,10 @@ public class OnlineMatchEndTests
             Assert.Contains("[screen] mainMenuCanvasParent", play.Show());
             Assert.Contains("[ads] interstitial shown and closed", play.Log);
             Assert.Equal(0, other.Next("response_leave_game")["peer_id"].GetValue<int>());
+            other.Next("game_result");
+            Match.Settle(play, 1f);
+            Assert.Contains("[no panel open]", play.Show());
+            Assert.DoesNotContain("Exception", play.Log);
         }
     }
 
@@ -252,14 +302,17 @@ public class OnlineMatchEndTests
         using (Peer other = new Peer(server))
         {
             Match.Start(play, other);
-            Match.Roll(play, 6);
-            play.Until(() => Match.Token(0, 0).currentPositionIndex == 0, "a token out");
+            play.Call("BoostDiceManager.OpenPowerUpDicePanel");
+            play.Call("BoostDiceManager.SelectPowerUpDiceArrayFromPanel", "1");
+            Match.Roll(play, 2);
+            play.Until(() => Match.Token(0, 0).currentPositionIndex == 0, "a token out with the booster's six");
 
             play.Start();
             play.Until(() => UIManager.instance.gamePlayParent.activeSelf && GamePlayManager.instance.mappingArray != null
                 && GamePlayManager.instance.GetPlayer(0).GetComponent<PlayerManager>().myTokens.Count == 4, "the match rebuilt");
             play.Until(() => Match.Token(0, 0).currentPositionIndex == 0, "the token where it was");
             Assert.Equal(-1, Match.Token(0, 1).currentPositionIndex);
+            Assert.Equal(2, BoostDiceManager.remainPowerUpDicesCounter);
         }
     }
 

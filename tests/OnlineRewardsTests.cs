@@ -46,6 +46,10 @@ public class OnlineRewardsTests
             play.Call("MainMenuCanvas.SubmitReferralCode");
             play.Until(() => play.Show().Contains("[panel] referralBonusPanelParent"), "referral bonus");
             Assert.Equal("1050", MultiPlayerManager.myData.userCoin);
+
+            friend.Emit("request_referral", new { user_id = friend.Get("user_data")["data"]["user_id"].GetValue<string>(), referral_code = MainMenuCanvas.ownReferralCode });
+            play.Until(() => play.Show().Contains("[panel] rewardsCollectionPanelParent"), "the owner's reward");
+            Assert.Contains("Text_CoinOrDiamondAmount: 100", play.Show());
         }
     }
 

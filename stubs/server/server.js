@@ -137,14 +137,12 @@ function startGame(room, friendStart) {
 
 function giveTurn(room, peer) {
   if (room.ended) return;
+  clearTimeout(room.timer);
   room.turn = peer; room.dice = 0; room.rolled = false;
   emitRoom(room, 'current_turn', { current_turn_peer_id: peer });
-  armTimer(room, peer, room.players[peer].auto ? 1 : TURN_SECONDS);
-}
-function armTimer(room, peer, seconds) {
-  clearTimeout(room.timer);
+  const player = room.players[peer];
   room.turnStarted = Date.now();
-  room.timer = setTimeout(() => timeOut(room, peer), seconds * 1000);
+  room.timer = setTimeout(() => timeOut(room, peer), (player.auto ? 1 : TURN_SECONDS) * 1000);
 }
 function nextTurn(room, again) {
   if (room.ended) return;
@@ -387,8 +385,9 @@ io.on('connection', (socket) => {
     const room = rooms.get(d.room_id);
     if (!room || !room.players[d.peer_id]) return;
     room.players[d.peer_id].auto = !!d.is_automove;
-    if (room.turn === d.peer_id && !d.is_automove) armTimer(room, d.peer_id, TURN_SECONDS);
     socket.emit('response_change_automove', { is_automove: !!d.is_automove, peer_id: d.peer_id });
+    // Resumed before the auto roll: the turn starts again with the normal time.
+    if (room.turn === d.peer_id && !d.is_automove && !room.rolled) giveTurn(room, d.peer_id);
   });
   on('send_chat', (d) => { const room = rooms.get(d.room_id); if (room) emitRoom(room, 'receive_chat', { peer_id: d.peer_id, chat_message: d.chat_message }, socket.data.userId); });
   on('send_emoji', (d) => { const room = rooms.get(d.room_id); if (room) emitRoom(room, 'receive_emoji', { peer_id: d.peer_id, emoji_id: d.emoji_id }, socket.data.userId); });
