@@ -1,4 +1,4 @@
-// The start: builds the scene, runs frames in real time and reads one command a line (README, "Playing").
+// The start: builds the scene, runs frames in real time and reads one command a line (README, "Start").
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -69,10 +69,20 @@ public static class Program
             case "toggle": Need(words[1]).GetComponent<Toggle>().isOn = words[2] == "on"; break;
             case "tap": Tap(Need(rest)); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+            case "network": Application.internetReachability = rest == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
+            case "push": Push(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
             case "show": Console.Out.Write(Show()); break;
-            default: Console.Out.WriteLine("! commands: call Type.Method [args], press PATH, type PATH TEXT, toggle PATH on|off, tap PATH, key NAME, wait SECONDS, show, quit"); break;
+            default: Console.Out.WriteLine("! commands: call Type.Method [args], press PATH, type PATH TEXT, toggle PATH on|off, tap PATH, key NAME, network on|off, push KEY=VALUE..., wait SECONDS, show, quit"); break;
         }
         return 0f;
+    }
+
+    /// <summary>The device receives a push message with these data.</summary>
+    static void Push(string[] pairs)
+    {
+        var message = new Firebase.Messaging.FirebaseMessage();
+        foreach (string pair in pairs) message.Data[pair.Substring(0, pair.IndexOf('='))] = pair.Substring(pair.IndexOf('=') + 1);
+        Firebase.Messaging.FirebaseMessaging.Receive(message);
     }
 
     static GameObject Need(string path)

@@ -1,6 +1,6 @@
 // The scene that Unity would load, built in code: one root object per manager with its component, the
 // player seats with their tokens for the online, offline and tutorial boards, and the few parents,
-// lists and prefabs the scene shows or holds that the code cannot run without (design.md, "The scene").
+// lists and prefabs the scene shows or holds that the code cannot run without.
 using System;
 using System.Collections.Generic;
 using System.Linq;

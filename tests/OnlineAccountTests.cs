@@ -80,12 +80,43 @@ public class OnlineAccountTests
             play.Call("MultiPlayerManager.RequestForLeaderBoardData");
             play.Until(() => play.Show().Contains("[panel] leaderBoardPanel"), "the leaderboard");
             Assert.Equal(3, UIManager.instance.leaderBoardContentFbFriendListParentRef.transform.childCount);
-            play.Call("UIManager.CloseCurrentActivePanel");
 
             play.Call("UIManager.OpenPanel", "settingPanel");
             play.Run("press Panel_Setting/Button_FacebookLogOut");
             Assert.Contains("[panel] loginPanel", play.Show());
             Assert.Equal(MultiPlayerManager.LOGOUT, PlayerPrefs.GetInt(MultiPlayerManager.PREFS_LOGINWITH));
+        }
+    }
+
+    [Fact]
+    public void AFacebookUserStaysLoggedInAcrossRestartsUntilLogout()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginWithFacebook(play);
+            Assert.Contains("Text_UserName: Asha Player", StartTheHost(play.prefs, "wait 4\nshow\ncall UIManager.OpenPanel settingPanel\npress Panel_Setting/Button_FacebookLogOut\n"));
+            Assert.Contains("[panel] loginPanel", StartTheHost(play.prefs, "wait 4\nshow\n"));
+        }
+    }
+
+    /// <summary>Starts the game in a process of its own, as a person does, with these commands typed in.</summary>
+    static string StartTheHost(string prefs, string commands)
+    {
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", System.IO.Path.Combine(System.AppContext.BaseDirectory, "Host.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            WorkingDirectory = System.IO.Path.GetTempPath(),
+        };
+        start.Environment["GAME_PREFS"] = prefs;
+        using (var host = System.Diagnostics.Process.Start(start))
+        {
+            host.StandardInput.Write(commands);
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output;
         }
     }
 

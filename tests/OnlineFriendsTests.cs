@@ -225,10 +225,7 @@ public class PushNotificationTests
         using (Server server = new Server())
         using (Play play = new Play(online: true))
         {
-            var message = new Firebase.Messaging.FirebaseMessage { From = "fcm", Notification = new Firebase.Messaging.FirebaseNotification { Title = "Ludo", Body = "Ravi challenges you" } };
-            foreach (var pair in new[] { ("sender_userid", "friend1"), ("sender_username", "Ravi"), ("room_code", "24680"), ("room_coin", "100"), ("user_dp_id", "2"), ("receiver_logintype", "Guest"), ("game_mode", "0") })
-                message.Data[pair.Item1] = pair.Item2;
-            Firebase.Messaging.FirebaseMessaging.Receive(message);
+            play.Run("push sender_userid=friend1 sender_username=Ravi room_code=24680 room_coin=100 user_dp_id=2 receiver_logintype=Guest game_mode=0");
             Assert.Equal(1, UIManager.instance.friendRequestContentParentRef.transform.childCount);
 
             Online.LoginAsGuest(play);

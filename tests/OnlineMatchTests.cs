@@ -347,13 +347,41 @@ public class OnlineNetworkTests
         using (Peer other = new Peer(server))
         {
             Match.Start(play, other);
-            Application.internetReachability = NetworkReachability.NotReachable;
+            play.Run("network off");
             play.Until(() => play.Show().Contains("Text_Message: Reconnecting.."), "the reconnecting panel");
             play.Until(() => !MultiPlayerManager.instance.IsSocketAvailableAndOpen(), "the connection dropped");
 
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            play.Run("network on");
             play.Until(() => MultiPlayerManager.instance.IsSocketAvailableAndOpen() && !UIManager.instance.progressPanel.activeSelf, "the session restored");
             play.Until(() => play.Show().Contains("tap Player_1/DiceHandller") || play.Show().Contains("Player_3 dice"), "the match going on");
+        }
+    }
+
+    [Fact]
+    public void AUserWhoEnteredOfflineIsLoggedInAsAGuestWhenTheNetworkComesBack()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play())
+        {
+            Assert.Contains("Text_UserCoin: 100", play.Show());
+            play.Run("network on");
+            play.Until(() => play.Show().Contains("Text_UserCoin: 1,000"), "logged in as a guest of the server");
+        }
+    }
+
+    [Fact]
+    public void AfterAServerOutageTheGameConnectsAgainAndGoesOnWithWhatTheNewServerAnswers()
+    {
+        Server server = new Server();
+        using (Play play = new Play(online: true))
+        {
+            Online.LoginAsGuest(play);
+            server.Dispose();
+            play.Until(() => !MultiPlayerManager.instance.IsSocketAvailableAndOpen(), "the connection lost");
+            System.Diagnostics.Stopwatch outage = System.Diagnostics.Stopwatch.StartNew();
+            play.Until(() => outage.Elapsed.TotalSeconds > 9, "nine seconds of outage");
+            using (new Server(port: server.port))
+                play.Until(() => Online.Message(play) == "Your session has expired. Please log in again.", "the stored login refused by the new server");
         }
     }
 }

@@ -28,13 +28,14 @@ public sealed class Server : IDisposable
         }
     }
 
-    public Server(int turnSeconds = 20, string latestAppVersion = "1.0", string remoteConfig = "")
+    /// <summary>A new server stand-in, on a free port unless one is given.</summary>
+    public Server(int turnSeconds = 20, string latestAppVersion = "1.0", string remoteConfig = "", int port = 0)
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        TcpListener probe = new TcpListener(IPAddress.Loopback, port);
         probe.Start();
-        port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        this.port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        var start = new ProcessStartInfo("node", "server.js " + port)
+        var start = new ProcessStartInfo("node", "server.js " + this.port)
         {
             WorkingDirectory = Path.Combine(Root, "stubs", "server"),
             RedirectStandardOutput = true,

@@ -1,9 +1,11 @@
 // Replacement for BestHTTP's Socket.IO client, handing on to the NuGet package SocketIOClient: it connects
-// on construction, reconnects, keeps handlers by event name, emits JSON text, and runs every callback on
-// the engine's frame loop. Packet.ToString() is the event as the JSON array ["event", arg0, ...].
+// on construction, keeps trying to reconnect at the options' pace, keeps handlers by event name, emits JSON
+// text, and runs every callback on the engine's frame loop. Packet.ToString() is the event as the JSON
+// array ["event", arg0, ...].
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using BestHTTP.SocketIO.Events;
@@ -52,15 +54,16 @@ namespace BestHTTP.SocketIO
     public class SocketManager
     {
         internal readonly SocketIOClient.SocketIO client;
+        readonly SocketOptions options;
+        int connecting;
         public Socket Socket { get; }
 
         public SocketManager(Uri uri, SocketOptions options)
         {
+            this.options = options;
             client = new SocketIOClient.SocketIO(uri, new SocketIOClient.SocketIOOptions
             {
-                Reconnection = true,
-                ReconnectionAttempts = options.ReconnectionAttempts,
-                ReconnectionDelayMax = (int)Math.Max(1000, options.ReconnectionDelay.TotalMilliseconds * 5),
+                Reconnection = false,
                 ConnectionTimeout = TimeSpan.FromSeconds(5),
             });
             Socket = new Socket(this);
@@ -76,12 +79,30 @@ namespace BestHTTP.SocketIO
             else Task.Run(async () => { try { await client.DisconnectAsync(); } catch (Exception) { } });
         }
 
+        static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
+
+        /// <summary>Connects, trying again after each failed attempt (an attempt that hangs is given up) at the
+        /// options' delay, until one succeeds, the attempts run out, the socket closes or the device goes offline.</summary>
         public void Open()
         {
+            if (Interlocked.Exchange(ref connecting, 1) == 1) return;
             Task.Run(async () =>
             {
-                try { await client.ConnectAsync(); }
-                catch (Exception e) { Socket.Raise("error", null, new Error(SocketIOErrors.Internal, e.Message)); }
+                for (int attempt = 1; attempt <= options.ReconnectionAttempts && !Socket.closed && Online && !client.Connected; attempt++)
+                {
+                    Socket.Raise("reconnect_attempt", null, attempt);
+                    try
+                    {
+                        using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(5)))
+                            await client.ConnectAsync(timeout.Token).WaitAsync(timeout.Token);
+                    }
+                    catch (Exception e)
+                    {
+                        Socket.Raise("reconnect_failed", null, e.Message);
+                        await Task.Delay(options.ReconnectionDelay);
+                    }
+                }
+                Interlocked.Exchange(ref connecting, 0);
             });
         }
 
@@ -111,14 +132,13 @@ namespace BestHTTP.SocketIO
                 if (wasConnected) Raise("reconnect", null);
                 wasConnected = true; reconnecting = false;
             };
-            client.OnDisconnected += (s, reason) => Raise("disconnect", null, reason);
-            client.OnError += (s, message) => Raise("error", null, new Error(SocketIOErrors.Internal, message));
-            client.OnReconnectAttempt += (s, attempt) =>
+            client.OnDisconnected += (s, reason) =>
             {
-                if (!reconnecting) { reconnecting = true; Raise("reconnecting", null, attempt); }
-                Raise("reconnect_attempt", null, attempt);
+                Raise("disconnect", null, reason);
+                if (!reconnecting) { reconnecting = true; Raise("reconnecting", null); }
+                manager.Open();
             };
-            client.OnReconnectError += (s, e) => Raise("reconnect_failed", null, e.Message);
+            client.OnError += (s, message) => Raise("error", null, new Error(SocketIOErrors.Internal, message));
             client.OnAny((eventName, context) =>
             {
                 string raw = context.RawText;

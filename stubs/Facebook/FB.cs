@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK (Facebook.Unity), the sign-in service: login always succeeds with the
 // user of a profile settings file (GAME_FACEBOOK_PROFILE, else facebook-profile.json beside the program),
 // and the Graph calls answer from it: the user's name and e-mail, the friends who play; pictures are blank.
+// As the SDK keeps its login on the device, the login is kept in the PlayerPrefs file until LogOut.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +47,12 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
-        public static bool IsLoggedIn { get; private set; }
+        const string SessionKey = "[facebook] logged in";
+        public static bool IsLoggedIn
+        {
+            get { return PlayerPrefs.GetInt(SessionKey) == 1; }
+            private set { if (value) PlayerPrefs.SetInt(SessionKey, 1); else PlayerPrefs.DeleteKey(SessionKey); }
+        }
         public static string GraphApiVersion { get { return "v3.1"; } }
 
         static JsonElement Profile

@@ -1,6 +1,7 @@
 // Stand-in for the Firebase SDK: the dependency check passes; Remote Config returns the callers' defaults
 // overlaid with the values of a settings file (GAME_REMOTE_CONFIG, else remote-config.json beside the
-// program); Messaging hands out a token and raises a message only when a test or the host injects one.
+// program); Messaging hands out a token and raises a message only when a test or the host's `push` command
+// injects one.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's player loop: the clock, the frame (Start, Update, coroutines, Invoke,
-// tweens, destroys), work queued from other threads, cloning, and the scene rules of design.md.
+// tweens, destroys), work queued from other threads, cloning, and the rules that stand in for the scene,
+// which is not written (README, Stand-ins).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -167,7 +168,7 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) HierarchyActiveChanged(child.gameObject, nowActive);
         }
 
-        /// <summary>Scene rule 1: a serialized reference field that the unwritten scene would have set gets a
+        /// <summary>The scene is not written: a serialized reference field that the unwritten scene would have set gets a
         /// blank object named after the field (a panel GameObject is made inactive).</summary>
         static void FillSerializedFields(MonoBehaviour mb)
         {

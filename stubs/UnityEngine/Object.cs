@@ -145,7 +145,7 @@ namespace UnityEngine
         }
 
         /// <summary>Finds a child by a "a/b/c" path, inactive ones included. The scene is not written, so a
-        /// missing step is made as a blank active child (design.md, scene rule 2).</summary>
+        /// missing step is made as a blank active child.</summary>
         public Transform Find(string path)
         {
             Transform current = this;

@@ -140,8 +140,8 @@ namespace UnityEngine
         public static string version { get { return "1.0"; } }
         public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; }
-        /// <summary>The device's network; reachable unless the setting GAME_OFFLINE=1 says not (the host and
-        /// tests also switch it).</summary>
+        /// <summary>The device's network; reachable unless the setting GAME_OFFLINE=1 says not (the host's
+        /// `network on|off` and tests switch it).</summary>
         public static NetworkReachability internetReachability
         {
             get { return reachability; }
