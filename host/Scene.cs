@@ -16,6 +16,7 @@ public static class Scene
         typeof(PlayerManager), typeof(TokenHandler), typeof(DiceHandler),
         typeof(OfflinePlayerManager), typeof(OfflineTokenHandler), typeof(OfflineDiceHandler),
         typeof(InputfieldSlideScreen), typeof(GameplayChatManager), typeof(MainMenuCanvas),
+        typeof(GamePlayManager), typeof(OfflineGamePlayManager),
     };
 
     public static void Build()
@@ -31,10 +32,13 @@ public static class Scene
         UIManager ui = Find<UIManager>();
         ui.userUpperProfileInfoPanel.transform.SetParent(ui.mainMenuCanvasParent.transform, false);
         foreach (GameObject shown in new[] { ui.mainMenuCanvasParent, ui.userUpperProfileInfoPanel, ui.plainPanelWithLogo }) shown.SetActive(true);
-        // The main menu's script is on the main menu, so it is idle while a game is shown.
+        // The main menu's script is on the main menu, and the boards' scripts on the boards, so each is
+        // idle while the others are shown.
         ui.mainMenuCanvasParent.AddComponent<MainMenuCanvas>();
+        ui.gamePlayParent.AddComponent<GamePlayManager>();
+        ui.offlineGamePlayParent.AddComponent<OfflineGamePlayManager>();
         ListsWithTemplates(ui);
-        ui.confirmationMessageTextRef.transform.SetParent(ui.confirmationPanel.transform.Find("Panel_Confirmation"), false);
+        InPanels(ui);
         ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo");
         for (int i = 1; i < 4; i++) ui.gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_PlayerWinInfo_" + (i + 1));
 
@@ -52,7 +56,9 @@ public static class Scene
         settings.Find("Toggle_SoundOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.SoundOnOff);
         settings.Find("Toggle_VibrationOnOff").GetComponent<Toggle>().onValueChanged.AddListener(SoundManager.instance.VibrationOnOff);
         settings.Find("Toggle_ChatOnOff").GetComponent<Toggle>().onValueChanged.AddListener(ChatManager.instance.ChatOnOff);
-        settings.Find("Button_FacebookLogOut").GetComponent<Button>().onClick.AddListener(UserManager.instance.FBLogout);
+        settings.Find("Button_FacebookLogOut").GetComponent<Button>().onClick.AddPersistentListener(UserManager.instance.FBLogout);
+        settings.Find("Button_FacebookLogIn").GetComponent<Button>().onClick.AddPersistentListener(ui.FacebookLogin);
+        ui.messageDialoguePanel.transform.Find("Panel_PanelImage/Button_Ok").GetComponent<Button>().onClick.AddPersistentListener(ui.CloseCurrentActivePanel);
 
         BoostDiceManager boost = Find<BoostDiceManager>();
         boost.allBoostDiceButtonRefOfSelectBoostDicePanel = new[] { "Odd", "Even", "Low", "Medium", "High" }
@@ -94,6 +100,42 @@ public static class Scene
         for (int i = 0; i < 4; i++) ui.winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_Winner_" + (i + 1) + "/Panel_PlayerInfo");
     }
 
+    /// <summary>The lists, and the parts the code reads as parts of a panel, inside the panels and scroll
+    /// views whose paths the code names; the shop shows its first tab.</summary>
+    static void InPanels(UIManager ui)
+    {
+        Put(ui.confirmationMessageTextRef.gameObject, ui.confirmationPanel, "Panel_Confirmation");
+        Put(ui.fbFriendListScrollView, ui.inviteFriendsPanelParent, "Panel_InviteFriendsPanel");
+        Put(ui.inviteFriendContentFBFriendListParentRef, ui.fbFriendListScrollView, "Viewport", "Content_FBFriendList");
+        Put(ui.gameBuddyListScrollView, ui.inviteFriendsPanelParent, "Panel_InviteFriendsPanel");
+        Put(ui.inviteFriendContentGameBuddyListParentRef, ui.gameBuddyListScrollView, "Viewport");
+        Put(ui.leaderBoardFbFriendListScrollView, ui.leaderBoardPanel, "Panel_LeaderBoard");
+        Put(ui.leaderBoardContentFbFriendListParentRef, ui.leaderBoardFbFriendListScrollView, "Viewport", "Content_FBFriendList");
+        Put(ui.leaderBoardGlobalListScrollView, ui.leaderBoardPanel, "Panel_LeaderBoard");
+        Put(ui.leaderBoardContentGlobalListParentRef, ui.leaderBoardGlobalListScrollView, "Viewport", "Content_GlobalLeaderBoardList");
+        Put(ui.getMoreCoinsListScrollView, ui.getMoreCoinsOrDiamondsPanel, "Panel_GetMoreCoinsOrDiamondsPanel");
+        Put(ui.getMoreCoinsContentPanelListParentRef, ui.getMoreCoinsListScrollView, "Viewport");
+        Put(ui.getMoreDiamondsListScrollView, ui.getMoreCoinsOrDiamondsPanel, "Panel_GetMoreCoinsOrDiamondsPanel");
+        Put(ui.getMoreDiamondsContentPanelListParentRef, ui.getMoreDiamondsListScrollView, "Viewport");
+        ui.getMoreCoinsListScrollView.SetActive(true);
+        Put(ui.friendRequestContentParentRef, ui.allRequestsForGamePlayPanel, "Panel_AllRequests");
+        Put(ui.facebookShareLinkAndEarnPanelDescriptionTextRef.gameObject, ui.facebookShareLinkAndEarnPanel, null);
+        GlobalChatManager globalChat = Find<GlobalChatManager>();
+        Put(globalChat.friendListContentParentRef, globalChat.friendListPanelForGlobalChatInGamePlay, null);
+        Put(globalChat.conversationContentParentRef, ChatManager.instance.globalChatPanel, "PanelGlobalChat");
+        Put(ChatManager.instance.inbuiltChatMessageContentParentRef, ChatManager.instance.chatPanelParent, "PanelGameplayChat");
+        Put(GiftManager.instance.giftImagesContentParent, ui.giftPanelParent, null);
+        Put(MainMenuCanvas.instance.enterReferralCodeForSubmitCodeInputField.gameObject, ui.submitReferralCodePanelParent, "Panel_JoinUsingReferralCode", "InputField_EnterReferralCode");
+        Put(EditProfileManager.instance.userNameInputField.gameObject, ui.editProfilePanelParent, "Panel_EditProfile");
+    }
+
+    /// <summary>Moves an object to a path inside a panel, under the name the code finds it by.</summary>
+    static void Put(GameObject part, GameObject panel, string path, string name = null)
+    {
+        part.transform.SetParent(path == null ? panel.transform : panel.transform.Find(path), false);
+        if (name != null) part.name = name;
+    }
+
     /// <summary>A token prefab: the root (moved on the board) and child 0 (the token a player taps).</summary>
     static GameObject TokenPrefab(GameObject prefab, Type handler)
     {
@@ -133,6 +175,7 @@ public static class Scene
         game.boardImage.transform.SetParent(board, false);
         // The resume button shows only while the server plays for the player.
         game.autoMoveButton.gameObject.SetActive(false);
+        game.autoMoveButton.onClick.AddPersistentListener(MultiPlayerManager.instance.RequestChangeStatusOfAutoMove);
         foreach (GameObject prefab in new[] { game.locationTypeTokenPrefab, game.roundTypeTokenPrefab })
             TokenPrefab(prefab, typeof(TokenHandler)).GetComponent<TokenHandler>().tokenAnimChip = prefab.transform.Find("Token/AnimChip").gameObject;
         for (int i = 0; i < 4; i++)

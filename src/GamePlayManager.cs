@@ -70,10 +70,27 @@ public class GamePlayManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-        autoMoveButton.onClick.AddListener(() =>
+    }
+
+    void Update()
+    {
+        //======ANDROID BACK BUTTON ACTION=============
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
-            MultiPlayerManager.instance.RequestChangeStatusOfAutoMove();
-        });
+            if (StackManager.stack.Count == 0)
+            {
+                UIManager.instance.OpenPanel(UIManager.instance.confirmationPanel);
+            }
+            else if (StackManager.instance.Peek() == UIManager.instance.gameOverPanelParent)
+            {
+                UIManager.instance.CloseCurrentActivePanel();
+                UIManager.instance.BackToTheMainMenu();
+            }
+            else if (StackManager.instance.Peek() != UIManager.instance.confirmationPanel && StackManager.instance.Peek() != UIManager.instance.progressPanel && StackManager.instance.Peek() != UIManager.instance.messageDialoguePanel)
+            {
+                UIManager.instance.CloseCurrentActivePanel();
+            }
+        }
     }
 
     public GameObject GetPlayer(int playerId)

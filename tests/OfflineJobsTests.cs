@@ -141,10 +141,14 @@ public class OfflineJobsTests
     }
 
     [Fact]
-    public void EscapeOnTheMainMenuAsksToQuitNoClosesItAndYesQuits()
+    public void EscapeOnTheMainMenuClosesAPanelOrAsksToQuitNoClosesItAndYesQuits()
     {
         using (Play play = new Play())
         {
+            play.Call("UIManager.OpenPanel", "settingPanel");
+            play.Run("key escape");
+            play.Wait(0.1f);
+            Assert.Contains("[no panel open]", play.Show());
             play.Run("key escape");
             play.Wait(0.1f);
             Assert.Contains("[panel] confirmationPanel", play.Show());

@@ -35,6 +35,9 @@ public class OnlineAccountTests
             play.Until(() => FirebaseManager.instance.panelUpdateOrMaintenanceDialog.activeSelf, "update dialogue");
             Assert.Contains("panelDialogueTitleTextRef: Update", play.Show());
             Assert.DoesNotContain("loginPanel", play.Show());
+            play.Run("key escape");
+            play.Wait(0.1f);
+            Assert.Contains("[no panel open]", play.Show());
             play.Call("FirebaseManager.UpdateApp");
             Assert.Contains(FirebaseManager.playLink, Application.openedUrls);
         }
@@ -93,9 +96,13 @@ public class OnlineAccountTests
     {
         using (Server server = new Server())
         using (Play play = new Play(online: true))
+        using (Peer ravi = new Peer(server))
         {
+            ravi.LoginWithFacebook("1000002", "Ravi");
             Online.LoginWithFacebook(play);
-            Assert.Contains("Text_UserName: Asha Player", StartTheHost(play.prefs, "wait 4\nshow\ncall UIManager.OpenPanel settingPanel\npress Panel_Setting/Button_FacebookLogOut\n"));
+            string again = StartTheHost(play.prefs, "wait 4\ncall UIManager.OpenPanel inviteFriendsPanelParent\nshow\ncall UIManager.CloseCurrentActivePanel\ncall UIManager.OpenPanel settingPanel\npress Panel_Setting/Button_FacebookLogOut\n");
+            Assert.Contains("Text_UserName: Asha Player", again);
+            Assert.Contains("Text_FriendName: Ravi", again);
             Assert.Contains("[panel] loginPanel", StartTheHost(play.prefs, "wait 4\nshow\n"));
         }
     }

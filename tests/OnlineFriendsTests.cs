@@ -81,6 +81,8 @@ public class OnlineFriendsTests
             foreach (string room in new[] { "55555", code })
                 friend.Emit("request_challenge_friend", new { sender_userid = friendId, sender_username = "Ravi", receiver_userid = MultiPlayerManager.USER_ID, room_code = room, room_coin = 100, game_mode = 0 });
             play.Until(() => UIManager.instance.friendRequestContentParentRef.transform.childCount == 3, "two requests");
+            play.Call("UIManager.OpenPanel", "allRequestsForGamePlayPanel");
+            Assert.Contains("Ravi", play.Show());
             play.Run("press 55555/Button_RejectRequest");
             play.Wait(0.1f);
             Assert.Equal(2, UIManager.instance.friendRequestContentParentRef.transform.childCount);
@@ -172,7 +174,8 @@ public class OnlineFacebookFriendsTests
         using (Play play = new Play(online: true))
         {
             Online.LoginAsGuest(play);
-            play.Call("UIManager.FacebookLogin");
+            play.Call("UIManager.OpenPanel", "settingPanel");
+            play.Run("press Panel_Setting/Button_FacebookLogIn");
             play.Until(() => play.Show().Contains("Text_UserName: Asha Player"), "main menu as the Facebook user");
             Assert.Equal(MultiPlayerManager.FACEBOOK_LOGIN, PlayerPrefs.GetInt(MultiPlayerManager.PREFS_LOGINWITH));
             Assert.Equal("1000001", MultiPlayerManager.USER_ID);

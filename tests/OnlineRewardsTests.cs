@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -34,15 +35,17 @@ public class OnlineRewardsTests
             string friendsCode = friend.LoginAsGuest()["referral_code"].GetValue<string>();
             Online.LoginAsGuest(play);
 
+            play.Call("UIManager.OpenPanel", "submitReferralCodePanelParent");
             play.Call("MainMenuCanvas.SubmitReferralCode");
             Assert.Equal("Please enter referral code..", Online.Message(play));
-            play.Call("UIManager.CloseCurrentActivePanel");
-            play.Run("type enterReferralCodeForSubmitCodeInputField " + MainMenuCanvas.ownReferralCode);
+            play.Run("press Panel_PanelImage/Button_Ok");
+            play.Run("type Panel_JoinUsingReferralCode/InputField_EnterReferralCode " + MainMenuCanvas.ownReferralCode);
             play.Call("MainMenuCanvas.SubmitReferralCode");
             Assert.Equal("Please don't enter your own referral code..", Online.Message(play));
-            play.Call("UIManager.CloseCurrentActivePanel");
+            play.Run("press Panel_PanelImage/Button_Ok");
+            Assert.Equal(UIManager.instance.submitReferralCodePanelParent, StackManager.instance.Peek());
 
-            play.Run("type enterReferralCodeForSubmitCodeInputField " + friendsCode);
+            play.Run("type Panel_JoinUsingReferralCode/InputField_EnterReferralCode " + friendsCode);
             play.Call("MainMenuCanvas.SubmitReferralCode");
             play.Until(() => play.Show().Contains("[panel] referralBonusPanelParent"), "referral bonus");
             Assert.Equal("1050", MultiPlayerManager.myData.userCoin);
@@ -74,6 +77,8 @@ public class OnlineRewardsTests
         using (Play play = new Play(online: true))
         {
             Online.LoginWithFacebook(play);
+            play.Call("UIManager.OpenPanel", "facebookShareLinkAndEarnPanel");
+            Assert.Contains("Share the game on Facebook and earn 100 coins.", play.Show());
             play.Call("ShareTextOrScreenShotManager.ShareOnFacebook");
             Assert.Contains(Application.openedUrls, u => u.StartsWith("https://www.facebook.com/sharer"));
             play.Until(() => play.Show().Contains("[panel] rewardsCollectionPanelParent"), "the rewards panel");
@@ -89,10 +94,12 @@ public class OnlineRewardsTests
         {
             Online.LoginAsGuest(play);
             play.Until(() => UIManager.instance.getMoreCoinsContentPanelListParentRef.transform.childCount == 3, "two coin packs");
-            Transform pack = UIManager.instance.getMoreCoinsContentPanelListParentRef.transform.GetChild(1);
-            Assert.Equal("1,000 Coins", pack.Find("Text_NoOfCoins").GetComponent<Text>().text);
-
             play.Call("UIManager.OpenPanel", "getMoreCoinsOrDiamondsPanel");
+            Assert.Contains("Text_NoOfCoins: 1,000 Coins", play.Show());
+            play.Call("UIManager.DoToggleListInGetMoreCoinsOrDiamondsPanel", "1");
+            Assert.Contains("Text_NoOfDiamonds: 50 Diamonds", play.Show());
+            Assert.DoesNotContain("Text_NoOfCoins: 1,000 Coins", play.Show());
+            play.Call("UIManager.DoToggleListInGetMoreCoinsOrDiamondsPanel", "0");
             play.Run("press 1,000_0.99/Button_NoOfRupees");
             play.Until(() => Online.Message(play) == "Purchase failed: PaymentDeclined", "the store's refusal");
             play.Call("UIManager.CloseCurrentActivePanel");
@@ -112,30 +119,17 @@ public class OnlineRewardsTests
         using (Play play = new Play(online: true))
         using (Peer other = new Peer(server))
         {
-            other.LoginAsGuest();
+            JsonNode rich = other.LoginAsGuest();
+            other.Emit("request_video_rewards", new { user_id = rich["user_id"].GetValue<string>(), coin_value = 500 });
+            other.Get("response_video_rewards");
             Online.LoginAsGuest(play);
             play.Call("MultiPlayerManager.RequestForLeaderBoardData");
             play.Until(() => play.Show().Contains("[panel] leaderBoardPanel"), "the leaderboard");
-            Assert.Equal(3, UIManager.instance.leaderBoardContentGlobalListParentRef.transform.childCount);
+            play.Call("MainMenuCanvas.DoToggleListInLeaderBoardPanel", "1");
+            string[] rows = play.Show().Split("[panel] leaderBoardPanel")[1].Split('\n').Where(l => l.StartsWith("  Text_UserName: ") || l.StartsWith("  Text_CoinAmount: ")).ToArray();
+            Assert.Equal(new[] { "  Text_UserName: " + rich["user_name"].GetValue<string>(), "  Text_CoinAmount: 1,500", "  Text_UserName: " + MultiPlayerManager.myData.userName, "  Text_CoinAmount: 1,000" }, rows);
         }
     }
-
-    [Fact]
-    public void AChallengeFromAFriendArrivesAsANotification()
-    {
-        using (Server server = new Server())
-        using (Play play = new Play(online: true))
-        using (Peer friend = new Peer(server))
-        {
-            JsonNodeUser(friend.LoginAsGuest(), out string friendId);
-            Online.LoginAsGuest(play);
-            friend.Emit("request_challenge_friend", new { sender_userid = friendId, sender_username = "Ravi", receiver_userid = MultiPlayerManager.USER_ID, room_code = "12345", room_coin = 100, game_mode = 0 });
-            play.Until(() => UIManager.instance.friendRequestContentParentRef.transform.childCount == 2, "the request in the request panel");
-            Assert.Contains("Ravi", play.Log);
-        }
-    }
-
-    static void JsonNodeUser(System.Text.Json.Nodes.JsonNode user, out string id) { id = user["user_id"].GetValue<string>(); }
 
     [Fact]
     public void SupportPrivacyAndSocialLinksOpenOnTheDevice()

@@ -2,6 +2,7 @@
 // their events (a click runs onClick, a toggle's isOn fires onValueChanged), and the selected object.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -15,20 +16,24 @@ namespace UnityEngine.Events
         public abstract void RemoveAllListeners();
     }
 
+    /// <summary>An event keeps the scene's (persistent) calls apart from the listeners code adds: both run,
+    /// the scene's first, and RemoveAllListeners removes only the latter.</summary>
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        readonly List<UnityAction> persistent = new List<UnityAction>(), listeners = new List<UnityAction>();
+        public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+        public void Invoke() { foreach (UnityAction call in persistent.Concat(listeners).ToArray()) call(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        readonly List<UnityAction<T0>> persistent = new List<UnityAction<T0>>(), listeners = new List<UnityAction<T0>>();
+        public void AddPersistentListener(UnityAction<T0> call) { persistent.Add(call); }
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public override void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in persistent.Concat(listeners).ToArray()) call(arg0); }
     }
 }
 
