@@ -208,9 +208,16 @@ public static class Scene
         }
     }
 
-    /// <summary>The tutorial's prepared board: two seats with their tokens in the yard (it builds none itself).</summary>
+    /// <summary>The tutorial's prepared board: two seats with their paths, colours and tokens in the yard (it
+    /// builds none itself), and the main menu's button that shows it on the offline board and starts it.</summary>
     static void TutorialBoard(TutorialGamePlayManager tutorial, Transform board)
     {
+        UIManager ui = UIManager.instance;
+        Button start = ui.mainMenuCanvasParent.transform.Find("Button_Tutorial").gameObject.AddComponent<Button>();
+        start.onClick.AddPersistentListener(() => ui.mainMenuCanvasParent.SetActive(false));
+        start.onClick.AddPersistentListener(() => ui.offlineGamePlayParent.SetActive(true));
+        start.onClick.AddPersistentListener(() => board.gameObject.SetActive(true));
+        start.onClick.AddPersistentListener(tutorial.StartGame);
         tutorial.tutorialLudoBoard = board.gameObject;
         board.gameObject.SetActive(false);
         TokenPrefab(tutorial.locationTypeTokenPrefab, typeof(OfflineTokenHandler)).GetComponent<OfflineTokenHandler>().tokenAnimChip = tutorial.locationTypeTokenPrefab.transform.Find("Token/AnimChip").gameObject;
@@ -225,6 +232,9 @@ public static class Scene
             if (i % 2 == 1) continue;
             seat.SetActive(true);
             tutorial.playerOnBoard.Add(seat);
+            player.myTokenInitialPosition = GlobalStorage.instance.playerInitialPositions[i];
+            player.myLocalPath = GlobalStorage.instance.playersPathPositions[i];
+            player.myTokensColor = GlobalStorage.instance.playersColors[i];
             for (int t = 0; t < 4; t++)
             {
                 GameObject token = UnityEngine.Object.Instantiate(tutorial.locationTypeTokenPrefab, board);

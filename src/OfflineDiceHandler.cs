@@ -36,6 +36,12 @@ public class OfflineDiceHandler : MonoBehaviour
     {
         //stop touch On Dice
         this.GetComponent<BoxCollider2D>().enabled = false;
+        // The tutorial's board uses these dice too; its rolls are played by the tutorial.
+        if (TutorialGamePlayManager.instance.allPlayers.Contains(transform.parent.gameObject))
+        {
+            TutorialGamePlayManager.instance.DiceTapped();
+            return;
+        }
         //Set turn Indecator Arrow off 
         OfflineGamePlayManager.instance.DoTurnIndicatorAnimationForOfflineGamePlay(false, OfflineGamePlayManager.currentPlayerTurn.GetComponent<OfflinePlayerManager>().myTurnIndicatorArrowObj);
 

@@ -40,7 +40,14 @@ public class OfflineTokenHandler : MonoBehaviour
 
         // The tutorial's board uses these tokens too; its moves are played by the tutorial.
         bool isTutorialToken = TutorialGamePlayManager.instance.allPlayers.Contains(myPlayer);
-        if (isTutorialToken) TutorialGamePlayManager.instance.StopMovableTokenAnimation(); else OfflineGamePlayManager.instance.StopMovableTokenAnimation();
+        if (isTutorialToken)
+        {
+            TutorialGamePlayManager.instance.StopMovableTokenAnimation();
+        }
+        else
+        {
+            OfflineGamePlayManager.instance.StopMovableTokenAnimation();
+        }
 
         int myPlayerId = myPlayer.GetComponent<OfflinePlayerManager>().playerId;
         int tokenMovePositionIndex = currentPositionIndex + OfflineDiceHandler.diceValue;
@@ -78,8 +85,14 @@ public class OfflineTokenHandler : MonoBehaviour
         Debug.Log("====> TokenCurrentPositionIndex = " + currentPositionIndex);
         Debug.Log("====> TokenToReachPositionIndex = " + tokenMovePositionIndex);
 
-        if (isTutorialToken) TutorialGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
-        else OfflineGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
+        if (isTutorialToken)
+        {
+            TutorialGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
+        }
+        else
+        {
+            OfflineGamePlayManager.instance.StartMakeTokenMoveCoroutine(myPlayerId, myId, tokenMovePositionIndex, diceValue);
+        }
     }
 
     void CallCheckTokenOnSameSquare()

@@ -166,26 +166,34 @@ public class OfflineJobsTests
 public class TutorialAndMenuTests
 {
     [Fact]
-    public void TheTutorialChecksTheDiceItRolledAndPassesTheTurnWithoutASix()
+    public void TheTutorialStartsFromTheMenuRollsMovesPassesTheTurnAndLeavesToTheMenu()
     {
         using (Play play = new Play())
         {
-            UIManager.instance.offlineGamePlayParent.SetActive(true);
-            TutorialGamePlayManager.instance.tutorialLudoBoard.SetActive(true);
-            play.Call("TutorialGamePlayManager.StartGame");
-            Assert.Contains("tap Tutorial_Player_1/DiceHandller", play.Show());
-
-            OfflineDiceHandler.diceValue = 6;
-            play.Dice(2);
-            play.Call("TutorialGamePlayManager.DiceTapped");
-            play.Wait(1.5f);
-            Assert.Same(TutorialGamePlayManager.instance.allPlayers[2], TutorialGamePlayManager.currentPlayerTurn);
-
+            play.Run("press Button_Tutorial");
+            Assert.DoesNotContain("[screen] mainMenuCanvasParent", play.Show());
+            OfflineTokenHandler token = TutorialGamePlayManager.instance.myTokens[0].GetComponent<OfflineTokenHandler>();
+            foreach (string seat in new[] { "Tutorial_Player_1", "Tutorial_Player_3" })
+            {
+                play.Dice(2);
+                play.Run("tap " + seat + "/DiceHandller");
+                play.Wait(1.5f);
+            }
             play.Dice(6);
-            play.Call("TutorialGamePlayManager.DiceTapped");
+            play.Run("tap Tutorial_Player_1/DiceHandller");
             play.Wait(1.5f);
-            Assert.Equal(0, TutorialGamePlayManager.instance.myTokens[0].GetComponent<OfflineTokenHandler>().currentPositionIndex);
-            Assert.Same(TutorialGamePlayManager.instance.allPlayers[2], TutorialGamePlayManager.currentPlayerTurn);
+            Assert.Equal(0, token.currentPositionIndex);
+            play.Dice(3);
+            play.Run("tap Tutorial_Player_1/DiceHandller");
+            play.Wait(2f);
+            Assert.Equal(3, token.currentPositionIndex);
+            Assert.Equal(GlobalStorage.instance.playersPathPositions[0][3], token.transform.parent.localPosition);
+            Assert.Contains("(tap Tutorial_Player_3/DiceHandller)", play.Show());
+
+            play.Run("key escape");
+            play.Wait(0.1f);
+            play.Call("UIManager.UserConfirmation", "true");
+            Assert.Contains("[screen] mainMenuCanvasParent", play.Show());
         }
     }
 
