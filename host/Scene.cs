@@ -27,6 +27,7 @@ public static class Scene
                      .Where(t => t.IsSubclassOf(typeof(MonoBehaviour)) && !t.IsAbstract && !notRoots.Contains(t) && t.Namespace == null)
                      .OrderBy(t => t.Name))
             new GameObject(type.Name).AddComponent(type);
+        Art();
 
         DemoScene();
         UIManager ui = Find<UIManager>();
@@ -67,12 +68,32 @@ public static class Scene
         ChatManager chat = Find<ChatManager>();
         chat.chatPanelParent.transform.Find("PanelGameplayChat").gameObject.AddComponent<InputfieldSlideScreen>();
         chat.chatPanelParent.transform.Find("PanelGameplayChat/InputField").gameObject.AddComponent<InputField>();
-        chat.emojiesSpriteReference = Enumerable.Range(1, 12).Select(i => new Sprite { name = "Emoji_" + i }).ToArray();
+        chat.emojiesSpriteReference = Sprites("Emoji", 12);
         chat.globalChatPanel.transform.Find("PanelGlobalChat").gameObject.AddComponent<InputfieldSlideScreen>();
 
         OnlineBoard(Find<GamePlayManager>(), ui.gamePlayParent.transform.Find("LudoBoard"));
         OfflineBoard(Find<OfflineGamePlayManager>(), ui.offlineGamePlayParent.transform.Find("OfflineLudoBoard"));
         TutorialBoard(Find<TutorialGamePlayManager>(), ui.offlineGamePlayParent.transform.Find("TutorialLudoBoard"));
+    }
+
+    /// <summary>The art the scene holds, as blank placeholders, as many as the code indexes.</summary>
+    static void Art()
+    {
+        GlobalStorage storage = Find<GlobalStorage>();
+        storage.differentBoardSprites = Sprites("Board", 4);
+        storage.diceHolderBackGroundSprites = Sprites("DiceHolder", 4);
+        storage.diceHolderBackGroundSpritesForOfflineGamePlayMode = Sprites("DiceHolderOffline", 4);
+        storage.emojiButtonBackGroundSprites = Sprites("EmojiButton", 4);
+        storage.chatButtonBackGroundSprites = Sprites("ChatButton", 4);
+        storage.diceNormalSprites = Sprites("DiceFace", 6);
+        storage.diceAnimSprites = Sprites("DiceRoll", 8);
+        storage.playButtonRotationSprites = Sprites("PlayButtonChip", 8);
+        Find<EditProfileManager>().allProfileAvatars = Enumerable.Range(0, EditProfileManager.NUMBER_OF_AVATARS).Select(i => new Texture2D { name = "Avatar_" + i }).ToArray();
+    }
+
+    static Sprite[] Sprites(string name, int count)
+    {
+        return Enumerable.Range(1, count).Select(i => new Sprite { name = name + "_" + i }).ToArray();
     }
 
     static void DemoScene()
@@ -125,6 +146,8 @@ public static class Scene
         Put(globalChat.conversationContentParentRef, ChatManager.instance.globalChatPanel, "PanelGlobalChat");
         Put(ChatManager.instance.inbuiltChatMessageContentParentRef, ChatManager.instance.chatPanelParent, "PanelGameplayChat");
         Put(GiftManager.instance.giftImagesContentParent, ui.giftPanelParent, null);
+        GiftManager.instance.upperMenuBarContentsArray = Enumerable.Range(0, GiftManager.NUMBER_OF_GIFT_MENUS)
+            .Select(i => ui.giftPanelParent.transform.Find("Panel_UpperMenuBar/Button_GiftMenu_" + i).gameObject).ToArray();
         Put(MainMenuCanvas.instance.enterReferralCodeForSubmitCodeInputField.gameObject, ui.submitReferralCodePanelParent, "Panel_JoinUsingReferralCode", "InputField_EnterReferralCode");
         Put(EditProfileManager.instance.userNameInputField.gameObject, ui.editProfilePanelParent, "Panel_EditProfile");
     }
@@ -184,6 +207,8 @@ public static class Scene
             PlayerManager player = seat.GetComponent<PlayerManager>();
             player.playerId = i;
             TokenParent(player.myTokenParent, board, i);
+            // The game offers the chat button when a match starts.
+            player.myProfileParent.transform.Find("Button_Chat").GetComponent<Button>().interactable = false;
             DiceHandler dice = seat.transform.Find("DiceHandller").GetComponent<DiceHandler>();
             dice.diceSprite = seat.transform.Find("DiceHandller/DiceSprite").GetComponent<SpriteRenderer>();
             dice.diceUndoButton = player.myProfileParent.transform.Find("Button_UndoDice").GetComponent<Button>();

@@ -19,15 +19,6 @@ public class EditProfileManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-        if (allProfileAvatars.Length == 0)
-        {
-            allProfileAvatars = new Texture[NUMBER_OF_AVATARS];
-            for (int i = 0; i < allProfileAvatars.Length; i++)
-            {
-                allProfileAvatars[i] = new Texture2D();
-                allProfileAvatars[i].name = "Avatar_" + i;
-            }
-        }
     }
 
     /// <summary>

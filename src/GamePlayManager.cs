@@ -147,7 +147,7 @@ public class GamePlayManager : MonoBehaviour
                     return -1;
             }
         }
-        if (tokenPositionIndex >= 0 && tokenPositionIndex <= FINAL_POSITION)
+        if (tokenPositionIndex >= 0)
         {
             return GlobalStorage.instance.tokensGlobalPosition[playerId][tokenPositionIndex];
         }
@@ -619,7 +619,8 @@ public class GamePlayManager : MonoBehaviour
     }
 
     /// <summary>
-    /// After the game starts: the waiting panel goes and, a moment later, leaving is allowed again.
+    /// After the game starts: the waiting panel goes, the emoji, chat (when on) and booster buttons are
+    /// offered and, a moment later, leaving is allowed again.
     /// </summary>
     public IEnumerator DoWaitForSecondsAfterGameStartCall(bool isFromGameStart)
     {
@@ -627,8 +628,12 @@ public class GamePlayManager : MonoBehaviour
         UIManager.instance.waitingForPlayerPanel.SetActive(false);
         myCurrentStatus = PlayerStatus.PLAYING;
         PlayerManager me = GetPlayer(0).GetComponent<PlayerManager>();
-        me.myProfileParent.transform.Find("Button_Chat").GetComponent<Button>().interactable = true;
         me.myProfileParent.transform.Find("Button_Emoji").GetComponent<Button>().interactable = true;
+        if (PlayerPrefs.GetInt(ChatManager.PREFS_CHATENABLESTATUS) == 1)
+        {
+            me.myProfileParent.transform.Find("Button_Chat").GetComponent<Button>().interactable = true;
+        }
+        BoostDiceManager.instance.powerUpDiceButton.interactable = true;
         yield return new WaitForSeconds(isFromGameStart ? 2f : 0.5f);
         backButtonOnUpperPanelInGamePlay.interactable = true;
         myGameStartWaitingCoroutine = null;
@@ -708,7 +713,5 @@ public class GamePlayManager : MonoBehaviour
         mappingArray = null;
         myCurrentStatus = PlayerStatus.PLAYING;
         last2DiceValueArray[0] = last2DiceValueArray[1] = -1;
-        BoardManager.boardSpriteIndex = 0;
-        BoardManager.playerSize = 2;
     }
 }

@@ -24,16 +24,6 @@ public class GiftManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-        if (upperMenuBarContentsArray.Length == 0)
-        {
-            GameObject menuBar = new GameObject("Panel_UpperMenuBar");
-            menuBar.transform.SetParent(transform, false);
-            upperMenuBarContentsArray = new GameObject[NUMBER_OF_GIFT_MENUS];
-            for (int i = 0; i < NUMBER_OF_GIFT_MENUS; i++)
-            {
-                upperMenuBarContentsArray[i] = menuBar.transform.Find("Button_GiftMenu_" + i).gameObject;
-            }
-        }
     }
 
     public void SetGiftCoinAmount(string giftCoinAmountString)

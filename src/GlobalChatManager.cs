@@ -171,9 +171,7 @@ public class GlobalChatManager : MonoBehaviour
     /// </summary>
     GameObject Template(Transform parent)
     {
-        GameObject template = parent.childCount > 0 ? parent.GetChild(0).gameObject : parent.Find("Template").gameObject;
-        template.SetActive(false);
-        return template;
+        return parent.GetChild(0).gameObject;
     }
 
     void ClearChildrenExceptFirst(Transform parent)

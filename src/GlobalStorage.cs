@@ -37,31 +37,7 @@ public class GlobalStorage : MonoBehaviour
     void Awake()
     {
         instance = this;
-        MakeSprites();
         MakeBoard();
-    }
-
-    void MakeSprites()
-    {
-        differentBoardSprites = BlankSprites("Board", 4);
-        diceHolderBackGroundSprites = BlankSprites("DiceHolder", 4);
-        diceHolderBackGroundSpritesForOfflineGamePlayMode = BlankSprites("DiceHolderOffline", 4);
-        emojiButtonBackGroundSprites = BlankSprites("EmojiButton", 4);
-        chatButtonBackGroundSprites = BlankSprites("ChatButton", 4);
-        diceNormalSprites = BlankSprites("DiceFace", 6);
-        diceAnimSprites = BlankSprites("DiceRoll", 8);
-        playButtonRotationSprites = BlankSprites("PlayButtonChip", 8);
-    }
-
-    Sprite[] BlankSprites(string name, int count)
-    {
-        Sprite[] sprites = new Sprite[count];
-        for (int i = 0; i < count; i++)
-        {
-            sprites[i] = new Sprite();
-            sprites[i].name = name + "_" + (i + 1);
-        }
-        return sprites;
     }
 
     void MakeBoard()
@@ -71,17 +47,41 @@ public class GlobalStorage : MonoBehaviour
 
         // Seat 0's track squares on the 15 x 15 grid, starting at its start square and going clockwise.
         List<Vector2> track = new List<Vector2>();
-        for (int y = 1; y <= 5; y++) track.Add(new Vector2(6, y));
-        for (int x = 5; x >= 0; x--) track.Add(new Vector2(x, 6));
+        for (int y = 1; y <= 5; y++)
+        {
+            track.Add(new Vector2(6, y));
+        }
+        for (int x = 5; x >= 0; x--)
+        {
+            track.Add(new Vector2(x, 6));
+        }
         track.Add(new Vector2(0, 7));
-        for (int x = 0; x <= 5; x++) track.Add(new Vector2(x, 8));
-        for (int y = 9; y <= 14; y++) track.Add(new Vector2(6, y));
+        for (int x = 0; x <= 5; x++)
+        {
+            track.Add(new Vector2(x, 8));
+        }
+        for (int y = 9; y <= 14; y++)
+        {
+            track.Add(new Vector2(6, y));
+        }
         track.Add(new Vector2(7, 14));
-        for (int y = 14; y >= 9; y--) track.Add(new Vector2(8, y));
-        for (int x = 9; x <= 14; x++) track.Add(new Vector2(x, 8));
+        for (int y = 14; y >= 9; y--)
+        {
+            track.Add(new Vector2(8, y));
+        }
+        for (int x = 9; x <= 14; x++)
+        {
+            track.Add(new Vector2(x, 8));
+        }
         track.Add(new Vector2(14, 7));
-        for (int x = 14; x >= 9; x--) track.Add(new Vector2(x, 6));
-        for (int y = 5; y >= 0; y--) track.Add(new Vector2(8, y));
+        for (int x = 14; x >= 9; x--)
+        {
+            track.Add(new Vector2(x, 6));
+        }
+        for (int y = 5; y >= 0; y--)
+        {
+            track.Add(new Vector2(8, y));
+        }
         track.Add(new Vector2(7, 0));
         track.Add(new Vector2(6, 0));
 

@@ -37,7 +37,9 @@ public partial class MultiPlayerManager : MonoBehaviour
     /// </summary>
     public static class PlayerStatus
     {
-        public const int Default = (int)GamePlayManager.PlayerStatus.PLAYING, LEFT = (int)GamePlayManager.PlayerStatus.LEFT, WINNER = (int)GamePlayManager.PlayerStatus.WIN;
+        public const int Default = (int)GamePlayManager.PlayerStatus.PLAYING;
+        public const int LEFT = (int)GamePlayManager.PlayerStatus.LEFT;
+        public const int WINNER = (int)GamePlayManager.PlayerStatus.WIN;
     }
 
     /// <summary>
@@ -45,7 +47,8 @@ public partial class MultiPlayerManager : MonoBehaviour
     /// </summary>
     public static class CurrentScreenActivity
     {
-        public const int OFFLINE_GAME_PLAY_WITH_LOCAL_PLAYER = (int)UserCurrentScreenStatus.AT_GAMEPLAY_OFFLINE, OFFLINE_GAME_PLAY_WITH_COMPUTER_PLAYER = (int)UserCurrentScreenStatus.AT_GAMEPLAY_COMPUTER;
+        public const int OFFLINE_GAME_PLAY_WITH_LOCAL_PLAYER = (int)UserCurrentScreenStatus.AT_GAMEPLAY_OFFLINE;
+        public const int OFFLINE_GAME_PLAY_WITH_COMPUTER_PLAYER = (int)UserCurrentScreenStatus.AT_GAMEPLAY_COMPUTER;
     }
     private void ResponseSetNewUserInFriendRoom(Socket socket, Packet packet, params object[] args)
     {

@@ -1,4 +1,5 @@
 using System;
+using Facebook.Unity;
 using UnityEngine;
 
 /// <summary>
@@ -25,7 +26,16 @@ public class ShareTextOrScreenShotManager : MonoBehaviour
     /// </summary>
     public void ShareOnFacebook()
     {
-        Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u=" + Uri.EscapeDataString(FirebaseManager.playLink));
+        FB.ShareLink(new Uri(FirebaseManager.playLink), callback: ShareOnFacebookCallback);
+    }
+
+    void ShareOnFacebookCallback(IShareResult result)
+    {
+        // A cancelled or failed share earns nothing.
+        if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
+        {
+            return;
+        }
         PlayerPrefs.SetInt(PREFS_FACEBOOKSHARECOMPLETEREF, 1);
         if (MultiPlayerManager.instance.IsSocketAvailableAndOpen())
         {

@@ -7,10 +7,10 @@ using Xunit;
 public static class Match
 {
     /// <summary>The game (peer 0) and a plain client (peer 1) in a started 2-player room of 1,000 coins.</summary>
-    public static string Start(Play play, Peer other, int gameMode = 0, int stake = 1000)
+    public static string Start(Play play, Peer other, int gameMode = 0, int stake = 1000, bool login = true)
     {
         JsonNode user = other.LoginAsGuest();
-        Online.LoginAsGuest(play);
+        if (login) Online.LoginAsGuest(play);
         play.Call("MainMenuCanvas.OnlinePlayButton");
         if (gameMode == 1) play.Call("MainMenuCanvas.ChooseOnlineGamePlayMode", "1");
         MainMenuCanvas.selectedRoomAmount = stake;
@@ -113,13 +113,15 @@ public class OnlineMatchPlayTests
     }
 
     [Fact]
-    public void ABoosterDiceCostsDiamondsAndRollsOneOfItsFaces()
+    public void ABoosterDiceCostsDiamondsRollsOneOfItsFacesAndIsOfferedAgainInTheNextMatch()
     {
         using (Server server = new Server())
         using (Play play = new Play(online: true))
         using (Peer other = new Peer(server))
+        using (Peer next = new Peer(server))
         {
-            Match.Start(play, other);
+            play.Run("toggle Panel_Setting/Toggle_ChatOnOff off");
+            Match.Start(play, other, stake: 100);
             play.Call("BoostDiceManager.OpenPowerUpDicePanel");
             play.Call("BoostDiceManager.SelectPowerUpDiceArrayFromPanel", "1");
             play.Dice(2);
@@ -127,6 +129,22 @@ public class OnlineMatchPlayTests
             play.Until(() => MultiPlayerManager.myData.userDiamonds == "18", "two diamonds charged");
             Assert.Equal(6, DiceHandler.diceValue);
             Assert.Equal(6, other.Next("receive_dice", d => d["peer_id"].GetValue<int>() == 0)["dice_value"].GetValue<int>());
+            for (int boost = 2; boost <= 3; boost++)
+            {
+                play.Call("BoostDiceManager.OpenPowerUpDicePanel");
+                play.Call("BoostDiceManager.SelectPowerUpDiceArrayFromPanel", "1");
+                Match.Roll(play, 0);
+                other.Play(1, 1);
+            }
+            Assert.False(BoostDiceManager.instance.powerUpDiceButton.interactable);
+
+            play.Run("key escape");
+            play.Wait(0.1f);
+            play.Call("UIManager.UserConfirmation", "true");
+            Match.Start(play, next, stake: 100, login: false);
+            play.Wait(1f);
+            Assert.True(BoostDiceManager.instance.powerUpDiceButton.interactable);
+            Assert.False(GamePlayManager.instance.GetPlayer(0).GetComponent<PlayerManager>().myProfileParent.transform.Find("Button_Chat").GetComponent<Button>().interactable);
         }
     }
 

@@ -80,7 +80,7 @@ public class OnlineRewardsTests
             play.Call("UIManager.OpenPanel", "facebookShareLinkAndEarnPanel");
             Assert.Contains("Share the game on Facebook and earn 100 coins.", play.Show());
             play.Call("ShareTextOrScreenShotManager.ShareOnFacebook");
-            Assert.Contains(Application.openedUrls, u => u.StartsWith("https://www.facebook.com/sharer"));
+            Assert.Contains("[facebook] link shared: " + FirebaseManager.playLink, play.Log);
             play.Until(() => play.Show().Contains("[panel] rewardsCollectionPanelParent"), "the rewards panel");
             Assert.Equal("1100", MultiPlayerManager.myData.userCoin);
         }

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK (Facebook.Unity), the sign-in service: login always succeeds with the
 // user of a profile settings file (GAME_FACEBOOK_PROFILE, else facebook-profile.json beside the program),
-// and the Graph calls answer from it: the user's name and e-mail, the friends who play; pictures are blank.
+// and the Graph calls answer from it: the user's name and e-mail, the friends who play; pictures are blank;
+// a shared link is posted.
 // As the SDK keeps its login on the device, the login is kept in the PlayerPrefs file until LogOut.
 using System;
 using System.Collections.Generic;
@@ -24,8 +25,9 @@ namespace Facebook.Unity
     }
     public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
+    public interface IShareResult : IResult { }
 
-    class Result : ILoginResult, IGraphResult
+    class Result : ILoginResult, IGraphResult, IShareResult
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
@@ -74,6 +76,13 @@ namespace Facebook.Unity
             string userId = Profile.GetProperty("user").GetProperty("id").GetString();
             string raw = JsonSerializer.Serialize(new { access_token = "fb-token-" + userId, user_id = userId });
             callback(new Result { RawResult = raw, ResultDictionary = ToDictionary(JsonDocument.Parse(raw).RootElement) });
+        }
+
+        /// <summary>The share dialog: the user posts the link at once.</summary>
+        public static void ShareLink(Uri contentURL, FacebookDelegate<IShareResult> callback = null)
+        {
+            Debug.Log("[facebook] link shared: " + contentURL);
+            callback?.Invoke(new Result { RawResult = JsonSerializer.Serialize(new { postId = "post-" + Guid.NewGuid() }) });
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)

@@ -1,3 +1,5 @@
+// Stand-in for the Android local-notification plugin (LocalPushNotification): the device's notifications
+// are printed, not posted.
 using UnityEngine;
 
 /// <summary>
@@ -7,8 +9,6 @@ public static class LocalPushNotification
 {
     public class Action
     {
-        public string Identifier;
-        public string Title;
     }
 
     public static void ClearNotifications()
