@@ -4,12 +4,12 @@ using Xunit;
 
 public class OfflineJobsTests
 {
-    static OfflineTokenHandler Token(int seat, int token)
+    internal static OfflineTokenHandler Token(int seat, int token)
     {
         return OfflineGamePlayManager.instance.allPlayers[seat].GetComponent<OfflinePlayerManager>().myTokens[token].GetComponent<OfflineTokenHandler>();
     }
 
-    static void StartAgainstComputer(Play play)
+    internal static void StartAgainstComputer(Play play)
     {
         play.Call("MainMenuCanvas.OfflinePlayButtonForComputerGamePlay");
         play.Call("MainMenuCanvas.PlayButtonForOffline");
@@ -159,6 +159,83 @@ public class OfflineJobsTests
             play.Wait(0.1f);
             play.Call("UIManager.UserConfirmation", "true");
             Assert.True(Application.quitRequested);
+        }
+    }
+}
+
+public class OfflineRulesTests
+{
+    static void Roll(Play play, int dice, float wait)
+    {
+        play.Until(() => play.Show().Contains("(tap Player_1/DiceHandller)"), "the player's turn");
+        play.Dice(dice);
+        play.Run("tap Player_1/DiceHandller");
+        play.Wait(wait);
+    }
+
+    [Fact]
+    public void TheDiceGivesASixAfterTwoRollsWithAllTokensHomeAndNoThirdSixInARow()
+    {
+        using (Play play = new Play())
+        {
+            OfflineJobsTests.StartAgainstComputer(play);
+            play.Dice(2, 3, 4, 5);
+            for (int turn = 0; turn < 2; turn++)
+            {
+                play.Run("tap Player_1/DiceHandller");
+                play.Wait(3f);
+            }
+            Roll(play, 1, 1.5f);
+            Assert.Equal(6, OfflineDiceHandler.diceValue);
+            Assert.Equal(0, OfflineJobsTests.Token(0, 0).currentPositionIndex);
+
+            UnityEngine.Random.queued.Clear();
+            Roll(play, 6, 1f);
+            play.Run("tap Player_1_Token0/Token 0_Sprite");
+            play.Wait(2f);
+            play.Until(() => play.Show().Contains("(tap Player_1/DiceHandller)"), "a third roll");
+            UnityEngine.Random.InitState(10);
+            play.Run("tap Player_1/DiceHandller");
+            Assert.Equal(5, OfflineDiceHandler.diceValue);
+        }
+    }
+
+    [Fact]
+    public void ALandingOnASafeSquareKillsNothing()
+    {
+        using (Play play = new Play())
+        {
+            OfflineJobsTests.StartAgainstComputer(play);
+            OfflineBoardManager board = new OfflineBoardManager();
+            board.SetTokenAtThePosition(0, 0, 31);
+            board.SetTokenAtThePosition(2, 0, 8);
+
+            Roll(play, 3, 2f);
+            Assert.Equal(34, OfflineJobsTests.Token(0, 0).currentPositionIndex);
+            Assert.Equal(8, OfflineJobsTests.Token(2, 0).currentPositionIndex);
+        }
+    }
+
+    [Fact]
+    public void TheComputerTakesAKillWhenOfferedAndOtherwisePrefersASafeSquare()
+    {
+        using (Play play = new Play())
+        {
+            OfflineJobsTests.StartAgainstComputer(play);
+            play.Dice(2, 4, 2);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(0.7f);
+            OfflineBoardManager board = new OfflineBoardManager();
+            board.SetTokenAtThePosition(2, 0, 10);
+            board.SetTokenAtThePosition(2, 1, 20);
+            board.SetTokenAtThePosition(0, 0, 50);
+            play.Wait(2.5f);
+            Assert.Equal(24, OfflineJobsTests.Token(2, 1).currentPositionIndex);
+            Assert.Equal(-1, OfflineJobsTests.Token(0, 0).currentPositionIndex);
+
+            play.Wait(5f);
+            Assert.Equal(26, OfflineJobsTests.Token(2, 1).currentPositionIndex);
+            Assert.Equal(10, OfflineJobsTests.Token(2, 0).currentPositionIndex);
         }
     }
 }

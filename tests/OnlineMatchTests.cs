@@ -68,7 +68,7 @@ public class OnlineMatchTests
     }
 
     [Fact]
-    public void TurnsPassInOrderASixRepeatsBothSeeTheSameDiceAndMovesAndALandingKills()
+    public void TurnsPassInOrderASixRepeatsBothSeeTheSameMovesASafeSquareProtectsAndALandingKills()
     {
         using (Server server = new Server())
         using (Play play = new Play(online: true))
@@ -78,19 +78,52 @@ public class OnlineMatchTests
             Match.Roll(play, 1);
             Assert.Equal(1, other.Next("receive_dice", d => d["peer_id"].GetValue<int>() == 0)["dice_value"].GetValue<int>());
             foreach (int[] turn in new[] { new[] { 6, 0 }, new[] { 6, 6 }, new[] { 5, 11 } }) other.Play(1, turn[0], 0, turn[1]);
-            Match.Roll(play, 1);
-            foreach (int[] turn in new[] { new[] { 6, 17 }, new[] { 6, 23 }, new[] { 5, 28 } }) other.Play(1, turn[0], 0, turn[1]);
-            Match.Roll(play, 1);
-            other.Play(1, 2, 0, 30);
-            play.Until(() => Match.Token(2, 0).currentPositionIndex == 30, "the other player's token on its square 30");
 
             Match.Roll(play, 6);
             Assert.Equal(0, Match.Token(0, 0).currentPositionIndex);
             Assert.Equal(0, other.Next("receive_token_move", d => d["peer_id"].GetValue<int>() == 0)["token_local_position"].GetValue<int>());
-            Match.Roll(play, 4);
+            Match.Roll(play, 6, chooseToken: 1);
+            Match.Roll(play, 1);
+            Assert.Equal(1, Match.Token(0, 0).currentPositionIndex);
+            foreach (int[] turn in new[] { new[] { 6, 17 }, new[] { 6, 23 }, new[] { 3, 26 } }) other.Play(1, turn[0], 0, turn[1]);
+            play.Until(() => Match.Token(2, 0).currentPositionIndex == 26, "the other player's token on this player's start square");
+            Match.Settle(play, 1f);
+            Assert.Equal(0, Match.Token(0, 1).currentPositionIndex);
+
+            Match.Roll(play, 1, chooseToken: 0);
+            other.Play(1, 4, 0, 30);
+            play.Until(() => Match.Token(2, 0).currentPositionIndex == 30, "the other player's token on its square 30");
+            Match.Roll(play, 2, chooseToken: 0);
             Assert.Equal(4, Match.Token(0, 0).currentPositionIndex);
             Assert.Equal(-1, Match.Token(2, 0).currentPositionIndex);
             play.Until(() => play.Show().Contains("tap Player_1/DiceHandller"), "another turn after the kill");
+        }
+    }
+
+    [Fact]
+    public void TheDiceGivesASixAfterRollsWithoutOneWhileAllTokensAreHomeAndNoThirdSixInARow()
+    {
+        using (Server server = new Server())
+        using (Play play = new Play(online: true))
+        using (Peer other = new Peer(server))
+        {
+            Match.Start(play, other);
+            // The count of rolls without a six starts again when the other seat's dice first shows.
+            for (int turn = 0; turn < 5; turn++)
+            {
+                Match.Roll(play, 2);
+                other.Play(1, 1);
+            }
+            Match.Roll(play, 1);
+            Assert.Equal(6, DiceHandler.diceValue);
+            Assert.Equal(0, Match.Token(0, 0).currentPositionIndex);
+
+            UnityEngine.Random.queued.Clear();
+            Match.Roll(play, 6, chooseToken: 0);
+            play.Until(() => play.Show().Contains("tap Player_1/DiceHandller"), "a third roll");
+            UnityEngine.Random.InitState(10);
+            play.Run("tap Player_1/DiceHandller");
+            Assert.Equal(5, DiceHandler.diceValue);
         }
     }
 }
@@ -335,7 +368,7 @@ public class OnlineMatchEndTests
     }
 
     [Fact]
-    public void InQuickModeTheHomePathStaysLockedUntilAKillSoATokenGoesRoundAgain()
+    public void InQuickModeATokenGoesRoundAgainUntilAKillThenEntersTheHomePathAndOneTokenHomeWins()
     {
         using (Server server = new Server())
         using (Play play = new Play(online: true))
@@ -344,13 +377,24 @@ public class OnlineMatchEndTests
             Match.Start(play, other, gameMode: 1);
             PlayerManager me = GamePlayManager.instance.GetPlayer(0).GetComponent<PlayerManager>();
             Assert.True(me.myPathBlockImage.activeSelf);
-            Assert.False(me.isAllowToEnterTokenIntoHomePath);
-            TokenHandler token = Match.Token(0, 0);
-            token.currentPositionIndex = 48;
-            Assert.Equal(-2, GamePlayManager.instance.GetTokenReachPositionIndex(token, 3));
-            Assert.Equal(1, GamePlayManager.instance.GetTokenReachPositionIndex(token, 5));
-            me.isAllowToEnterTokenIntoHomePath = true;
-            Assert.Equal(53, GamePlayManager.instance.GetTokenReachPositionIndex(token, 5));
+            Match.Roll(play, 6);
+            for (int square = 6; square <= 48; square += 6) Match.Roll(play, 6, chooseToken: 0);
+            Match.Roll(play, 5);
+            Assert.Equal(1, Match.Token(0, 0).currentPositionIndex);
+
+            foreach (int[] turn in new[] { new[] { 6, 0 }, new[] { 6, 6 }, new[] { 6, 12 }, new[] { 6, 18 }, new[] { 6, 24 }, new[] { 6, 30 }, new[] { 1, 31 } })
+                other.Play(1, turn[0], 0, turn[1]);
+            Match.Roll(play, 4);
+            Assert.Equal(-1, Match.Token(2, 0).currentPositionIndex);
+            Assert.False(me.myPathBlockImage.activeSelf);
+            for (int square = 11; square <= 47; square += 6) Match.Roll(play, 6, chooseToken: 0);
+            Match.Roll(play, 5);
+            Assert.Equal(52, Match.Token(0, 0).currentPositionIndex);
+
+            other.Play(1, 1);
+            Match.Roll(play, 4);
+            play.Until(() => play.Show().Contains("[panel] gameOverPanelParent"), "the quick-mode win");
+            Assert.Contains("Text_CoinAmount: 1,800", play.Show());
         }
     }
 }
