@@ -112,6 +112,9 @@ public class OnlineFriendsTests
 
             other.Emit("accept_buddy_request", new { user_id = otherId, user_name = "Guest", peer_id = 1, request_sender_userid = MultiPlayerManager.USER_ID, request_sender_username = "Me", request_sender_peerid = 0 });
             play.Until(() => UserManager.instance.myGameBuddyFriends.myGameBuddyFriendsList.Any(b => b.gameBuddyId == otherId), "the new buddy in the list");
+            play.Call("UIManager.OpenPanel", "inviteFriendsPanelParent");
+            Assert.Contains(MultiPlayerManager.instance.roomPlayers[1].userName, play.Show().Split("[panel] inviteFriendsPanelParent")[1]);
+            play.Call("UIManager.CloseCurrentActivePanel");
 
             play.Call("UserManager.SendRemoveGameBuddyRequest", otherId);
             play.Run("press removeGameBuddyConfirmationDialogueRef/Panel_RemoveConfirmationDialogue/Button_Yes");
