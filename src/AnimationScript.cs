@@ -22,11 +22,12 @@ public class AnimationScript : MonoBehaviour {
 
 	void playerCoins()
 	{
+		// coinPosition must hold at least four entries. coinList is cleared first, so it holds
+		// this run's four coins and not those an earlier run destroyed.
+		coinList.Clear();
 		for(int i=0;i < 4;i++)
 		{
 			
-			// coinPosition must hold at least four entries. coinList keeps growing on every call
-			// because it is never cleared.
 			GameObject coin = Instantiate(PositionAnimation.instance.coinImage);
 			coin.transform.SetParent(transform.parent);
 			coinList.Add(coin);

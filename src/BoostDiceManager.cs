@@ -271,7 +271,7 @@ public class BoostDiceManager : MonoBehaviour
             LeanTween.move(animationObjectOfBoostDice, animationCloneGenerateTransformRef.position, 0);
             LeanTween.scale(animationObjectRectTransformRef, Vector3.one, 0);
             LeanTween.alpha(animationObjectRectTransformRef, 1, 0);
-            animationObjectOfBoostDice.transform.rotation = new Quaternion(0, 0, 0, 0);
+            animationObjectOfBoostDice.transform.rotation = Quaternion.identity;
             animationObjectOfBoostDice.SetActive(true);
             LeanTween.scale(animationObjectRectTransformRef, new Vector3(2.5f, 2.5f, 2.5f), 0.1f).setOnComplete(() =>
             {
@@ -293,7 +293,7 @@ public class BoostDiceManager : MonoBehaviour
                     objTransform.rotation = defaultRot * Quaternion.AngleAxis(Random.Range(-4f, 4f), new Vector3(0, 0, 1));
                 }).setOnComplete(() =>
                 {
-                    animationObjectOfBoostDice.transform.rotation = new Quaternion(0, 0, 0, 0);
+                    animationObjectOfBoostDice.transform.rotation = Quaternion.identity;
                     LeanTween.move(animationObjectOfBoostDice, diceTransformRef, 0.1f).setOnComplete(() =>
                     {
                     });

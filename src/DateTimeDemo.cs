@@ -14,9 +14,8 @@ public class DateTimeDemo : MonoBehaviour {
 	void Start ()
 	{
 		Debug.Log ("DATE TIME NOW = " + System.DateTime.Now);
-		// The result depends on the device culture. With a day-first culture this string does not
-		// parse.
-		Debug.Log ("CONVERTED = " + System.Convert.ToDateTime("09/18/2018 18:43:16"));
+		// The fixed month-first string is read in the invariant culture, whatever the device's.
+		Debug.Log ("CONVERTED = " + System.Convert.ToDateTime("09/18/2018 18:43:16", System.Globalization.CultureInfo.InvariantCulture));
 		PlayerPrefs.SetString ("dateString", System.DateTime.Now.ToString ());
 		Debug.Log ("PlayerPrefs = " + PlayerPrefs.GetString ("dateString"));
 
@@ -51,8 +50,10 @@ public class DateTimeDemo : MonoBehaviour {
 
 	public void CallButtonCoroutineDemo()
 	{
-		// The coroutine runs on this object, so it keeps running after temp is destroyed.
-		StartCoroutine (temp.GetComponent<DestroyObjectDemo> ().startCoroutineOfTheObject ());
+		// The coroutine runs on temp's own component, so it stops when temp is destroyed; once
+		// temp is gone there is nothing to start.
+		if (temp != null)
+			temp.GetComponent<DestroyObjectDemo> ().StartCoroutine (temp.GetComponent<DestroyObjectDemo> ().startCoroutineOfTheObject ());
 	}
 
 	public void CallAndDestroyObject()

@@ -30,7 +30,7 @@ public class DestroyObjectDemo : MonoBehaviour {
 	void OnDestroy()
 	{
 		Debug.LogError ("DESTROYED");
-		// This creates a new enumerator, so it stops nothing that is already running.
-		StopCoroutine (startCoroutineOfTheObject ());
+		// Stops the logging coroutine, which runs on this component.
+		StopAllCoroutines ();
 	}
 }

@@ -523,6 +523,8 @@ public class MainMenuCanvas : MonoBehaviour
     {
         if (flag)
         {
+            // The spins of an earlier opening are stopped first, so they do not pile up.
+            DoChoosePlayerSizeAndColorChipRotateAnimation(false);
             LeanTween.rotate(playerSizeSelectionChip.GetComponent<RectTransform>(), -360.0f, 7.0f).setLoopCount(-1);
             LeanTween.rotate(locationTypeTokenColorSelectionChipForOnline.GetComponent<RectTransform>(), 360.0f, 3.0f).setLoopCount(-1);
             LeanTween.rotate(roundTypeTokenColorSelectionChipForOnline.GetComponent<RectTransform>(), 360.0f, 3.0f).setLoopCount(-1);
@@ -698,6 +700,8 @@ public class MainMenuCanvas : MonoBehaviour
     {
         if (flag)
         {
+            // The spins of an earlier opening are stopped first, so they do not pile up.
+            DoChoosePlayerSizeAndColorRotateAnimationForOffline(false);
             LeanTween.rotate(playerSizeSelectionChipForOffline.GetComponent<RectTransform>(), -360.0f, 7.0f).setLoopCount(-1);
             LeanTween.rotate(locationTypeTokenColorSelectionChipForOffline.GetComponent<RectTransform>(), 360.0f, 3.0f).setLoopCount(-1);
             LeanTween.rotate(roundTypeTokenColorSelectionChipForOffline.GetComponent<RectTransform>(), 360.0f, 3.0f).setLoopCount(-1);
@@ -792,6 +796,8 @@ public class MainMenuCanvas : MonoBehaviour
             if (flag)
             {
                 rotationChip.SetActive(true);
+                // A spin already running on this chip is stopped first, so only one runs.
+                LeanTween.cancel(rotationChip);
                 LeanTween.rotate(rotationChip.GetComponent<RectTransform>(), -360.0f, 3.0f).setLoopCount(-1);
             }
             else

@@ -101,9 +101,9 @@ public class OfflineComputerPlayerLogicManager
                         int oppurtunityTokenPositionIndex = oppurtunityPlayerMovableToken.GetComponent<OfflineTokenHandler>().currentPositionIndex;
                         int oppurtunityTokenGlobalPosition = OfflineGamePlayManager.instance.GetGlobalPosition(oppurtunityPlayerId, oppurtunityTokenPositionIndex);
 
-                        // The first opponent found on the same square wins. Safe squares are not
-                        // excluded at this step.
-                        if (oppurtunityTokenGlobalPosition == currentTokenGlobalPosition)
+                        // The first opponent found on the same square wins; on a safe square
+                        // nothing is captured, so it does not count.
+                        if (oppurtunityTokenGlobalPosition == currentTokenGlobalPosition && !OfflineGamePlayManager.instance.CheckIsTokenAtSafePosition(currentTokenGlobalPosition))
                         {
                             movableTokensList[i].GetComponent<OfflineTokenHandler>().TokenTapped();
                             return;

@@ -310,7 +310,7 @@ public class OfflineGamePlayManager : MonoBehaviour
         if (tokenObj.currentPositionIndex == FINAL_POSITION) {//Token reach at final position
             Debug.Log("Token Reached At FINAL_POSITION");
             SoundManager.instance.PlaySound(SoundManager.instance.tokenReachFinalPosition);
-            Vector3 instaiatePosition = offlineLudoBoard.transform.TransformPoint(tokenToMove.transform.position);
+            Vector3 instaiatePosition = tokenToMove.transform.position;
             EffectsManager.instance.PlayPlayerWinEffect(tokenObj.myPlayer.GetComponent<OfflinePlayerManager>().myTokensColor, instaiatePosition);
             // Clearing the first stored dice value after a token reaches home, and after a
             // capture, resets the run of recent rolls this player keeps.
@@ -336,8 +336,8 @@ public class OfflineGamePlayManager : MonoBehaviour
             }
         } else { //Token Not Reached At Final Posiion
             Debug.Log("Token Not Reached At FINAL_POSITION So Into Else");
-            // When a capture happened, the turn is not handed on here; KillToken grants the extra
-            // roll once its animation ends.
+            // When a capture happened, the turn is not handed on here; the first KillToken grants
+            // the extra roll once its animation ends.
             if (isTokenKilled == false && OfflineDiceHandler.diceValue != 6) {
                 Invoke("ChangeTurn", 0.5f);
             } else if (isTokenKilled == false && OfflineDiceHandler.diceValue == 6) {
@@ -375,11 +375,14 @@ public class OfflineGamePlayManager : MonoBehaviour
         return allPlayers[playerId].GetComponent<OfflinePlayerManager>().myTokens[tokenId];
     }
 
+    // One clip serves the pulse of every step, so moves leave no clips behind.
+    AnimationClip tokenPulseClip;
+
     public void Anim (GameObject goAnim) {
         Animation anim = goAnim.GetComponent<Animation>();
         AnimationCurve zoomin;
 
-        AnimationClip clip = new AnimationClip();
+        AnimationClip clip = tokenPulseClip != null ? tokenPulseClip : (tokenPulseClip = new AnimationClip());
         clip.legacy = true;
 
         Keyframe[] keyFrames = new Keyframe[3];
@@ -415,8 +418,9 @@ public class OfflineGamePlayManager : MonoBehaviour
                         tokensToPutTogetherList.Add(token);
                     } else if (isAllowToKillToken == true) { //Kill This Token Because The Token Is Comes To The Unsafe Place
                         Debug.Log("== Kill Token");
+                        // Only the first capture of the move gives the extra turn.
+                        StartCoroutine(KillToken(token, !retVal));
                         retVal = true;
-                        StartCoroutine(KillToken(token));
                         currentPlayerTurn.GetComponent<OfflinePlayerManager>().last2DiceValueArray[0] = -1;
                     }
                 }
@@ -465,7 +469,7 @@ public class OfflineGamePlayManager : MonoBehaviour
     }
 
 
-    IEnumerator KillToken (GameObject tokenToKill) {
+    IEnumerator KillToken (GameObject tokenToKill, bool isAllowToGiveTurnAgain) {
         OfflineTokenHandler tokenObj = tokenToKill.GetComponent<OfflineTokenHandler>();
         SoundManager.instance.PlaySound(SoundManager.instance.tokenKill);
         // In quick mode, a player's first capture unlocks their home path: the blocking image is
@@ -496,7 +500,7 @@ public class OfflineGamePlayManager : MonoBehaviour
         tokenToKill.transform.localPosition = new Vector3(0, 0, 0);
         tokenObj.isTokenTogetherOnSameSquare = false;
         yield return new WaitForSeconds(0.5f);
-        DoCurrentPlayerTurnAgain();
+        if (isAllowToGiveTurnAgain) DoCurrentPlayerTurnAgain();
     }
 
     public void PutTokensTogether () {

@@ -278,7 +278,7 @@ public class TutorialGamePlayManager : MonoBehaviour
             {
                 tokenRef.GetComponent<OfflineTokenHandler>().tokenAnimChip.SetActive(false);
             }
-            tokenRef.GetComponent<OfflineTokenHandler>().tokenAnimChip.transform.rotation = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+            tokenRef.GetComponent<OfflineTokenHandler>().tokenAnimChip.transform.rotation = Quaternion.identity;
 
             if (tokenRef.GetComponent<OfflineTokenHandler>().isTokenTogetherOnSameSquare && tokenRef.GetComponent<OfflineTokenHandler>().currentPositionIndex != FINAL_POSITION)
             {
@@ -461,7 +461,7 @@ public class TutorialGamePlayManager : MonoBehaviour
             Debug.Log("Token Reached At FINAL_POSITION");
 
             SoundManager.instance.PlaySound(SoundManager.instance.tokenReachFinalPosition);
-            Vector3 playerWinEffectWorldPosition = tutorialLudoBoard.transform.TransformPoint(tokenToMove.transform.position);
+            Vector3 playerWinEffectWorldPosition = tokenToMove.transform.position;
 
             EffectsManager.instance.PlayPlayerWinEffect(tokenObj.myPlayer.GetComponent<OfflinePlayerManager>().myTokensColor, playerWinEffectWorldPosition);
 
@@ -546,11 +546,14 @@ public class TutorialGamePlayManager : MonoBehaviour
         return allPlayers[playerId].GetComponent<OfflinePlayerManager>().myTokens[tokenId];
     }
 
+    // One clip serves the pulse of every step, so moves leave no clips behind.
+    AnimationClip tokenPulseClip;
+
     public void Anim(GameObject goAnim)
     {
         Animation anim = goAnim.GetComponent<Animation>();
         AnimationCurve curve;
-        AnimationClip clip = new AnimationClip();
+        AnimationClip clip = tokenPulseClip != null ? tokenPulseClip : (tokenPulseClip = new AnimationClip());
         clip.legacy = true;
         var Keyframes = new Keyframe[3];
         Keyframes[0] = new Keyframe(0.0f, 1.0f);
@@ -592,9 +595,10 @@ public class TutorialGamePlayManager : MonoBehaviour
                     else if(isAllowToKillToken)
                     {
                         Debug.Log("== Kill Token");
+                        // Only the first capture of the move gives the extra turn.
+                        StartCoroutine(KillToken(token, !isTokenKilled));
                         isTokenKilled = true;
 
-                        StartCoroutine(KillToken(token));
                         // A capture clears the first stored dice value of the current player.
                         currentPlayerTurn.GetComponent<OfflinePlayerManager>().last2DiceValueArray[0] = -1;
                     }
@@ -648,9 +652,9 @@ public class TutorialGamePlayManager : MonoBehaviour
 
     /// <summary>
     /// Sends a captured token back to its start by walking it backwards along its owner's local
-    /// path, then gives the capturing player another turn.
+    /// path, then, when isAllowToGiveTurnAgain, gives the capturing player another turn.
     /// </summary>
-    IEnumerator KillToken(GameObject tokenToKill)
+    IEnumerator KillToken(GameObject tokenToKill, bool isAllowToGiveTurnAgain)
     {
         OfflineTokenHandler tokenObj = tokenToKill.GetComponent<OfflineTokenHandler>();
         SoundManager.instance.PlaySound(SoundManager.instance.tokenKill);
@@ -695,7 +699,8 @@ public class TutorialGamePlayManager : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
 
-        DoCurrentPlayerTurnAgain();
+        if (isAllowToGiveTurnAgain)
+            DoCurrentPlayerTurnAgain();
     }
 
     /// <summary>

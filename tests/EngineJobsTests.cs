@@ -21,8 +21,12 @@ public class EngineJobsTests
     [Fact]
     public void DateTimeDemoKeepsTheDateCopiesTheObjectAndRunsItsCoroutineUntilDestroyed()
     {
+        // The demo starts on a device whose culture puts the day first.
+        System.Globalization.CultureInfo deviceCulture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
         using (Play play = new Play())
         {
+            System.Globalization.CultureInfo.CurrentCulture = deviceCulture;
             DateTimeDemo demo = Scene.Find<DateTimeDemo>();
             Assert.NotEqual("", PlayerPrefs.GetString("dateString"));
             Assert.Equal("objectPrefab(Clone)", demo.temp.name);

@@ -238,6 +238,26 @@ public class OfflineRulesTests
             Assert.Equal(10, OfflineJobsTests.Token(2, 0).currentPositionIndex);
         }
     }
+
+    [Fact]
+    public void TwoTokensCapturedInOneMoveGiveTheComputerOneMoreRollOnly()
+    {
+        using (Play play = new Play())
+        {
+            OfflineJobsTests.StartAgainstComputer(play);
+            play.Dice(2, 4, 1, 1);
+            play.Run("tap Player_1/DiceHandller");
+            play.Wait(0.7f);
+            OfflineBoardManager board = new OfflineBoardManager();
+            board.SetTokenAtThePosition(0, 0, 15);
+            board.SetTokenAtThePosition(0, 1, 15);
+            board.SetTokenAtThePosition(2, 0, 37);
+            play.Wait(6f);
+            Assert.Equal(-1, OfflineJobsTests.Token(0, 1).currentPositionIndex);
+            Assert.Equal(42, OfflineJobsTests.Token(2, 0).currentPositionIndex);
+            Assert.Contains("(tap Player_1/DiceHandller)", play.Show());
+        }
+    }
 }
 
 public class TutorialAndMenuTests
