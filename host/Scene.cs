@@ -117,8 +117,14 @@ public static class Scene
                 list.transform.Find("Template").gameObject.SetActive(false);
             }
         Find<ChatManager>().inbuiltChatMessageContentRef.transform.Find("Text_Message");
-        for (int i = 0; i < 4; i++) ui.winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_Winner_" + (i + 1) + "/Image_BackRotationImage");
-        for (int i = 0; i < 4; i++) ui.winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_Winner_" + (i + 1) + "/Panel_PlayerInfo");
+        // The winner panel's child n - 1 is the layout for n winners: one place for each, in order (a single
+        // winner's layout is that place itself).
+        Transform winners = ui.winnerPanelParent.transform.Find("Panel_WinnerPanel");
+        winners.Find("Panel_SingleInfoPlayerWinPanel/Image_BackRotationImage");
+        string[] counts = { "Two", "Three", "Four" }, places = { "First", "Second", "Third", "Fourth" };
+        for (int n = 2; n <= 4; n++)
+            for (int place = 0; place < n; place++)
+                winners.Find("Panel_" + counts[n - 2] + "PlayerInfoWinPanel/Panel_" + places[place] + "PlayerWinInfo/Image_BackRotationImage");
     }
 
     /// <summary>The lists, and the parts the code reads as parts of a panel, inside the panels and scroll

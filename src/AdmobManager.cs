@@ -353,13 +353,14 @@ public class AdmobManager : MonoBehaviour {
 
 	public void ShowInterstitial()
 	{
-		// Shows the preferred network's ad if it is loaded, or else the other network's.
-		// Afterwards the ads that were checked get reloaded so the next call has one ready.
+		// Shows the preferred network's ad if it is loaded, or else the other network's, also
+		// when the preferred network was never set up. Afterwards the ads that were checked get
+		// reloaded so the next call has one ready.
 		if(adPriority == "0")
 		{
-			if(interstitial != null)
+			if(interstitial != null || interstitialAN != null)
 			{
-				if(interstitial.IsLoaded())
+				if(interstitial != null && interstitial.IsLoaded())
 				{
 					interstitial.Show();
 				}
@@ -376,12 +377,13 @@ public class AdmobManager : MonoBehaviour {
 						
 					}
 				}
-				RequestInterstitial();
+				if(interstitial != null)
+					RequestInterstitial();
 			}
 		}
 		else
 		{
-			if(interstitialAN!=null)
+			if(interstitialAN!=null || interstitial != null)
 			{
 				if(isANLoaded)
 				{
@@ -399,7 +401,8 @@ public class AdmobManager : MonoBehaviour {
 					}
 				}
 				isANLoaded = false;
-				interstitialAN.LoadAd();
+				if(interstitialAN!=null)
+					interstitialAN.LoadAd();
 			}
 		}
 	}

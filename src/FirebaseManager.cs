@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Firebase;
 using Firebase.RemoteConfig;
 using Firebase.Messaging;
+using Firebase.Extensions;
 using System;
 using System.Threading.Tasks;
 
@@ -98,7 +99,8 @@ public class FirebaseManager : MonoBehaviour
         instance = this;
         DontDestroyOnLoad(gameObject);
 
-        APP_VERSION_VALUE_LOCAL = Convert.ToDouble(Application.version);
+        // The version is read with a dot as the decimal separator, whatever the device's culture.
+        APP_VERSION_VALUE_LOCAL = Convert.ToDouble(Application.version, System.Globalization.CultureInfo.InvariantCulture);
 
         // Each branch picks the Remote Config key names for this platform; any platform other than
         // iOS, including the editor, reads the Android keys.
@@ -250,8 +252,9 @@ public class FirebaseManager : MonoBehaviour
                      string> iter in e.Message.Data)
                 Debug.Log("  " + iter.Key + ": " + iter.Value);
 
-            // Values are kept in fields, so a key missing from this message keeps the value from
-            // an earlier message.
+            // Values are kept in fields, cleared first, so a key missing from this message does
+            // not keep the value from an earlier message.
+            senderID = senderName = roomCode = betAmount = userDpIndex = receiverLoginType = gamePlayMode = string.Empty;
             foreach (var iter in e.Message.Data)
             {
                 switch (iter.Key)
@@ -303,10 +306,10 @@ public class FirebaseManager : MonoBehaviour
                     }
                 }
 
-                // Unlike the user_dp_id value, int.Parse on gamePlayMode is not guarded, so a
-                // missing or non-numeric game_mode throws here.
+                // Like the user_dp_id value, a missing or non-numeric game_mode falls back, to 0
+                // (classic).
                 UserManager.instance.CreateGameJoinRequestNotificationAndPushIntoQueue(senderName, senderID, roomCode, betAmount, 
-                    userDPIndex,int.Parse ( gamePlayMode ) );
+                    userDPIndex, int.TryParse ( gamePlayMode, out int gameMode ) ? gameMode : 0 );
 
             }
             else
@@ -325,7 +328,7 @@ public class FirebaseManager : MonoBehaviour
                 }
 
                 userNotificationDataList.Add(new UserNotificationData(senderID, senderName, roomCode, betAmount, 
-                    userDPIndex, receiverLoginType, int.Parse ( gamePlayMode ) ) );
+                    userDPIndex, receiverLoginType, int.TryParse ( gamePlayMode, out int gameMode ) ? gameMode : 0 ) );
             }
 
         }
@@ -430,9 +433,8 @@ public class FirebaseManager : MonoBehaviour
         System.Threading.Tasks.Task fetchTask =
         Firebase.RemoteConfig.FirebaseRemoteConfig.FetchAsync(
             TimeSpan.Zero);
-        // FetchComplete runs on a worker thread, and DisplayData, which touches Unity UI, is
-        // called from there.
-        fetchTask.ContinueWith(FetchComplete);
+        // FetchComplete runs on the main thread, because DisplayData touches Unity UI.
+        fetchTask.ContinueWithOnMainThread(FetchComplete);
     }
 
     //Fetch the values

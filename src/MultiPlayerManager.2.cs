@@ -108,10 +108,11 @@ public partial class MultiPlayerManager : MonoBehaviour
                 string offlineData = string.Empty;
 
                 // The offline copy is chosen by the last login type. The Facebook copy is written
-                // only by ResponseUserData, so it exists only after one online Facebook session.
+                // only by ResponseUserData, so it exists only after one online Facebook session;
+                // until then the guest copy is loaded.
                 if (PlayerPrefs.GetInt(PREFS_LOGINWITH) == FACEBOOK_LOGIN)
                 {
-                    offlineData = PlayerPrefs.GetString(PREFS_FACEBOOK_MY_DATA_STORAGE);
+                    offlineData = PlayerPrefs.GetString(PREFS_FACEBOOK_MY_DATA_STORAGE, PlayerPrefs.GetString(PREFS_GUEST_MY_DATA_STORAGE));
                 }
                 else
                 {
@@ -318,6 +319,8 @@ public partial class MultiPlayerManager : MonoBehaviour
             {
                 countryCode = string.Empty;
             }
+
+            addNewFacebookUserParams.Add("country", countryCode);
 
             if (socketManagerRef != null)
             {
@@ -640,6 +643,8 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         string message = (string)getJsonData["message"];
 
+        // The open panels close first, so a refusal's message stays shown.
+        UIManager.instance.CloseAllActivePanels();
         if (status)
         {
             // Local data is taken from the server's reply, not from the values that were sent, so
@@ -659,7 +664,6 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         // This runs for both success and failure, so the loading animation always stops.
         UIManager.instance.DoLoadingProgressAnimation(string.Empty, false);
-        UIManager.instance.CloseAllActivePanels();
         EditProfileManager.instance.DoChooseProfileAvatarRotateChipAnimation(false);
     }
 }

@@ -798,15 +798,15 @@ public partial class MultiPlayerManager : MonoBehaviour
 
                         GameObject targetPlayerBackgroundPanel;
                         // With one winner, the container itself is the local player's panel.
-                        // Otherwise child 1 is the local player's panel and child 0 is for the
-                        // other entry.
+                        // Otherwise each entry has the child of its place in the list, the local
+                        // player's (the last entry) included.
                         if (listCountData == 1)
                         {
                             targetPlayerBackgroundPanel = currnetWinUserContainerPanel;
                         }
                         else
                         {
-                            targetPlayerBackgroundPanel = currnetWinUserContainerPanel.transform.GetChild(1).gameObject;
+                            targetPlayerBackgroundPanel = currnetWinUserContainerPanel.transform.GetChild(i).gameObject;
                         }
 
                         UIManager.instance.SetUserProfileDataToWinnerPanel(targetPlayerBackgroundPanel, userName, userWinCoin, userId, userDpId);
@@ -822,7 +822,7 @@ public partial class MultiPlayerManager : MonoBehaviour
                     }
                     else
                     {
-                        GameObject targetPlayerBackgroundPanel = currnetWinUserContainerPanel.transform.GetChild(0).gameObject;
+                        GameObject targetPlayerBackgroundPanel = currnetWinUserContainerPanel.transform.GetChild(i).gameObject;
                         UIManager.instance.SetUserProfileDataToWinnerPanel(targetPlayerBackgroundPanel, userName, userWinCoin, userId, userDpId);
                     }
 

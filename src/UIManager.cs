@@ -637,6 +637,8 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void UserConfirmation(bool confirm)
     {
+        // The confirmation panel closes first, so a panel that the choice opens stays open.
+        CloseCurrentActivePanel();
         if (confirm)
         {
             if (mainMenuCanvasParent.activeSelf)
@@ -688,7 +690,6 @@ public class UIManager : MonoBehaviour
         // the dialog.
         UserManager.isGamePlayActiveAndAcceptRequestToJoinGameInOtherRoom = false;
         UserManager.roomCodeRefForAcceptedGameRequest = string.Empty;
-        CloseCurrentActivePanel();
     }
 
     /// <summary>

@@ -412,6 +412,7 @@ public class UserManager : MonoBehaviour
                 string user_name;
                 Utilities.TryGetValue(result.ResultDictionary, "name", out user_name).ToString();
                 UserManager.user_name = user_name;
+                UserManager.user_email = string.Empty;
                 MultiPlayerManager.instance.RequestAddFacebookUser(user_id, user_name, user_email);
             }
           
@@ -651,10 +652,11 @@ public class UserManager : MonoBehaviour
                 gameObjectRef = UIManager.instance.userIsOfflinePopUpPanel;
             }
 
-            inGameStatusChangedNotificationQueue.RemoveAt(0);                   //Remove element from queue
+            // The notification leaves the queue once it is hidden, so one that comes meanwhile waits.
             LeanTween.move(gameObjectRef.GetComponent<RectTransform>(), new Vector3(0, 115, 0), 0.7f).setEaseOutCubic().setOnComplete(() =>
             {
                 gameObjectRef.SetActive(false);
+                inGameStatusChangedNotificationQueue.RemoveAt(0);                   //Remove element from queue
                 if (inGameStatusChangedNotificationQueue.Count > 0)
                 {
                     AnimateUpperUserPanelShow();
@@ -1141,6 +1143,8 @@ public class UserManager : MonoBehaviour
     }
     public void AnimateUpperGameRequestPanelHide()
     {
+        // A hide still scheduled for this notification would take the next one down too early.
+        CancelInvoke("AnimateUpperGameRequestPanelHide");
         if (inGameJoinRequestNotificationQueue.Count > 0)
         {
             GameObject inGameFriendRequestNotificationClone = inGameJoinRequestNotificationQueue[0];       //Fetch from the first index because it's a queue

@@ -27,6 +27,10 @@ public class OfflineJobsTests
 
             play.Start();
             Assert.Contains("Text_UserCoin: 250", play.Show());
+
+            PlayerPrefs.SetInt(MultiPlayerManager.PREFS_LOGINWITH, MultiPlayerManager.FACEBOOK_LOGIN);
+            play.Start();
+            Assert.Contains("Text_UserCoin: 250", play.Show());
         }
     }
 

@@ -44,6 +44,22 @@ public class OnlineAccountTests
     }
 
     [Fact]
+    public void ANewerVersionInTheRemoteConfigAsksForTheUpdateOnADeviceWithADecimalComma()
+    {
+        using (Server server = new Server(remoteConfig: ",\"android_version\":\"2.0\""))
+        {
+            System.Globalization.CultureInfo deviceCulture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            using (Play play = new Play(online: true))
+            {
+                System.Globalization.CultureInfo.CurrentCulture = deviceCulture;
+                play.Until(() => FirebaseManager.instance.panelUpdateOrMaintenanceDialog.activeSelf, "update dialogue");
+                Assert.Contains("panelDialogueTitleTextRef: Update", play.Show());
+            }
+        }
+    }
+
+    [Fact]
     public void UnderMaintenanceTheGameShowsItsDialogueAndDoesNotConnect()
     {
         using (Server server = new Server(remoteConfig: ",\"isunder_maintenance\":true"))

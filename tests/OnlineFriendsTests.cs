@@ -94,6 +94,16 @@ public class OnlineFriendsTests
             play.Until(() => UIManager.instance.friendRequestContentParentRef.transform.childCount == 2, "the new request");
             play.Run("press " + code + "/Button_AcceptRequest");
             Assert.Equal(1, friend.Next("friend_setnewuser_inroom")["index_id"].GetValue<int>());
+
+            play.Until(() => UIManager.instance.gamePlayParent.activeSelf, "at the friend's table");
+            friend.Emit("request_challenge_friend", new { sender_userid = friendId, sender_username = "Ravi", receiver_userid = MultiPlayerManager.USER_ID, room_code = "55555", room_coin = 100, game_mode = 0 });
+            Transform requests = UIManager.instance.friendRequestContentParentRef.transform;
+            play.Until(() => Enumerable.Range(0, requests.childCount).Any(i => requests.GetChild(i).name == "55555"), "a challenge to another table");
+            play.Call("UIManager.OpenPanel", "allRequestsForGamePlayPanel");
+            play.Run("press 55555/Button_AcceptRequest");
+            play.Call("UIManager.UserConfirmation", "true");
+            Assert.Contains("[panel] progressPanel", play.Show());
+            Assert.DoesNotContain("confirmationPanel", play.Show());
         }
     }
 
@@ -231,12 +241,15 @@ public class PushNotificationTests
         using (Server server = new Server())
         using (Play play = new Play(online: true))
         {
-            play.Run("push sender_userid=friend1 sender_username=Ravi room_code=24680 room_coin=100 user_dp_id=2 receiver_logintype=Guest game_mode=0");
+            // Pushes without a game mode, the first while the socket is closed, the second while it is open.
+            play.Run("push sender_userid=friend1 sender_username=Ravi room_code=24680 room_coin=100 user_dp_id=2 receiver_logintype=Guest");
             Assert.Equal(1, UIManager.instance.friendRequestContentParentRef.transform.childCount);
 
             Online.LoginAsGuest(play);
             Transform requests = UIManager.instance.friendRequestContentParentRef.transform;
             play.Until(() => Enumerable.Range(0, requests.childCount).Any(i => requests.GetChild(i).name == "24680"), "the pushed challenge in the request panel");
+            play.Run("push sender_userid=friend1 sender_username=Ravi room_code=11223 room_coin=100 user_dp_id=2 receiver_logintype=Guest");
+            Assert.Contains(Enumerable.Range(0, requests.childCount), i => requests.GetChild(i).name == "11223");
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,8 +23,8 @@ namespace AudienceNetwork
         private void Update()
         {
             // Actions queued while the queue is being drained also run in this same frame.
-            while (executeOnMainThreadQueue.Count > 0)
-                executeOnMainThreadQueue.Dequeue()();
+            while (executeOnMainThreadQueue.TryDequeue(out Action action))
+                action();
         }
 
         // we need a way to destroy adhandler
@@ -33,9 +34,9 @@ namespace AudienceNetwork
         }
 
         /// <summary>
-        /// The queue is static, so all instances share it.
+        /// The queue is static, so all instances share it, and safe for the SDK's threads.
         /// </summary>
-        private static readonly Queue<Action> executeOnMainThreadQueue =
-            new Queue<Action>();
+        private static readonly ConcurrentQueue<Action> executeOnMainThreadQueue =
+            new ConcurrentQueue<Action>();
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Firebase SDK: the dependency check passes; Remote Config returns the callers' defaults
 // overlaid with the values of a settings file (GAME_REMOTE_CONFIG, else remote-config.json beside the
 // program); Messaging hands out a token and raises a message only when a test or the host's `push` command
-// injects one.
+// injects one; a task's continuation can be run on the main thread (the engine's frame loop).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +19,17 @@ namespace Firebase
         public static LogLevel LogLevel { get; set; }
         public static DependencyStatus CheckDependencies() { return DependencyStatus.Available; }
         public static Task FixDependenciesAsync() { return Task.CompletedTask; }
+    }
+}
+
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
+    {
+        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation)
+        {
+            return task.ContinueWith(done => UnityEngine.Engine.Post(() => continuation(done)));
+        }
     }
 }
 

@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly List<(MonoBehaviour target, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static int mainThread;
 
         /// <summary>The engine's clock, in seconds, advanced only by <see cref="Step"/>.</summary>
         public static float time { get; private set; }
@@ -34,9 +35,16 @@ namespace UnityEngine
         /// <summary>Queues work from another thread to run at the start of the next frame.</summary>
         public static void Post(Action work) { mainThreadWork.Enqueue(work); }
 
+        /// <summary>As in Unity, the scene's objects may be used on the main thread only (the one that builds the scene).</summary>
+        internal static void CheckMainThread(string member)
+        {
+            if (Environment.CurrentManagedThreadId != mainThread) throw new InvalidOperationException(member + " can only be called from the main thread.");
+        }
+
         /// <summary>Drops the whole scene and restarts the clock (each test builds its own scene).</summary>
         public static void Reset()
         {
+            mainThread = Environment.CurrentManagedThreadId;
             foreach (GameObject go in objects.ToList())
             {
                 go.destroyed = true;
@@ -50,7 +58,7 @@ namespace UnityEngine
             Input.pressedKeys.Clear();
         }
 
-        /// <summary>Runs tasks' continuations (Task.ContinueWith in frame code) on the frame loop.</summary>
+        /// <summary>Runs the frame's work on the calling thread.</summary>
         sealed class FrameScheduler : TaskScheduler
         {
             protected override void QueueTask(Task task) { Post(() => TryExecuteTask(task)); }
@@ -62,7 +70,8 @@ namespace UnityEngine
         /// <summary>Runs work as part of the frame loop (the host's commands run so); its exception is thrown on.</summary>
         public static void Execute(Action work)
         {
-            Task task = new Task(work);
+            // As on Unity's main thread, tasks and continuations started by frame code go to the thread pool.
+            Task task = new Task(work, TaskCreationOptions.HideScheduler);
             task.RunSynchronously(frameScheduler);
             if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
         }

@@ -66,6 +66,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            Engine.CheckMainThread("SetActive");
             if (value == active || destroyed) return;
             bool wasActive = activeInHierarchy;
             active = value;
@@ -85,6 +86,7 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
         {
+            Engine.CheckMainThread("GetComponent");
             foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             if (Engine.IsEngineType(type) && !type.IsAbstract && typeof(Component).IsAssignableFrom(type) && !destroyed) return AddComponent(type);
             return null;
