@@ -62,7 +62,7 @@ public class BoardManager
     {
         Debug.Log("Screen resolution calculation started");
         // Height over width, so a taller phone gives a larger ratio and a smaller board scale.
-        float screenResolutionRatio = (float)Screen.height / (float)Screen.width;
+        float screenResolutionRatio = (float)Screen.height / Screen.width;
         Debug.Log("RATIO = " + screenResolutionRatio);
         Debug.Log("Calculatde value =" + (1.779167 / screenResolutionRatio));
         // 1.779167 is the ratio that gives scale 1. For example, a 1080x2400 screen has ratio
@@ -172,11 +172,11 @@ public class BoardManager
             {
                 // The token is the root object. Its first child carries the TokenHandler and the
                 // ColorDot, so the child's parent is what gets moved.
-                token = (GameObject)(GameObject.Instantiate(GamePlayManager.instance.locationTypeTokenPrefab, playerObj.myTokenParent.transform));
+                token = GameObject.Instantiate(GamePlayManager.instance.locationTypeTokenPrefab, playerObj.myTokenParent.transform);
             }
             else
             {
-                token = (GameObject)(GameObject.Instantiate(GamePlayManager.instance.roundTypeTokenPrefab, playerObj.myTokenParent.transform));
+                token = GameObject.Instantiate(GamePlayManager.instance.roundTypeTokenPrefab, playerObj.myTokenParent.transform);
             }
             token.name = playerObj.name + "_Token" + index;
             token.transform.GetChild(0).name = "Token " + index + "_Sprite";

@@ -351,7 +351,7 @@ public class ChatManager : MonoBehaviour
             //SET MESSAGE
             string messageString = roomChatMessageList[i];
 
-            ((UnityEvent)messageUiGObj.GetComponent<Button>().onClick).AddListener(delegate {
+            messageUiGObj.GetComponent<Button>().onClick.AddListener(delegate {
                 SendChatMessage(messageString);
             });
 

@@ -13,7 +13,7 @@ public class Coroutiner
     {
         GameObject go = new GameObject ("Coroutiner");
 		
-        CoroutinerInstance ci = go.AddComponent (typeof (CoroutinerInstance)) as CoroutinerInstance;
+        CoroutinerInstance ci = go.AddComponent<CoroutinerInstance> ();
 
         return ci.ProcessWork (iterationResult);
     }

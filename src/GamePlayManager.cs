@@ -446,7 +446,7 @@ public class GamePlayManager : MonoBehaviour
         }
         else if (tokensToPutTogetherList.Count > 1)
         {
-            float scaleValue = 1f - ((float)tokensToPutTogetherList.Count / 13f);
+            float scaleValue = 1f - (tokensToPutTogetherList.Count / 13f);
             for (int i = 0; i < tokensToPutTogetherList.Count; i++)
             {
                 try

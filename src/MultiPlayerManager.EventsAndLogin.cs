@@ -205,7 +205,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         {
             Debug.Log("====> SHOW FORCE UPDATE DIALOGUE ON CONNECT");
 
-            string msg = (string)getJsonData["message"];
+            string msg = getJsonData["message"];
 
             FirebaseManager.instance.SetUpdateOrMaintenanceDialoguePanelData(msg, true, false, false, false);
         }
@@ -431,7 +431,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         bool status = getJsonData["status"].AsBool;
 
-        string message = (string)getJsonData["message"];
+        string message = getJsonData["message"];
 
         if (status)
         {
@@ -471,7 +471,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
             //REFERRAL CODE
 
-            string referral_code = (string)getJsonData["data"]["referral_code"];
+            string referral_code = getJsonData["data"]["referral_code"];
 
             MainMenuCanvas.ownReferralCode = referral_code;
             MainMenuCanvas.instance.SetOwnReferralCodeToTheReferAndEarnPanel(referral_code);
@@ -641,7 +641,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         bool status = getJsonData["status"].AsBool;
 
-        string message = (string)getJsonData["message"];
+        string message = getJsonData["message"];
 
         // The open panels close first, so a refusal's message stays shown.
         UIManager.instance.CloseAllActivePanels();
@@ -649,7 +649,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         {
             // Local data is taken from the server's reply, not from the values that were sent, so
             // the profile matches what the server stored.
-            myData.userName = Uri.UnescapeDataString((string)getJsonData["data"]["user_name"]);
+            myData.userName = Uri.UnescapeDataString(getJsonData["data"]["user_name"]);
             myData.profileDpIndex = getJsonData["data"]["user_dp_id"].AsInt;
 
             UIManager.instance.SetUserProfileData();

@@ -217,8 +217,8 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         Debug.Log("ResponseFriendRoomGamePlayStartButtonPerformed " + jsonData.ToString());
 
-        bool status = (bool)jsonData["status"];
-        string message = (string)jsonData["message"];
+        bool status = jsonData["status"];
+        string message = jsonData["message"];
         
         if(status)
         {
@@ -247,7 +247,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         Debug.Log("ResponseFriendRoomGamePlayStarted String = " + jsonData.ToString());
 
-        ROOM_ID = (string)jsonData["room_id"];
+        ROOM_ID = jsonData["room_id"];
 
         PlayerPrefs.SetString(PREFS_ROOM_ID, ROOM_ID);
 
@@ -388,9 +388,9 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         Debug.Log("ResponseFriendGlobalChat DATA " + jsonData.ToString());
 
-        string senderUserId = (string)jsonData["sender_userid"];
-        string senderUserName = (string)jsonData["sender_username"];
-        string message = (string)jsonData["message"];
+        string senderUserId = jsonData["sender_userid"];
+        string senderUserName = jsonData["sender_username"];
+        string message = jsonData["message"];
 
         GlobalChatManager.instance.UpdateOrCreateConversationOf(senderUserId, message, 0);
 
@@ -413,7 +413,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
             if (socketManagerRef != null)
             {
-                socketManagerRef.Socket.Emit("request_leaderbourd", fbScoreReplacement.ToString());
+                socketManagerRef.Socket.Emit("request_leaderbourd", fbScoreReplacement);
             }
         }
     }
@@ -434,11 +434,11 @@ public partial class MultiPlayerManager : MonoBehaviour
             UIManager.instance.OpenPanel(UIManager.instance.leaderBoardPanel);
             for (int i = 0; i < jsonData.Count; i++)
             {
-                string userId = (string)jsonData[i]["user_id"];
-                string userName = Uri.UnescapeDataString((string)jsonData[i]["user_name"]);
-                string win = (string)jsonData[i]["win_game"];
-                string totalGamePlay = (string)jsonData[i]["total_gameplay"];
-                string userCoin = (string)jsonData[i]["user_coin"];
+                string userId = jsonData[i]["user_id"];
+                string userName = Uri.UnescapeDataString(jsonData[i]["user_name"]);
+                string win = jsonData[i]["win_game"];
+                string totalGamePlay = jsonData[i]["total_gameplay"];
+                string userCoin = jsonData[i]["user_coin"];
                 int userDpId = jsonData[i]["user_dp_id"].AsInt;
 
                 MainMenuCanvas.instance.SetDataOnLeaderBoardGlobalListPanel(i + 1, userId, userName, win, totalGamePlay, userCoin, userDpId);
@@ -463,14 +463,14 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("ResponseRewards DATA " + jsonData.ToString());
 
         bool status = jsonData["status"].AsBool;
-        string message = (string)jsonData["message"];
+        string message = jsonData["message"];
 
         if (status)
         {
-            string rewardCoins = (string)jsonData["reward_coins"];
-            string rewardDiamond = (string)jsonData["reward_diamond"];
-            string userCoin = (string)jsonData["user_coin"];
-            string userDiamond = (string)jsonData["user_diamond"];
+            string rewardCoins = jsonData["reward_coins"];
+            string rewardDiamond = jsonData["reward_diamond"];
+            string userCoin = jsonData["user_coin"];
+            string userDiamond = jsonData["user_diamond"];
             
             myData.userCoin = userCoin;
             myData.userDiamonds = userDiamond;
@@ -519,12 +519,12 @@ public partial class MultiPlayerManager : MonoBehaviour
         UIManager.instance.CloseCurrentActivePanel();
 
         bool status = jsonData["status"].AsBool;
-        string message = (string)jsonData["message"];
+        string message = jsonData["message"];
 
         if (status)
         {
-            string rewardCoins = (string)jsonData["rewards_coin"];
-            string userCoin = (string)jsonData["user_coin"];
+            string rewardCoins = jsonData["rewards_coin"];
+            string userCoin = jsonData["user_coin"];
 
             myData.userCoin = userCoin;
             UIManager.instance.SetRewardsCollectionOnPanel(rewardCoins, string.Empty, false, true, message);
@@ -554,7 +554,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("ResponsePurchaseProducts DATA " + jsonData.ToString());
 
         bool status = jsonData["status"].AsBool;
-        string message = (string)jsonData["message"];
+        string message = jsonData["message"];
 
         if(status)
         {
@@ -564,11 +564,11 @@ public partial class MultiPlayerManager : MonoBehaviour
                 inAppCoinData = new List<InAppData>();
                 for (int i = 0; i < jsonData["ludo_inapp_coin"].Count; i++)
                 {
-                    string productName = (string)jsonData["ludo_inapp_coin"][i]["product_name"];
-                    string productPrice = (string)jsonData["ludo_inapp_coin"][i]["product_price"];
-                    string productValue = (string)jsonData["ludo_inapp_coin"][i]["product_value"];
-                    string productDisplayValue = (string)jsonData["ludo_inapp_coin"][i]["product_display_value"];
-                    bool isBestOfferAvailable = (bool)jsonData["ludo_inapp_coin"][i]["best_offer_available"];
+                    string productName = jsonData["ludo_inapp_coin"][i]["product_name"];
+                    string productPrice = jsonData["ludo_inapp_coin"][i]["product_price"];
+                    string productValue = jsonData["ludo_inapp_coin"][i]["product_value"];
+                    string productDisplayValue = jsonData["ludo_inapp_coin"][i]["product_display_value"];
+                    bool isBestOfferAvailable = jsonData["ludo_inapp_coin"][i]["best_offer_available"];
 
                     inAppCoinData.Add(new InAppData(productName, productPrice, productValue, productDisplayValue, isBestOfferAvailable));
                 }
@@ -580,11 +580,11 @@ public partial class MultiPlayerManager : MonoBehaviour
                 inAppDiamondData = new List<InAppData>();
                 for (int i = 0; i < jsonData["ludo_inapp_diamond"].Count; i++)
                 {
-                    string productName = (string)jsonData["ludo_inapp_diamond"][i]["product_name"];
-                    string productPrice = (string)jsonData["ludo_inapp_diamond"][i]["product_price"];
-                    string productValue = (string)jsonData["ludo_inapp_diamond"][i]["product_value"];
-                    string productDisplayValue = (string)jsonData["ludo_inapp_diamond"][i]["product_display_value"];
-                    bool isBestOfferAvailable = (bool)jsonData["ludo_inapp_diamond"][i]["best_offer_available"];
+                    string productName = jsonData["ludo_inapp_diamond"][i]["product_name"];
+                    string productPrice = jsonData["ludo_inapp_diamond"][i]["product_price"];
+                    string productValue = jsonData["ludo_inapp_diamond"][i]["product_value"];
+                    string productDisplayValue = jsonData["ludo_inapp_diamond"][i]["product_display_value"];
+                    bool isBestOfferAvailable = jsonData["ludo_inapp_diamond"][i]["best_offer_available"];
 
                     inAppDiamondData.Add(new InAppData(productName, productPrice, productValue, productDisplayValue, isBestOfferAvailable));
                 }
@@ -631,8 +631,8 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         Debug.Log("ResponseRecieptValidation DATA " + jsonData.ToString());
 
-        bool status = (bool)jsonData["status"];
-        string message = (string)jsonData["message"];
+        bool status = jsonData["status"];
+        string message = jsonData["message"];
 
         UIManager.instance.DoLoadingProgressAnimation(string.Empty, false);
         UIManager.instance.CloseCurrentActivePanel();
@@ -642,9 +642,9 @@ public partial class MultiPlayerManager : MonoBehaviour
             UIManager.instance.DoLoadingProgressAnimation(string.Empty, false);
             UIManager.instance.CloseCurrentActivePanel();
 
-            string rewardValue = (string)jsonData["rewards_value"];
-            string userCoin = (string)jsonData["user_coin"];
-            string userDiamond = (string)jsonData["user_diamond"];
+            string rewardValue = jsonData["rewards_value"];
+            string userCoin = jsonData["user_coin"];
+            string userDiamond = jsonData["user_diamond"];
             int diamondCoinFlag = jsonData["diamond_coin_flag"].AsInt;
 
             myData.userCoin = userCoin;

@@ -356,12 +356,12 @@ public partial class MultiPlayerManager : MonoBehaviour
                                 // ROOM_ID is taken from the server's record rather than
                                 // PlayerPrefs, so the leave request names the room the server
                                 // still holds.
-                                ROOM_ID = (string)json["data"]["_id"];
+                                ROOM_ID = json["data"]["_id"];
                                 RemoveFromGameJoin();
                             }
                             else if (screenFlag == 2)
                             {
-                                ROOM_ID = (string)json["data"]["_id"];
+                                ROOM_ID = json["data"]["_id"];
                                 ROOM_CODE_OF_FRIEND_ROOM = json["data"]["room_code"].AsInt.ToString();
                                 // This scans the room's seats for this user's id. A match sets
                                 // PEER_ID to that seat's index before

@@ -20,7 +20,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseOfGameResult DATA " + dataNode.ToString());
         bool status = dataNode["status"].AsBool;
-        string message = (string)dataNode["message"];
+        string message = dataNode["message"];
 
         if (status)
         {
@@ -38,9 +38,9 @@ public partial class MultiPlayerManager : MonoBehaviour
             {
                 int peerId = dataNode["game_result_list"][i]["peer_id"].AsInt;
                 int rankId = dataNode["game_result_list"][i]["player_rank"].AsInt;
-                string userId = (string)dataNode["game_result_list"][i]["user_id"];
-                string userName = Uri.UnescapeDataString((string)dataNode["game_result_list"][i]["user_name"]);
-                string userWinning = (string)dataNode["game_result_list"][i]["winning_coin"];
+                string userId = dataNode["game_result_list"][i]["user_id"];
+                string userName = Uri.UnescapeDataString(dataNode["game_result_list"][i]["user_name"]);
+                string userWinning = dataNode["game_result_list"][i]["winning_coin"];
                 int userDpId = dataNode["game_result_list"][i]["user_dp_id"].AsInt;
 
                 // Slot order follows the order of "game_result_list", so slot i shows the i-th
@@ -81,7 +81,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("Into ResponseSessionExpired");
         JSONNode mainNode = JSONNode.Parse(packet.ToString());
         JSONNode dataNode = mainNode[1];
-        string message = (string)dataNode["message"];
+        string message = dataNode["message"];
 
         Debug.Log("ResponseSessionExpired STRING = " + mainNode.ToString());
 
@@ -145,17 +145,17 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         for (int i = 0; i < dataNode.Count; i++)
         {
-            string userId = (string)dataNode[i]["user_id"];
-            string userName = Uri.UnescapeDataString((string)dataNode[i]["user_name"]);
-            string userCoinAsString = (string)dataNode[i]["user_coin"];
+            string userId = dataNode[i]["user_id"];
+            string userName = Uri.UnescapeDataString(dataNode[i]["user_name"]);
+            string userCoinAsString = dataNode[i]["user_coin"];
             // Convert.ToInt64 throws FormatException on non-numeric text; a null coin string gives
             // 0.
             long userCoinAsLong = Convert.ToInt64(userCoinAsString);
             bool isUserIsLive = dataNode[i]["isonline"].AsBool;
-            string userCurrentScreenStatus = (string)dataNode[i]["current_screen_status"];
+            string userCurrentScreenStatus = dataNode[i]["current_screen_status"];
             int userDpId = dataNode[i]["user_dp_id"].AsInt;
-            string userTotalGamePlay = (string)dataNode[i]["total_gameplay"];
-            string userWinGame = (string)dataNode[i]["win_game"];
+            string userTotalGamePlay = dataNode[i]["total_gameplay"];
+            string userWinGame = dataNode[i]["win_game"];
             // The list response carries no picture URL, so it stays empty here. Status updates
             // look the URL up in fbFriendsUrl instead.
             string facebookDpUrl = String.Empty;
@@ -197,18 +197,17 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseFbFriendStatusChange DATA " + dataNode.ToString());
 
-        string userId = (string)dataNode["user_id"];
-        string userName = Uri.UnescapeDataString((string)dataNode["user_name"]);
-        string userCoinAsString = (string)dataNode["user_coin"];
+        string userId = dataNode["user_id"];
+        string userName = Uri.UnescapeDataString(dataNode["user_name"]);
+        string userCoinAsString = dataNode["user_coin"];
         long userCoinAsLong = Convert.ToInt64(userCoinAsString);
         bool isUserIsLive = dataNode["isonline"].AsBool;
-        string userCurrentScreenStatus = (string)dataNode["current_screen_status"];
+        string userCurrentScreenStatus = dataNode["current_screen_status"];
         int userDpId = dataNode["user_dp_id"].AsInt;
-        string userTotalGamePlay = (string)dataNode["total_gameplay"];
-        string userWinGame = (string)dataNode["win_game"];
-        // An explicit bool cast on a missing key may not behave like AsBool;
+        string userTotalGamePlay = dataNode["total_gameplay"];
+        string userWinGame = dataNode["win_game"];
         // "isallow_notification" is expected in every status update.
-        bool allowSendNotificationOrNot = (bool)dataNode["isallow_notification"];
+        bool allowSendNotificationOrNot = dataNode["isallow_notification"];
         string facebookDpUrl;
 
         // A friend with no cached picture URL is not updated at all; the update is only logged.
@@ -238,15 +237,15 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         for (int i = 0; i < dataNode.Count; i++)
         {
-            string userId = (string)dataNode[i]["user_id"];
-            string userName = Uri.UnescapeDataString((string)dataNode[i]["user_name"]);
-            string userCoinAsString = (string)dataNode[i]["user_coin"];
+            string userId = dataNode[i]["user_id"];
+            string userName = Uri.UnescapeDataString(dataNode[i]["user_name"]);
+            string userCoinAsString = dataNode[i]["user_coin"];
             long userCoinAsLong = Convert.ToInt64(userCoinAsString);
             bool isUserIsLive = dataNode[i]["isonline"].AsBool;
-            string userCurrentScreenStatus = (string)dataNode[i]["current_screen_status"];
+            string userCurrentScreenStatus = dataNode[i]["current_screen_status"];
             int userDpId = dataNode[i]["user_dp_id"].AsInt;
-            string userTotalGamePlay = (string)dataNode[i]["total_gameplay"];
-            string userWinGame = (string)dataNode[i]["win_game"];
+            string userTotalGamePlay = dataNode[i]["total_gameplay"];
+            string userWinGame = dataNode[i]["win_game"];
 
             UserManager.instance.myGameBuddyFriends.myGameBuddyFriendsList.Add(new GameBuddyFriend(userId, userName, userCoinAsLong, isUserIsLive, userCurrentScreenStatus, userDpId, userTotalGamePlay, userWinGame));
         }
@@ -263,16 +262,16 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseGameBuddyFriendStatusChange DATA " + dataNode.ToString());
 
-        string userId = (string)dataNode["user_id"];
-        string userName = Uri.UnescapeDataString((string)dataNode["user_name"]);
-        string userCoinAsString = (string)dataNode["user_coin"];
+        string userId = dataNode["user_id"];
+        string userName = Uri.UnescapeDataString(dataNode["user_name"]);
+        string userCoinAsString = dataNode["user_coin"];
         long userCoinAsLong = Convert.ToInt64(userCoinAsString);
         bool isUserIsLive = dataNode["isonline"].AsBool;
-        string userCurrentScreenStatus = (string)dataNode["current_screen_status"];
+        string userCurrentScreenStatus = dataNode["current_screen_status"];
         int userDpId = dataNode["user_dp_id"].AsInt;
-        string userTotalGamePlay = (string)dataNode["total_gameplay"];
-        string userWinGame = (string)dataNode["win_game"];
-        bool allowSendNotificationOrNot = (bool)dataNode["isallow_notification"];
+        string userTotalGamePlay = dataNode["total_gameplay"];
+        string userWinGame = dataNode["win_game"];
+        bool allowSendNotificationOrNot = dataNode["isallow_notification"];
 
         UserManager.instance.UpdateGameBuddyFriendData(new GameBuddyFriend(userId, userName, userCoinAsLong, isUserIsLive, userCurrentScreenStatus, userDpId, userTotalGamePlay, userWinGame), allowSendNotificationOrNot);
     }
@@ -300,8 +299,8 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseReceiveGameBuddyRequest DATA " + dataNode.ToString());
 
-        string requestSenderUserId = (string)dataNode["sender_userid"];
-        string requestSenderUserName = Uri.UnescapeDataString((string)dataNode["sender_username"]);
+        string requestSenderUserId = dataNode["sender_userid"];
+        string requestSenderUserName = Uri.UnescapeDataString(dataNode["sender_username"]);
         int requestSenderPeerId = dataNode["sender_peer_id"].AsInt;
 
         // Buddy requests are shown only during an online match, so requests arriving at other
@@ -337,18 +336,17 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseAddNewGameBuddyFriend DATA " + dataNode.ToString());
 
-        // peer_id is cast directly rather than read with AsInt, and is used to find the player on
-        // the board.
-        int peerId = (int)dataNode["peer_id"];
-        string userId = (string)dataNode["user_id"];
-        string userName = Uri.UnescapeDataString((string)dataNode["user_name"]);
-        string userCoinAsString = (string)dataNode["user_coin"];
+        // peer_id is used to find the player on the board.
+        int peerId = dataNode["peer_id"];
+        string userId = dataNode["user_id"];
+        string userName = Uri.UnescapeDataString(dataNode["user_name"]);
+        string userCoinAsString = dataNode["user_coin"];
         long userCoinAsLong = Convert.ToInt64(userCoinAsString);
         bool isUserIsLive = dataNode["isonline"].AsBool;
-        string userCurrentScreenStatus = (string)dataNode["current_screen_status"];
+        string userCurrentScreenStatus = dataNode["current_screen_status"];
         int userDpId = dataNode["user_dp_id"].AsInt;
-        string userTotalGamePlay = (string)dataNode["total_gameplay"];
-        string userWinGame = (string)dataNode["win_game"];
+        string userTotalGamePlay = dataNode["total_gameplay"];
+        string userWinGame = dataNode["win_game"];
 
         // Add AS DATA On GameBuddy Friends List
         UserManager.instance.myGameBuddyFriends.myGameBuddyFriendsList.Add(new GameBuddyFriend(userId, userName, userCoinAsLong, isUserIsLive, userCurrentScreenStatus, userDpId, userTotalGamePlay, userWinGame));
@@ -435,7 +433,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseRemoveGameBuddyFriend DATA " + dataNode.ToString());
 
-        string removedUserId = (string)dataNode["removed_userid"];
+        string removedUserId = dataNode["removed_userid"];
 
         UserManager.instance.RemoveGameBuddyFromTheGameBuddyListAndPanel(removedUserId);
     }
@@ -449,11 +447,11 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseFriendsGamePlayChallengeReceive STRING = " + mainNode.ToString());
 
-        string senderName = (string)dataNode["sender_username"];
-        string senderId = (string)dataNode["sender_userid"];
-        string tableId = (string)dataNode["room_code"];
-        string tableCoin = (string)dataNode["room_coin"];
-        string avatarIdOfUserDp = (string)dataNode["user_dp_id"];
+        string senderName = dataNode["sender_username"];
+        string senderId = dataNode["sender_userid"];
+        string tableId = dataNode["room_code"];
+        string tableCoin = dataNode["room_coin"];
+        string avatarIdOfUserDp = dataNode["user_dp_id"];
 
         // Game Mode
         int gameMode = dataNode["game_mode"].AsInt;
@@ -498,7 +496,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("ResponseMatchMakingWithFriends STRING = " + mainNode.ToString());
 
         bool status = dataNode["status"].AsBool;
-        string message = (string)dataNode["message"];
+        string message = dataNode["message"];
 
         // This first block only tears down a game that is already running so the new friend room
         // can take its place; the room itself is set up in the second status check further down.
@@ -625,14 +623,14 @@ public partial class MultiPlayerManager : MonoBehaviour
         JSONNode dataNode = mainNode[1];
         Debug.Log("ResponseCurrentRoomDataForPlayWithFriends STRING = " + mainNode.ToString());
 
-        ROOM_ID = (string)dataNode["_id"];
+        ROOM_ID = dataNode["_id"];
         // The room id is also stored in PlayerPrefs, so it outlives this session's memory.
         PlayerPrefs.SetString(PREFS_ROOM_ID, ROOM_ID);
         // Friend rooms always use four seats; the seat mapping and the four-slot list below depend
         // on this value.
         ROOM_SIZE = 4;
 
-        ROOM_CODE_OF_FRIEND_ROOM = (string)dataNode["room_code"];
+        ROOM_CODE_OF_FRIEND_ROOM = dataNode["room_code"];
         int startButtonTokenId = dataNode["game_start_button_indexid"].AsInt;
         MainMenuCanvas.selectedRoomAmount = dataNode["room_coin"].AsInt;
 

@@ -30,7 +30,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         // board.
         GamePlayManager.tokenMoveCoroutineStorageQueueList.Clear();
         //SET ROOM ID
-        ROOM_ID = (string)previouseRoomData["_id"];
+        ROOM_ID = previouseRoomData["_id"];
         PlayerPrefs.SetString(PREFS_ROOM_ID, ROOM_ID);
 
         //Get Room Coin Amount
@@ -56,7 +56,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
 
         // Get Remain Power Up Dice's Counter Value
-        BoostDiceManager.remainPowerUpDicesCounter = (int)previouseRoomData["remain_booster_dicecount"];
+        BoostDiceManager.remainPowerUpDicesCounter = previouseRoomData["remain_booster_dicecount"];
 
         //ASSIGN ALL DATA IN ROOM__PLAYERS
         roomPlayers = new List<RoomPlayers>();
@@ -126,16 +126,16 @@ public partial class MultiPlayerManager : MonoBehaviour
             {
                 if (ROOM_SIZE == 2)
                 {
-                    SetGameBoardInPreviousRoom(PEER_ID, 2, myTokenColorIndex, (int)previouseRoomData["room_coin"]);
+                    SetGameBoardInPreviousRoom(PEER_ID, 2, myTokenColorIndex, previouseRoomData["room_coin"]);
                 }
                 else
                 {
-                    SetGameBoardInPreviousRoom(PEER_ID, 4, myTokenColorIndex, (int)previouseRoomData["room_coin"]);
+                    SetGameBoardInPreviousRoom(PEER_ID, 4, myTokenColorIndex, previouseRoomData["room_coin"]);
                 }
             }
             else
             {
-                SetGameBoardInPreviousRoom(PEER_ID, ROOM_SIZE, myTokenColorIndex, (int)previouseRoomData["room_coin"]);
+                SetGameBoardInPreviousRoom(PEER_ID, ROOM_SIZE, myTokenColorIndex, previouseRoomData["room_coin"]);
             }
 
             //PUT PLAYER ON BOARD
@@ -217,7 +217,7 @@ public partial class MultiPlayerManager : MonoBehaviour
             int playerId = GamePlayManager.instance.GetPlayerId(i);
             for (int j = 0; j < allPlayerTokensData[i].Count; j++)
             {
-                int tokenPositionIndex = (int)allPlayerTokensData[i][j];
+                int tokenPositionIndex = allPlayerTokensData[i][j];
                 Debug.Log("===> playerId = " + playerId + " & tokenIndex = " + j + " & tokenPositionIndex = " + tokenPositionIndex);
                 boardManager.SetTokenAtThePosition(playerId, j, tokenPositionIndex);
             }
@@ -302,7 +302,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         }
 
 
-        int currentTurnPeerId = (int)previouseRoomData["current_turn_peerid"];
+        int currentTurnPeerId = previouseRoomData["current_turn_peerid"];
         CURRENT_TURN_PEERID = currentTurnPeerId;
         GamePlayManager.currentPlayerTurn = GamePlayManager.instance.GetPlayer(GamePlayManager.instance.GetPlayerId(currentTurnPeerId));
         GamePlayManager.instance.ReceiveCurrentTurnAndChangeTheTurn(currentTurnPeerId);
@@ -365,7 +365,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         onlineGamePlayMode = (OnlineGamePlayMode)jsonData["game_mode"].AsInt;
 
         //SET ROOM ID
-        ROOM_ID = (string)jsonData["_id"];
+        ROOM_ID = jsonData["_id"];
         PlayerPrefs.SetString(PREFS_ROOM_ID, ROOM_ID);
         ROOM_SIZE = jsonData["room_size"].AsInt;
         BoardManager.playerSize = ROOM_SIZE;
@@ -466,7 +466,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         onlineGamePlayMode = (OnlineGamePlayMode)jsonData["game_mode"].AsInt;
 
         //SET ROOM ID
-        ROOM_ID = (string)jsonData["_id"];
+        ROOM_ID = jsonData["_id"];
         PlayerPrefs.SetString(PREFS_ROOM_ID, ROOM_ID);
 
         isPlayWithCreatedRoomFriend = true;
@@ -651,9 +651,9 @@ public partial class MultiPlayerManager : MonoBehaviour
                 // USER ALL RELEVANT DATA
                 int peerId = jsonData[i]["peer_id"].AsInt;
                 int playerRank = jsonData[i]["player_rank"].AsInt;
-                string userId = (string)jsonData[i]["user_id"];
-                string userName = Uri.UnescapeDataString((string)jsonData[i]["user_name"]);
-                string userWinCoin = (string)jsonData[i]["winning_coin"];
+                string userId = jsonData[i]["user_id"];
+                string userName = Uri.UnescapeDataString(jsonData[i]["user_name"]);
+                string userWinCoin = jsonData[i]["winning_coin"];
                 int userDpId = jsonData[i]["user_dp_id"].AsInt;
 
 
@@ -704,7 +704,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         {
             // The emit is skipped when there is no socket manager. For gameplay and win leaves,
             // local data is still reset afterwards.
-            socketManagerRef.Socket.Emit("leave_request_join", (object)data.ToString());
+            socketManagerRef.Socket.Emit("leave_request_join", data.ToString());
         }
     }
 
@@ -720,7 +720,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("User Id = " + USER_ID);
         if (socketManagerRef != null)
         {
-            socketManagerRef.Socket.Emit("request_leave_game", (object)data.ToString());
+            socketManagerRef.Socket.Emit("request_leave_game", data.ToString());
         }
         // Local room data is reset right after the emit, without waiting for the server's reply.
         ResetMultiPlayerData();
@@ -750,7 +750,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("User Id = " + USER_ID);
         if (socketManagerRef != null)
         {
-            socketManagerRef.Socket.Emit("request_win_leave", (object)data.ToString());
+            socketManagerRef.Socket.Emit("request_win_leave", data.ToString());
         }
 
 
@@ -785,9 +785,9 @@ public partial class MultiPlayerManager : MonoBehaviour
                     // USER ALL RELEVANT DATA
                     int peerId = jsonData["winner_list"][i]["peer_id"].AsInt;
                     int playerRank = jsonData["winner_list"][i]["player_rank"].AsInt;
-                    string userId = (string)jsonData["winner_list"][i]["user_id"];
-                    string userName = Uri.UnescapeDataString((string)jsonData["winner_list"][i]["user_name"]);
-                    string userWinCoin = (string)jsonData["winner_list"][i]["winning_coin"];
+                    string userId = jsonData["winner_list"][i]["user_id"];
+                    string userName = Uri.UnescapeDataString(jsonData["winner_list"][i]["user_name"]);
+                    string userWinCoin = jsonData["winner_list"][i]["winning_coin"];
                     int userDpId = jsonData["winner_list"][i]["user_dp_id"].AsInt;
 
                     if (peerId == PEER_ID)

@@ -19,8 +19,8 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         isServerUnderMaintenance = jsonData["undermaintenance"].AsBool;
 
-        supportEmailId = (string)jsonData["support_email"];
-        privacyPolicyUrl = (string)jsonData["privacypolicy_url"];
+        supportEmailId = jsonData["support_email"];
+        privacyPolicyUrl = jsonData["privacypolicy_url"];
 
         for (int i = 0; i < jsonData["game_modes"].Count; i++)
         {
@@ -83,7 +83,7 @@ public partial class MultiPlayerManager : MonoBehaviour
                 // active.
                 if (UIManager.instance.mainMenuCanvasParent.activeSelf)
                 {
-                    string shareReferralDescription = (string)jsonData["share_referral_desc"];
+                    string shareReferralDescription = jsonData["share_referral_desc"];
                     UIManager.instance.facebookShareLinkAndEarnPanelDescriptionTextRef.text = shareReferralDescription;
                     UIManager.instance.facebookShareLinkAndEarnButtonInMainMenuRef.SetActive(true);
                     MainMenuCanvas.instance.DoFreeRewardForShareOnFacebookButtonAnimation(true);
@@ -128,15 +128,15 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("ResponseReferralBonus String = " + jsonData.ToString());
 
         bool status = jsonData["status"].AsBool;
-        string message = (string)jsonData["message"];
+        string message = jsonData["message"];
 
         if (status)
         {
-            string dailyBonusCoinAmount = (string)jsonData["daily_bonus_coin"];
-            string dailyBonusDiamondAmount = (string)jsonData["daily_bonus_diamond"];
+            string dailyBonusCoinAmount = jsonData["daily_bonus_coin"];
+            string dailyBonusDiamondAmount = jsonData["daily_bonus_diamond"];
 
-            string updatedUserCoin = (string)jsonData["user_coin"];
-            string updatedUserDiamond = (string)jsonData["user_diamond"];
+            string updatedUserCoin = jsonData["user_coin"];
+            string updatedUserDiamond = jsonData["user_diamond"];
 
             MainMenuCanvas.instance.SetCoinAndDiamondAmountOnDailyBonusPanel(dailyBonusCoinAmount, dailyBonusDiamondAmount);
 
@@ -184,7 +184,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("ResponseReferralBonus String = " + jsonData.ToString());
 
         bool status = jsonData["status"].AsBool;
-        string message = (string)jsonData["message"];
+        string message = jsonData["message"];
 
         UIManager.instance.DoLoadingProgressAnimation(string.Empty, false);
         UIManager.instance.CloseAllActivePanels();
@@ -201,8 +201,8 @@ public partial class MultiPlayerManager : MonoBehaviour
             {
                 isReferralCodeApplied = true;
 
-                string newReferralCount = (string)jsonData["new_referral_count"];
-                string receiverReferralBaseAmount = (string)jsonData["receiver_referral_baseamount"];
+                string newReferralCount = jsonData["new_referral_count"];
+                string receiverReferralBaseAmount = jsonData["receiver_referral_baseamount"];
 
                 equationString = receiverReferralBaseAmount + " X " + newReferralCount;
             }
@@ -214,9 +214,9 @@ public partial class MultiPlayerManager : MonoBehaviour
                 MainMenuCanvas.instance.EnableDisableEnterRoomCodeButtonOnReferAndEarnPanel(false);
             }
 
-            string receiverAmountFromTheReferralCode = (string)jsonData["receiver_referral_totalamount"];
+            string receiverAmountFromTheReferralCode = jsonData["receiver_referral_totalamount"];
 
-            string updatedUserCoin = (string)jsonData["user_coin"];
+            string updatedUserCoin = jsonData["user_coin"];
             // The server returns the full updated balance, so it replaces the local value rather
             // than being added to it.
             myData.userCoin = updatedUserCoin;
@@ -287,7 +287,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         Debug.Log("ResponseMatchMaking String = " + jsonData.ToString());
 
         bool status = jsonData["status"].AsBool;
-        string message = (string)jsonData["message"];
+        string message = jsonData["message"];
 
         UIManager.instance.DoLoadingProgressAnimation(string.Empty, false);
         UIManager.instance.CloseAllActivePanels();
@@ -348,7 +348,7 @@ public partial class MultiPlayerManager : MonoBehaviour
     {
         Debug.Log("ResponseCurrentRoomData String = " + jsonData.ToString());
 
-        ROOM_ID = (string)jsonData["_id"];
+        ROOM_ID = jsonData["_id"];
         // The room ID is saved to PlayerPrefs so the client can refer to the same room again
         // later.
         PlayerPrefs.SetString(PREFS_ROOM_ID, ROOM_ID);
@@ -562,7 +562,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         UIManager.instance.gamePlayParent.transform.Find("Canvas_GamePlay/Panel_UpperPanel/Button_RoomInfo").gameObject.SetActive(true);
 
-        string giftCoinAmount = (string)jsonData["gift_coin_amount"];
+        string giftCoinAmount = jsonData["gift_coin_amount"];
         GiftManager.instance.SetGiftCoinAmount(giftCoinAmount);
 
         BoostDiceManager.totalPowerUpDiceAllowToBoostPerGame = jsonData["booster_pergame"].AsInt;
@@ -582,23 +582,23 @@ public partial class MultiPlayerManager : MonoBehaviour
         {
             if (jsonData["booster_list"][i]["booster_id"].AsInt == 0)
             {
-                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_OddDices/Text_DiamondAmount").GetComponent<Text>().text = (string)jsonData["booster_list"][i]["booster_val"];
+                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_OddDices/Text_DiamondAmount").GetComponent<Text>().text = jsonData["booster_list"][i]["booster_val"];
             }
             else if (jsonData["booster_list"][i]["booster_id"].AsInt == 1)
             {
-                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_EvenDices/Text_DiamondAmount").GetComponent<Text>().text = (string)jsonData["booster_list"][i]["booster_val"];
+                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_EvenDices/Text_DiamondAmount").GetComponent<Text>().text = jsonData["booster_list"][i]["booster_val"];
             }
             else if (jsonData["booster_list"][i]["booster_id"].AsInt == 2)
             {
-                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_LowDices/Text_DiamondAmount").GetComponent<Text>().text = (string)jsonData["booster_list"][i]["booster_val"];
+                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_LowDices/Text_DiamondAmount").GetComponent<Text>().text = jsonData["booster_list"][i]["booster_val"];
             }
             else if (jsonData["booster_list"][i]["booster_id"].AsInt == 3)
             {
-                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_MediumDices/Text_DiamondAmount").GetComponent<Text>().text = (string)jsonData["booster_list"][i]["booster_val"];
+                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_MediumDices/Text_DiamondAmount").GetComponent<Text>().text = jsonData["booster_list"][i]["booster_val"];
             }
             else if (jsonData["booster_list"][i]["booster_id"].AsInt == 4)
             {
-                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_HighDices/Text_DiamondAmount").GetComponent<Text>().text = (string)jsonData["booster_list"][i]["booster_val"];
+                UIManager.instance.powerUpDicePanelParent.transform.Find("Panel_SelectPowerUpDices/Button_HighDices/Text_DiamondAmount").GetComponent<Text>().text = jsonData["booster_list"][i]["booster_val"];
             }
 
             // booster_id is used directly as an array index, so it must fall within

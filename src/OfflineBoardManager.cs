@@ -47,7 +47,7 @@ public class OfflineBoardManager
     public void ScreenAdaption()
     {
         Debug.Log("Screen resolution calculation started");
-        float i = (float)Screen.height / (float)Screen.width;
+        float i = (float)Screen.height / Screen.width;
         Debug.Log("RATIO = " + i);
         Debug.Log("Calculatde value =" + (1.779167 / i));
         // 1.779167 is the reference height/width ratio. A 1920x1080 screen (1.7778) gives a scale

@@ -476,7 +476,7 @@ public class OfflineGamePlayManager : MonoBehaviour
         // destroyed with a particle effect and its rotation stops.
         if (offlineGamePlayMode == OfflineGamePlayMode.QUICK_MODE && currentPlayerTurn.GetComponent<OfflinePlayerManager>().isAllowToEnterTokenIntoHomePath == false) {
             currentPlayerTurn.GetComponent<OfflinePlayerManager>().isAllowToEnterTokenIntoHomePath = true;
-            GameObject boardBlockPathParticle = (GameObject)Instantiate(UIManager.instance.pathBlockImageDestroyParticalPrefabRef, currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.transform.position, Quaternion.identity);
+            GameObject boardBlockPathParticle = Instantiate(UIManager.instance.pathBlockImageDestroyParticalPrefabRef, currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.transform.position, Quaternion.identity);
             Destroy(boardBlockPathParticle, 1.5f);
             currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.SetActive(false);
             OfflineBoardManager abc = new OfflineBoardManager();
@@ -519,7 +519,7 @@ public class OfflineGamePlayManager : MonoBehaviour
         } else {
             // Stacked tokens shrink as the stack grows. For example, with 2 tokens the scale is 1
             // - 2/13 ≈ 0.85, and with 4 tokens it is ≈ 0.69.
-            float scaleValue = (1f - ((float)tokensToPutTogetherList.Count / 13f));
+            float scaleValue = (1f - (tokensToPutTogetherList.Count / 13f));
             for (int i = 0; i < tokensToPutTogetherList.Count; i++) {
                 tokensToPutTogetherList[i].GetComponent<OfflineTokenHandler>().isTokenTogetherOnSameSquare = true;
                 try {

@@ -664,7 +664,7 @@ public class TutorialGamePlayManager : MonoBehaviour
             currentPlayerTurn.GetComponent<OfflinePlayerManager>().isAllowToEnterTokenIntoHomePath = true;
 
             //Playing destroy particle effect
-            GameObject pathBlockImageDestroyParticalEffectRef = Instantiate(UIManager.instance.pathBlockImageDestroyParticalPrefabRef, currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.transform.position, Quaternion.identity) as GameObject;
+            GameObject pathBlockImageDestroyParticalEffectRef = Instantiate(UIManager.instance.pathBlockImageDestroyParticalPrefabRef, currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.transform.position, Quaternion.identity);
             Destroy(pathBlockImageDestroyParticalEffectRef, 1.5f);
 
 

@@ -333,7 +333,7 @@ public class UserManager : MonoBehaviour
         {
             Debug.Log("===========API_VERSION===========>" + FB.GraphApiVersion);
 
-            JsonData jsonData = JsonMapper.ToObject(result.RawResult.ToString());
+            JsonData jsonData = JsonMapper.ToObject(result.RawResult);
             Debug.Log("Facebook login result received");
 
             facebook_accessToken = jsonData["access_token"].ToString();
@@ -402,7 +402,7 @@ public class UserManager : MonoBehaviour
             {
                 Debug.Log("USER_EMAIL" + Utilities.TryGetValue(result.ResultDictionary, "email", out email).ToString());
                 string user_name;
-                Utilities.TryGetValue(result.ResultDictionary, "name", out user_name).ToString();
+                Utilities.TryGetValue(result.ResultDictionary, "name", out user_name);
                 UserManager.user_name = user_name;
                 UserManager.user_email = email; 
                 MultiPlayerManager.instance.RequestAddFacebookUser(user_id, user_name, user_email);
@@ -410,7 +410,7 @@ public class UserManager : MonoBehaviour
             else
             {
                 string user_name;
-                Utilities.TryGetValue(result.ResultDictionary, "name", out user_name).ToString();
+                Utilities.TryGetValue(result.ResultDictionary, "name", out user_name);
                 UserManager.user_name = user_name;
                 UserManager.user_email = string.Empty;
                 MultiPlayerManager.instance.RequestAddFacebookUser(user_id, user_name, user_email);
@@ -935,7 +935,7 @@ public class UserManager : MonoBehaviour
         Debug.Log("fbName = " + fbName + " - fbID = " + fbID + " - roomCode = " + roomCode);
 
 
-        GameObject gameJoinRequestNotification = Instantiate(inGameFriendRequestNotification, (Vector3)inGameFriendRequestNotificationStopRect.anchoredPosition, Quaternion.identity);
+        GameObject gameJoinRequestNotification = Instantiate(inGameFriendRequestNotification, inGameFriendRequestNotificationStopRect.anchoredPosition, Quaternion.identity);
         gameJoinRequestNotification.SetActive(true);
         gameJoinRequestNotification.transform.SetParent(inGameFriendRequestNotificationParent, false);
         inGameFriendRequestNotificationParent.gameObject.SetActive(true);
