@@ -186,7 +186,7 @@ public class BoardManager
             tokenHandler.myPlayer = playerObj.gameObject;
             playerObj.myTokens.Add(tokenHandler.gameObject);
             // -1 puts the token on its home start spot for its id.
-            SetTokenAtThePosition(playerObj.playerId, tokenHandler.myId, -1);
+            SetTokenAtThePosition(playerObj.playerId, tokenHandler.myId, GamePlayManager.START_POSITION);
             token.SetActive(true);
         }
     }
@@ -209,7 +209,7 @@ public class BoardManager
 
             // Positions above 56 are reported here with the caller's stack trace, then clamped to
             // the last step further down.
-            if (tokenPositionIndex > 56)
+            if (tokenPositionIndex > GamePlayManager.FINAL_POSITION)
             {
                 UIManager.instance.PrintCustomExceptionMessageForInformation("BoardManager", "SetTokenAtThePosition", "215", "TOKEN POSITION INDEX Which Passed In Parameter Is Greater Then 56, PlayerId = " + playerId + " & TokenId = " + tokenId + " & tokenPositionIndex = " + tokenPositionIndex
                 + " & ISONLINEGAMEPLAYONGOING = " + MultiPlayerManager.isOnlineGamePlayOnGoing + " \n & STACK TRACE ==> " + STACK_TRACE_MESSAGE);
@@ -217,7 +217,7 @@ public class BoardManager
 
             }
 
-            if (tokenPositionIndex == -1)
+            if (tokenPositionIndex == GamePlayManager.START_POSITION)
             {
                 // -1 means the token sits in its start area, placed by token id, not along the
                 // path.
@@ -226,13 +226,13 @@ public class BoardManager
             }
             else
             {
-                if (tokenPositionIndex > 56)
+                if (tokenPositionIndex > GamePlayManager.FINAL_POSITION)
                 {
-                    tokenPositionIndex = 56;
+                    tokenPositionIndex = GamePlayManager.FINAL_POSITION;
                 }
                 // -2 is a special position. Its place is taken from the shared global positions,
                 // not the player's own path.
-                if (tokenPositionIndex == -2)
+                if (tokenPositionIndex == GamePlayManager.CIRCULAR_ROUND_LAST_POSITION)
                 {
                     int globalPoistionIndex = GamePlayManager.instance.GetGlobalPosition(playerId, tokenPositionIndex, "246");
                     tokenHandler.transform.parent.localPosition = GlobalStorage.instance.globalPositions[globalPoistionIndex];

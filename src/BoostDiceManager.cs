@@ -240,7 +240,7 @@ public class BoostDiceManager : MonoBehaviour
         int totalCounter = powerUpDiceArrays[indexNumberOfArrayToChoosePowerUpsArray].Length;
         // After two sixes in a row, the even and high dice leave out their last face, 6, since
         // Random.Range excludes its upper limit. So high can only give 5, and even gives 2 or 4.
-        if ((indexNumberOfArrayToChoosePowerUpsArray == 4 || indexNumberOfArrayToChoosePowerUpsArray == 1) && (GamePlayManager.instance.last2DiceValueArray[0] == 6 && GamePlayManager.instance.last2DiceValueArray[1] == 6))
+        if ((indexNumberOfArrayToChoosePowerUpsArray == (int)PowerUpDiceNameEnum.HIGH_DICES || indexNumberOfArrayToChoosePowerUpsArray == (int)PowerUpDiceNameEnum.EVEN_DICES) && (GamePlayManager.instance.last2DiceValueArray[0] == 6 && GamePlayManager.instance.last2DiceValueArray[1] == 6))
         {
             DiceHandler.diceValue = powerUpDiceArrays[indexNumberOfArrayToChoosePowerUpsArray][Random.Range(0, totalCounter - 1)];
         }

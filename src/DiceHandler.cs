@@ -159,7 +159,7 @@ public class DiceHandler : MonoBehaviour
             if (player1ManagerRef.myTokens.Count != 0)
             {
                 //CHECK THE TOKEN IS NOT AT HOME AND NOT AT FINAL POSITION
-                if (player1ManagerRef.myTokens[i].GetComponent<TokenHandler>().currentPositionIndex != -1 && player1ManagerRef.myTokens[i].GetComponent<TokenHandler>().currentPositionIndex != 56)
+                if (player1ManagerRef.myTokens[i].GetComponent<TokenHandler>().currentPositionIndex != GamePlayManager.START_POSITION && player1ManagerRef.myTokens[i].GetComponent<TokenHandler>().currentPositionIndex != GamePlayManager.FINAL_POSITION)
                 {
                     UnityEngine.Debug.Log("--> CheckIsAllTokenAtHomeOrAtFinalPos = FALSE");
 

@@ -236,7 +236,7 @@ public partial class MultiPlayerManager : MonoBehaviour
 
                 if (UIManager.instance.offlineGamePlayParent.activeSelf)
                 {
-                    RequestCurrentScreenStatus(4);
+                    RequestCurrentScreenStatus(CurrentScreenActivity.OFFLINE_GAME_PLAY_WITH_LOCAL_PLAYER);
                 }
             }
             else

@@ -551,7 +551,7 @@ public partial class MultiPlayerManager : MonoBehaviour
                     OfflineGamePlayManager.instance.ResetOfflineGamePlayThings();
                     if (UIManager.instance.CheckIsUserConnectedToInternetAndServer())
                     {
-                        RequestCurrentScreenStatus(0);
+                        RequestCurrentScreenStatus((int)UserCurrentScreenStatus.AT_HOME);
                     }
 
                     if (UserManager.isGamePlayActiveAndAcceptRequestToJoinGameInOtherRoom)

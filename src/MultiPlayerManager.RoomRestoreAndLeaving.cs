@@ -309,7 +309,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         float turnStartTime = previouseRoomData["current_timer_time"].AsFloat;
         // A worked example: a current_timer_time of 10 gives 10 / 20 = 0.5 as the fill value
         // handed to the timer animation, and 20 gives 1.
-        float turnElapsedTime = turnStartTime / 20f;
+        float turnElapsedTime = turnStartTime / TimerManager.TIMER_LIMIT;
         // The turn timer is first reset to full with no tween, and only then started from the
         // restored remaining time, so the animation always starts from a known state.
         TimerManager.instance.DoTimerAnimation(GamePlayManager.instance.GetPlayerId(currentTurnPeerId), 1f, TimerManager.TIMER_LIMIT, false);

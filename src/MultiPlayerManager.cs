@@ -414,7 +414,7 @@ public partial class MultiPlayerManager : MonoBehaviour {
                 if (UIManager.instance.offlineGamePlayParent.activeSelf)
                 {
                     // we send a request to server about current screen status as we playing the offline game already.
-                    RequestCurrentScreenStatus(4);
+                    RequestCurrentScreenStatus(CurrentScreenActivity.OFFLINE_GAME_PLAY_WITH_LOCAL_PLAYER);
                 }
             }
             else

@@ -183,7 +183,7 @@ public class OfflineBoardManager
             tempToken.myPlayer = playerObj.gameObject;
             playerObj.myTokens.Add(tempToken.gameObject);
             //Set Initial Position at the start
-           SetTokenAtThePosition(playerObj.playerId, tempToken.myId, -1);
+           SetTokenAtThePosition(playerObj.playerId, tempToken.myId, OfflineGamePlayManager.START_POSITION);
             tempObject.SetActive(true);
         }
     }
@@ -195,10 +195,10 @@ public class OfflineBoardManager
 
         OfflinePlayerManager tempOfflinePlayerManager = OfflineGamePlayManager.instance.allPlayers[playerId].GetComponent<OfflinePlayerManager> ();
         var tempToken = tempOfflinePlayerManager.GetComponent<OfflinePlayerManager>().myTokens[tokenId].GetComponent<OfflineTokenHandler>();
-        if (tokenPositionIndex == -1)
+        if (tokenPositionIndex == OfflineGamePlayManager.START_POSITION)
         {
             tempToken.transform.parent.localPosition = tempOfflinePlayerManager.myTokenInitialPosition[tempToken.myId];
-            tempToken.currentPositionIndex = -1;
+            tempToken.currentPositionIndex = OfflineGamePlayManager.START_POSITION;
         }
         else
         {

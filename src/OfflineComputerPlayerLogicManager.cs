@@ -60,7 +60,7 @@ public class OfflineComputerPlayerLogicManager
         for(int i=0;i<movableTokensList.Count;i++)
         {
             // -1 means at home; only the first home token in list order is entered.
-            if(movableTokensList[i].GetComponent<OfflineTokenHandler>().currentPositionIndex == -1)
+            if(movableTokensList[i].GetComponent<OfflineTokenHandler>().currentPositionIndex == OfflineGamePlayManager.START_POSITION)
             {
                 Debug.Log("--> CheckIsAnyTokenAtHome = TRUE = " + movableTokensList[i].name);
                 movableTokensList[i].GetComponent<OfflineTokenHandler>().TokenTapped();
@@ -125,7 +125,7 @@ public class OfflineComputerPlayerLogicManager
             int currentTokenPositionIndex = movableTokensList[i].GetComponent<OfflineTokenHandler>().currentPositionIndex;
             
             // 56 is the final index and must be hit exactly, e.g. 50 + 6.
-            if (currentTokenPositionIndex + OfflineDiceHandler.diceValue == 56)
+            if (currentTokenPositionIndex + OfflineDiceHandler.diceValue == OfflineGamePlayManager.FINAL_POSITION)
             {
                 movableTokensList[i].GetComponent<OfflineTokenHandler>().TokenTapped();
                 return ;

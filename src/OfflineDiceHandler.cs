@@ -90,7 +90,7 @@ public class OfflineDiceHandler : MonoBehaviour
             // When any tokens exist, at least four are assumed.
             if (tempPlayerManager.myTokens.Count > 0)
             {
-                if (tempPlayerManager.myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex != -1 && tempPlayerManager.myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex != 56)
+                if (tempPlayerManager.myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex != OfflineGamePlayManager.START_POSITION && tempPlayerManager.myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex != OfflineGamePlayManager.FINAL_POSITION)
                 {
                     Debug.Log("--> CheckIsAllTokenAtHomeOrAtFinalPos = FALSE");
                     return false;

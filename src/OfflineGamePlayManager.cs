@@ -216,7 +216,7 @@ public class OfflineGamePlayManager : MonoBehaviour
         // A stacked token leaving its square is first restored to full size and the base sorting
         // layer, then the square it left is re-evaluated so the tokens still there are re-laid out
         // or returned to single-token layout.
-        if (tempTokenPositionIndex != -1 && tokenObj.isTokenTogetherOnSameSquare) {
+        if (tempTokenPositionIndex != START_POSITION && tokenObj.isTokenTogetherOnSameSquare) {
             tokenObj.isTokenTogetherOnSameSquare = false;
             tokenToMove.transform.localPosition = new Vector3(0, 0, 0);
             tokenToMove.transform.localScale = new Vector3(1, 1, 1);
@@ -250,12 +250,11 @@ public class OfflineGamePlayManager : MonoBehaviour
                     tokenToMove.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 }
                 // In quick mode a player who has not captured yet may not enter the home path.
-                // Instead of index 51 the token goes to the player's last common square
-                // (GetGlobalPosition with -2) and is marked as CIRCULAR_ROUND_LAST_POSITION, so it
-                // keeps circling.
+                // Instead of index 51 the token goes to the player's last common square and is
+                // marked as CIRCULAR_ROUND_LAST_POSITION, so it keeps circling.
                 if (tempTokenPositionIndex == 51 && offlineGamePlayMode == OfflineGamePlayMode.QUICK_MODE && GetPlayer(playerId).GetComponent<OfflinePlayerManager>().isAllowToEnterTokenIntoHomePath == false) { //this condition is created for (50) to (0)(51) switching because every player has his own home path
                     Debug.LogError("Token Is Going To The 51 Posittion Index Into The Quick Mode");
-                    int global = GetGlobalPosition(playerId, -2);
+                    int global = GetGlobalPosition(playerId, CIRCULAR_ROUND_LAST_POSITION);
                     LeanTween.moveLocal(tokenToMove.transform.parent.gameObject, GlobalStorage.instance.globalPositions[global], 0.1f).setEase(LeanTweenType.linear);
                     tempTokenPositionIndex = CIRCULAR_ROUND_LAST_POSITION;
                 } else {
@@ -458,7 +457,7 @@ public class OfflineGamePlayManager : MonoBehaviour
                     return -1;
             }
         }
-        if (tokenPositionIndex != -1) {
+        if (tokenPositionIndex != START_POSITION) {
             return GlobalStorage.instance.tokensGlobalPosition[playerId][tokenPositionIndex];
         }
         return -1;

@@ -63,7 +63,7 @@ public class OfflinePlayerManager : MonoBehaviour
 
         for(int i = 0; i < 4; ++i)
         {
-            if (myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex != 56)
+            if (myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex != OfflineGamePlayManager.FINAL_POSITION)
             {
                 return false;
             }
@@ -78,7 +78,7 @@ public class OfflinePlayerManager : MonoBehaviour
         // -1 is the off-board position; a tapped token at -1 enters at index 0.
         for(int i = 0; i < 4; ++i)
         {
-            myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex = -1;
+            myTokens[i].GetComponent<OfflineTokenHandler>().currentPositionIndex = OfflineGamePlayManager.START_POSITION;
             myTokens[i].SetActive(false);
         }
 

@@ -54,13 +54,13 @@ public class OfflineTokenHandler : MonoBehaviour
         int diceValue = OfflineDiceHandler.diceValue;
 
         // An off-board token enters at index 0 whatever the dice shows.
-        if(currentPositionIndex == -1)
+        if(currentPositionIndex == OfflineGamePlayManager.START_POSITION)
         {
             tokenMovePositionIndex = 0; //0
         }
 
         // From -2 the target is one step further, e.g. dice 3 gives -2 + 3 + 1 = 2.
-        if(currentPositionIndex == -2)
+        if(currentPositionIndex == OfflineGamePlayManager.CIRCULAR_ROUND_LAST_POSITION)
         {
             tokenMovePositionIndex++;
         }
@@ -73,7 +73,7 @@ public class OfflineTokenHandler : MonoBehaviour
             Debug.Log("Into Change TokenReachPositionIndex In The Quick Game Play Mode.");
             if(tokenMovePositionIndex == 51)//o to 50 = 51 steps
             {
-                tokenMovePositionIndex = -2; //reach into final position
+                tokenMovePositionIndex = OfflineGamePlayManager.CIRCULAR_ROUND_LAST_POSITION; //reach into final position
             }
             else
             {

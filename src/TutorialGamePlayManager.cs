@@ -406,7 +406,7 @@ public class TutorialGamePlayManager : MonoBehaviour
                             }                            
                             else if (tempTokenPositionIndex == 0)
                             {
-                                tempStepMove = -2;
+                                tempStepMove = CIRCULAR_ROUND_LAST_POSITION;
                                 isAllowToMoveSteamOnGlobalPosition = true;
                             }
                         }

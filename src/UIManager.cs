@@ -719,7 +719,7 @@ public class UIManager : MonoBehaviour
             // The server is told about the screen change only when both connection flags are set.
             if (MultiPlayerManager.isInternetConnected && MultiPlayerManager.isUserConectedToServer)
             {
-                MultiPlayerManager.instance.RequestCurrentScreenStatus(0);
+                MultiPlayerManager.instance.RequestCurrentScreenStatus((int)MultiPlayerManager.UserCurrentScreenStatus.AT_HOME);
             }
             if (UserManager.isGamePlayActiveAndAcceptRequestToJoinGameInOtherRoom)
             {
