@@ -253,9 +253,9 @@ public class GamePlayManager : MonoBehaviour
         PlayerManager player = GetPlayer(0).GetComponent<PlayerManager>();
         for (int i = 0; i < player.myTokens.Count; i++)
         {
-            GameObject move = player.myTokens[i];
-            TokenHandler token = move.GetComponent<TokenHandler>();
-            move.GetComponent<BoxCollider2D>().enabled = false;
+            GameObject tokenRef = player.myTokens[i];
+            TokenHandler token = tokenRef.GetComponent<TokenHandler>();
+            tokenRef.GetComponent<BoxCollider2D>().enabled = false;
             LeanTween.cancel(token.tokenAnimChip);
             if (currentTokenType == OnlineGamePlayTokenType.ROUND_TYPE_TOKEN)
             {

@@ -332,11 +332,11 @@ public class MainMenuCanvas : MonoBehaviour
 
         if (EventSystem.current.currentSelectedGameObject != null)
         {
-            Vector2 redTokenRef = EventSystem.current.currentSelectedGameObject.GetComponent<RectTransform>().anchoredPosition;
+            Vector2 selectedTokenPosition = EventSystem.current.currentSelectedGameObject.GetComponent<RectTransform>().anchoredPosition;
             // Only x comes from the selected token button. The y values are fixed for the two
             // token styles' chip rows.
-            locationTypeTokenColorSelectionChipForOnline.GetComponent<RectTransform>().anchoredPosition = new Vector2(redTokenRef.x, -28.0f);
-            roundTypeTokenColorSelectionChipForOnline.GetComponent<RectTransform>().anchoredPosition = new Vector2(redTokenRef.x, 3.11f);
+            locationTypeTokenColorSelectionChipForOnline.GetComponent<RectTransform>().anchoredPosition = new Vector2(selectedTokenPosition.x, -28.0f);
+            roundTypeTokenColorSelectionChipForOnline.GetComponent<RectTransform>().anchoredPosition = new Vector2(selectedTokenPosition.x, 3.11f);
         }
     }
 
@@ -751,9 +751,9 @@ public class MainMenuCanvas : MonoBehaviour
 
         if (EventSystem.current.currentSelectedGameObject != null)
         {
-            Vector2 redTokenRef = EventSystem.current.currentSelectedGameObject.GetComponent<RectTransform>().anchoredPosition;
-            locationTypeTokenColorSelectionChipForOffline.GetComponent<RectTransform>().anchoredPosition = new Vector2(redTokenRef.x, -28.0f);
-            roundTypeTokenColorSelectionChipForOffline.GetComponent<RectTransform>().anchoredPosition = new Vector2(redTokenRef.x, 3.11f);
+            Vector2 selectedTokenPosition = EventSystem.current.currentSelectedGameObject.GetComponent<RectTransform>().anchoredPosition;
+            locationTypeTokenColorSelectionChipForOffline.GetComponent<RectTransform>().anchoredPosition = new Vector2(selectedTokenPosition.x, -28.0f);
+            roundTypeTokenColorSelectionChipForOffline.GetComponent<RectTransform>().anchoredPosition = new Vector2(selectedTokenPosition.x, 3.11f);
         }
     }
 

@@ -219,20 +219,20 @@ public partial class MultiPlayerManager : MonoBehaviour
             {
                 //GET USER DATA
 
-                string auth_guestToken = string.Empty;
+                string userAuthToken = string.Empty;
 
                 // If the stored login type is neither guest nor Facebook, the profile is requested
                 // with an empty token.
                 if (PlayerPrefs.GetInt(PREFS_LOGINWITH) == GUEST_LOGIN)
                 {
-                    auth_guestToken = PlayerPrefs.GetString(PREFS_AUTH_GUESTTOKEN);
+                    userAuthToken = PlayerPrefs.GetString(PREFS_AUTH_GUESTTOKEN);
                 }
                 else if (PlayerPrefs.GetInt(PREFS_LOGINWITH) == FACEBOOK_LOGIN)
                 {
-                    auth_guestToken = PlayerPrefs.GetString(PREFS_AUTH_FACEBOOKTOKEN);
+                    userAuthToken = PlayerPrefs.GetString(PREFS_AUTH_FACEBOOKTOKEN);
                 }
 
-                RequestUserData(auth_guestToken);
+                RequestUserData(userAuthToken);
 
                 if (UIManager.instance.offlineGamePlayParent.activeSelf)
                 {

@@ -165,7 +165,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         if (status)
         {
             int indexId = jsonData["index_id"].AsInt;
-            int game_start_indexId = jsonData["game_start_button_indexid"].AsInt;
+            int gameStartButtonRefPeerId = jsonData["game_start_button_indexid"].AsInt;
 
             roomPlayers.RemoveAt(indexId);
             roomPlayers.Insert(indexId, null);
@@ -181,7 +181,7 @@ public partial class MultiPlayerManager : MonoBehaviour
             int playerShowingId = GamePlayManager.instance.GetPlayerId(indexId);
             UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Button_InvitePlayerAt_" + playerShowingId).gameObject.SetActive(true);
 
-            if (PEER_ID == game_start_indexId)
+            if (PEER_ID == gameStartButtonRefPeerId)
             {
                 UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Button_StartGame").gameObject.SetActive(true);
                 UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Text_WaitingMsg").gameObject.SetActive(false);
@@ -409,11 +409,11 @@ public partial class MultiPlayerManager : MonoBehaviour
             UIManager.instance.OpenPanel(UIManager.instance.progressPanel);
             UIManager.instance.DoLoadingProgressAnimation("Fetching Data..", true);
 
-            string fbScoreReplacement = JsonUtility.ToJson(UserManager.instance.myFBFriendsIds);
+            string serializedText = JsonUtility.ToJson(UserManager.instance.myFBFriendsIds);
 
             if (socketManagerRef != null)
             {
-                socketManagerRef.Socket.Emit("request_leaderbourd", fbScoreReplacement);
+                socketManagerRef.Socket.Emit("request_leaderbourd", serializedText);
             }
         }
     }

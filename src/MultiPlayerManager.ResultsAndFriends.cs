@@ -280,14 +280,14 @@ public partial class MultiPlayerManager : MonoBehaviour
     public void SendAddGameBuddyRequestToTheServer(string receiverUserId)
     {
         Debug.Log("Into SendRequestToAddAsGameBuddy");
-        var registrationRequest = new JSONObject();
-        registrationRequest.Add("sender_userid", USER_ID);
-        registrationRequest.Add("sender_username", myData.userName);
-        registrationRequest.Add("receiver_userid", receiverUserId);
-        registrationRequest.Add("sender_peer_id", PEER_ID);
+        var parentJsonObject = new JSONObject();
+        parentJsonObject.Add("sender_userid", USER_ID);
+        parentJsonObject.Add("sender_username", myData.userName);
+        parentJsonObject.Add("receiver_userid", receiverUserId);
+        parentJsonObject.Add("sender_peer_id", PEER_ID);
         if (socketManagerRef != null)
         {
-            socketManagerRef.Socket.Emit("send_buddy_request", registrationRequest.ToString());
+            socketManagerRef.Socket.Emit("send_buddy_request", parentJsonObject.ToString());
         }
     }
 
@@ -315,16 +315,16 @@ public partial class MultiPlayerManager : MonoBehaviour
     public void SendAcceptGameBuddyRequestToTheServer(string requestSenderUserId, string requestSenderUserName, int requestSenderPeerId)
     {
         Debug.Log("Into SendAcceptGameBuddyRequestToTheServer = " + requestSenderUserId);
-        var registrationRequest = new JSONObject();
-        registrationRequest.Add("user_id", USER_ID);
-        registrationRequest.Add("user_name", myData.userName);
-        registrationRequest.Add("peer_id", PEER_ID);
-        registrationRequest.Add("request_sender_userid", requestSenderUserId);
-        registrationRequest.Add("request_sender_username", requestSenderUserName);
-        registrationRequest.Add("request_sender_peerid", requestSenderPeerId);
+        var parentJsonObject = new JSONObject();
+        parentJsonObject.Add("user_id", USER_ID);
+        parentJsonObject.Add("user_name", myData.userName);
+        parentJsonObject.Add("peer_id", PEER_ID);
+        parentJsonObject.Add("request_sender_userid", requestSenderUserId);
+        parentJsonObject.Add("request_sender_username", requestSenderUserName);
+        parentJsonObject.Add("request_sender_peerid", requestSenderPeerId);
         if (socketManagerRef != null)
         {
-            socketManagerRef.Socket.Emit("accept_buddy_request", registrationRequest.ToString());
+            socketManagerRef.Socket.Emit("accept_buddy_request", parentJsonObject.ToString());
         }
     }
 
@@ -358,56 +358,56 @@ public partial class MultiPlayerManager : MonoBehaviour
         }
 
         //// Spawn Corresponding Panel
-        GameObject instance = Instantiate(UIManager.instance.inviteFriendGameBuddyContentPanelRef);
+        GameObject childObj = Instantiate(UIManager.instance.inviteFriendGameBuddyContentPanelRef);
         // The row is named by user id so it can be found again by that id.
-        instance.name = userId;
-        instance.transform.SetParent(UIManager.instance.inviteFriendContentGameBuddyListParentRef.transform, false);
+        childObj.name = userId;
+        childObj.transform.SetParent(UIManager.instance.inviteFriendContentGameBuddyListParentRef.transform, false);
 
         // Name
-        instance.transform.Find("Text_FriendName").GetComponent<Text>().text = userName;
+        childObj.transform.Find("Text_FriendName").GetComponent<Text>().text = userName;
 
         // Status
-        instance.transform.Find("Text_Status").GetComponent<Text>().text = userCurrentScreenStatus;
+        childObj.transform.Find("Text_Status").GetComponent<Text>().text = userCurrentScreenStatus;
 
         // Coin Amount
-        instance.transform.Find("Text_CoinAmount").GetComponent<Text>().text = UIManager.instance.PutCommaIntoString(userCoinAsLong.ToString());
+        childObj.transform.Find("Text_CoinAmount").GetComponent<Text>().text = UIManager.instance.PutCommaIntoString(userCoinAsLong.ToString());
 
         // Challenge Button
         string gameBuddyFriendIdString = userId;
         string friendName = userName;
-        instance.transform.Find("Button_Challenge").GetComponent<Button>().onClick.AddListener(() => { UserManager.instance.SendGamePlayRequestToTheFriend(gameBuddyFriendIdString); });
+        childObj.transform.Find("Button_Challenge").GetComponent<Button>().onClick.AddListener(() => { UserManager.instance.SendGamePlayRequestToTheFriend(gameBuddyFriendIdString); });
 
         // Remove Buddy Button
-        instance.transform.Find("Button_RemoveGameBuddy").GetComponent<Button>().onClick.AddListener(() => { UserManager.instance.SendRemoveGameBuddyRequest(gameBuddyFriendIdString); });
+        childObj.transform.Find("Button_RemoveGameBuddy").GetComponent<Button>().onClick.AddListener(() => { UserManager.instance.SendRemoveGameBuddyRequest(gameBuddyFriendIdString); });
 
         // Status
         if (isUserIsLive)
         {
-            instance.transform.Find("Image_StatusOnline").gameObject.SetActive(true);
-            instance.transform.Find("Image_StatusOffline").gameObject.SetActive(false);
+            childObj.transform.Find("Image_StatusOnline").gameObject.SetActive(true);
+            childObj.transform.Find("Image_StatusOffline").gameObject.SetActive(false);
             Color onlineTextColor = new Color();
             ColorUtility.TryParseHtmlString("#2EA700FF", out onlineTextColor);
-            instance.transform.Find("Text_Status").GetComponent<Text>().color = onlineTextColor;
-            instance.GetComponent<Image>().sprite = UIManager.instance.inviteFriendOnlineStatusBackSprite;
+            childObj.transform.Find("Text_Status").GetComponent<Text>().color = onlineTextColor;
+            childObj.GetComponent<Image>().sprite = UIManager.instance.inviteFriendOnlineStatusBackSprite;
             // Online rows go to index 1, near the top; index 0 is presumably kept for a fixed
             // first child. Offline rows go last.
-            instance.transform.SetSiblingIndex(1);
+            childObj.transform.SetSiblingIndex(1);
         }
         else
         {
-            instance.transform.Find("Image_StatusOnline").gameObject.SetActive(false);
-            instance.transform.Find("Image_StatusOffline").gameObject.SetActive(true);
+            childObj.transform.Find("Image_StatusOnline").gameObject.SetActive(false);
+            childObj.transform.Find("Image_StatusOffline").gameObject.SetActive(true);
             Color offlineTextColor = new Color();
             ColorUtility.TryParseHtmlString("#974500FF", out offlineTextColor);
-            instance.transform.Find("Text_Status").GetComponent<Text>().color = offlineTextColor;
-            instance.GetComponent<Image>().sprite = UIManager.instance.inviteFriendOfflineStatusBackSprite;
-            instance.transform.SetSiblingIndex(instance.transform.parent.childCount - 1);
+            childObj.transform.Find("Text_Status").GetComponent<Text>().color = offlineTextColor;
+            childObj.GetComponent<Image>().sprite = UIManager.instance.inviteFriendOfflineStatusBackSprite;
+            childObj.transform.SetSiblingIndex(childObj.transform.parent.childCount - 1);
         }
 
-        instance.SetActive(true);
+        childObj.SetActive(true);
 
         // Profile Picture
-        RawImage image = instance.transform.Find("Image_ProfileBackImage/RawImage_ProfilePic").GetComponent<RawImage>();
+        RawImage image = childObj.transform.Find("Image_ProfileBackImage/RawImage_ProfilePic").GetComponent<RawImage>();
         UserManager.instance.SetFacebookUserDp(userId, image, userDpId);
     }
 
@@ -415,12 +415,12 @@ public partial class MultiPlayerManager : MonoBehaviour
     public void SendRequestOfRemoveGameBuddyFriendToTheServer(string removedUserId)
     {
         Debug.Log("Into SendRequestOfRemoveGameBuddyFriendToTheServer");
-        var registrationRequest = new JSONObject();
-        registrationRequest.Add("sender_userid", USER_ID);
-        registrationRequest.Add("removed_userid", removedUserId);
+        var parentJsonObject = new JSONObject();
+        parentJsonObject.Add("sender_userid", USER_ID);
+        parentJsonObject.Add("removed_userid", removedUserId);
         if (socketManagerRef != null)
         {
-            socketManagerRef.Socket.Emit("request_removebuddy", registrationRequest.ToString());
+            socketManagerRef.Socket.Emit("request_removebuddy", parentJsonObject.ToString());
 
         }
     }
@@ -474,16 +474,16 @@ public partial class MultiPlayerManager : MonoBehaviour
     public void RequestCreatePlayWithFriendRoom()
     {
         Debug.Log("Into RequestCreatePlayWithFriendRoom");
-        var registrationRequest = new JSONObject();
-        registrationRequest.Add("user_id", USER_ID);
+        var parentJsonObject = new JSONObject();
+        parentJsonObject.Add("user_id", USER_ID);
         // The room coin and board colour come from the current menu selections at the moment of
         // the request.
-        registrationRequest.Add("room_coin", MainMenuCanvas.selectedRoomAmount);
-        registrationRequest.Add("user_token_color", BoardManager.boardSpriteIndex);
-        registrationRequest.Add("game_mode", (int)onlineGamePlayMode);
+        parentJsonObject.Add("room_coin", MainMenuCanvas.selectedRoomAmount);
+        parentJsonObject.Add("user_token_color", BoardManager.boardSpriteIndex);
+        parentJsonObject.Add("game_mode", (int)onlineGamePlayMode);
         if (socketManagerRef != null)
         {
-            socketManagerRef.Socket.Emit("friend_create_room", registrationRequest.ToString());
+            socketManagerRef.Socket.Emit("friend_create_room", parentJsonObject.ToString());
         }
     }
     #endregion
@@ -631,7 +631,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         ROOM_SIZE = 4;
 
         ROOM_CODE_OF_FRIEND_ROOM = dataNode["room_code"];
-        int startButtonTokenId = dataNode["game_start_button_indexid"].AsInt;
+        int gameStartButtonRefPeerId = dataNode["game_start_button_indexid"].AsInt;
         MainMenuCanvas.selectedRoomAmount = dataNode["room_coin"].AsInt;
 
         UIManager.instance.createdTableRoomCodePanel.SetActive(true);
@@ -698,7 +698,7 @@ public partial class MultiPlayerManager : MonoBehaviour
         }
 
         // Draw UI
-        if (PEER_ID == startButtonTokenId)
+        if (PEER_ID == gameStartButtonRefPeerId)
         {
             UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Button_StartGame").gameObject.SetActive(true);
             UIManager.instance.createdTableRoomCodePanel.transform.Find("Panel_TableCode/Text_WaitingMsg").gameObject.SetActive(false);

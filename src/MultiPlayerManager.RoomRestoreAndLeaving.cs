@@ -83,21 +83,19 @@ public partial class MultiPlayerManager : MonoBehaviour
             bool isAnyTokenKilled = previouseRoomData["userdata"][i]["is_anytoken_killed"].AsBool;
 
             //TO PREVENT CREATING DUPLICATE PLAYER LIST
-            bool isRoomPlayerListContainsThisPlayerData = true;
+            bool isContinueForAddingRoomPlayerInTheList = true;
             for (int j = 0; j < roomPlayers.Count; j++)
             {
                 if (roomPlayers[j].userID == userId)
                 {
-                    // Note the inverted name: this flag is true when the user id is not yet in the
-                    // list. A repeated user_id is dropped, so roomPlayers can end up shorter than
-                    // userdata.
-                    isRoomPlayerListContainsThisPlayerData = false;
+                    // A repeated user_id is dropped, so roomPlayers can end up shorter than userdata.
+                    isContinueForAddingRoomPlayerInTheList = false;
                     break;
                 }
             }
 
             //ASSIGN ALL DATA IN ROOM_PLAYERS
-            if (isRoomPlayerListContainsThisPlayerData)
+            if (isContinueForAddingRoomPlayerInTheList)
             {
                 roomPlayers.Add(new RoomPlayers(userId, userName, userCoin, userTotalGamePlay, userWinGame, userWin2PlayerGame, userWin4PlayerGame, userLevel, userLoginType, appVersion, playerStatus, userDpId, isAnyTokenKilled));
             }
@@ -403,18 +401,18 @@ public partial class MultiPlayerManager : MonoBehaviour
             bool isAnyTokenKilled = jsonData["userdata"][i]["is_anytoken_killed"].AsBool;
 
             //TO PREVENT CREATING DUPLICATE PLAYER LIST
-            bool isRoomPlayerListContainsThisPlayerData = true;
+            bool isContinueForAddingRoomPlayerInTheList = true;
             for (int j = 0; j < roomPlayers.Count; j++)
             {
                 if (roomPlayers[j].userID == userId)
                 {
-                    isRoomPlayerListContainsThisPlayerData = false;
+                    isContinueForAddingRoomPlayerInTheList = false;
                     break;
                 }
             }
 
             //ASSIGN ALL DATA IN ROOM_PLAYERS
-            if (isRoomPlayerListContainsThisPlayerData)
+            if (isContinueForAddingRoomPlayerInTheList)
             {
                 roomPlayers.Add(new RoomPlayers(userId, userName, userCoin, userTotalGamePlay, userWinGame, userWin2PlayerGame, userWin4PlayerGame, userLevel, userLoginType, appVersion, playerStatus, userDpId, isAnyTokenKilled));
             }

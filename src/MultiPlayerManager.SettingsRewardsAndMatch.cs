@@ -556,8 +556,8 @@ public partial class MultiPlayerManager : MonoBehaviour
         // decides which coin prize appears on which rank.
         for (int i = 0; i < jsonData["winnner_coin_info"].Count; i++)
         {
-            int myRoomCoin = jsonData["winnner_coin_info"][i].AsInt;
-            GamePlayManager.instance.SetRoomInfoDataToRoomInfoPanel(i, myRoomCoin);
+            int winnerCoin = jsonData["winnner_coin_info"][i].AsInt;
+            GamePlayManager.instance.SetRoomInfoDataToRoomInfoPanel(i, winnerCoin);
         }
 
         UIManager.instance.gamePlayParent.transform.Find("Canvas_GamePlay/Panel_UpperPanel/Button_RoomInfo").gameObject.SetActive(true);

@@ -47,13 +47,13 @@ public class OfflineBoardManager
     public void ScreenAdaption()
     {
         Debug.Log("Screen resolution calculation started");
-        float i = (float)Screen.height / Screen.width;
-        Debug.Log("RATIO = " + i);
-        Debug.Log("Calculatde value =" + (1.779167 / i));
+        float screenResolutionRatio = (float)Screen.height / Screen.width;
+        Debug.Log("RATIO = " + screenResolutionRatio);
+        Debug.Log("Calculatde value =" + (1.779167 / screenResolutionRatio));
         // 1.779167 is the reference height/width ratio. A 1920x1080 screen (1.7778) gives a scale
         // of about 1.0008, and a 2340x1080 screen (2.1667) gives about 0.821, so the board shrinks
         // on taller screens.
-        float fScaleMultiplier = 1.779167f /i;
+        float fScaleMultiplier = 1.779167f /screenResolutionRatio;
         // GameObject.Find only finds active objects, so the board must be active under this exact
         // name.
         GameObject.Find("OfflineLudoBoard").transform.localScale = new Vector3(fScaleMultiplier,fScaleMultiplier,fScaleMultiplier);

@@ -150,14 +150,14 @@ public class OfflineGamePlayManager : MonoBehaviour
         } else if (movableToken.Count > 1) {
             // When every movable token sits on the same index, the choice makes no difference, so
             // the first one is moved without asking the player or the computer logic.
-            bool flag = true;
+            bool isPositionIndexSame = true;
             for (int j = 1; j < movableToken.Count; j++) {
                 if (movableToken[j].GetComponent<OfflineTokenHandler>().currentPositionIndex != movableToken[0].GetComponent<OfflineTokenHandler>().currentPositionIndex) {
-                    flag = false;
+                    isPositionIndexSame = false;
                     break;
                 }
             }
-            if (flag == false) {
+            if (!isPositionIndexSame) {
                 if (player.playerMode == OfflinePlayerManager.OfflinePlayerMode.COMPUTER_PLAYER) {
                     offlineComputerPlayerLogicManagerObj.CheckComputerTokenMovePosibilities(movableToken);
                 } else {
@@ -184,15 +184,15 @@ public class OfflineGamePlayManager : MonoBehaviour
     public void StopMovableTokenAnimation () {
         Debug.Log("Into StopMovableTokenAnimation");
         for (int i = 0; i < 4; i++) {
-            GameObject move = currentPlayerTurn.GetComponent<OfflinePlayerManager>().myTokens[i];
-            move.GetComponent<BoxCollider2D>().enabled = false;
-            LeanTween.cancel(move.GetComponent<OfflineTokenHandler>().tokenAnimChip);
+            GameObject tokenRef = currentPlayerTurn.GetComponent<OfflinePlayerManager>().myTokens[i];
+            tokenRef.GetComponent<BoxCollider2D>().enabled = false;
+            LeanTween.cancel(tokenRef.GetComponent<OfflineTokenHandler>().tokenAnimChip);
             if (currentTokenType == OfflineGamePlayTokenType.ROUND_TYPE_TOKEN) {
-                move.GetComponent<OfflineTokenHandler>().tokenAnimChip.SetActive(false);
+                tokenRef.GetComponent<OfflineTokenHandler>().tokenAnimChip.SetActive(false);
             }
-            move.GetComponent<OfflineTokenHandler>().tokenAnimChip.transform.rotation = new Quaternion(0, 0, 0, 0);
-            if (move.GetComponent<OfflineTokenHandler>().isTokenTogetherOnSameSquare && move.GetComponent<OfflineTokenHandler>().currentPositionIndex != FINAL_POSITION) {
-                int movedTokenGlobalPosition = GetGlobalPosition(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, move.GetComponent<OfflineTokenHandler>().currentPositionIndex);
+            tokenRef.GetComponent<OfflineTokenHandler>().tokenAnimChip.transform.rotation = new Quaternion(0, 0, 0, 0);
+            if (tokenRef.GetComponent<OfflineTokenHandler>().isTokenTogetherOnSameSquare && tokenRef.GetComponent<OfflineTokenHandler>().currentPositionIndex != FINAL_POSITION) {
+                int movedTokenGlobalPosition = GetGlobalPosition(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, tokenRef.GetComponent<OfflineTokenHandler>().currentPositionIndex);
                 CheckTokenOnSameSquare(movedTokenGlobalPosition, false);
             }
         }
@@ -228,8 +228,8 @@ public class OfflineGamePlayManager : MonoBehaviour
                 tokenToMove.transform.Find("AnimChip").GetComponent<SpriteRenderer>().sortingLayerName = ("TSL_9");
                 tokenToMove.transform.Find("CenterIcon").GetComponent<SpriteRenderer>().sortingLayerName = ("TSL_9");
             }
-            int movedTokenGlobalPosition = GetGlobalPosition(playerId, tempTokenPositionIndex);
-            CheckTokenOnSameSquare(movedTokenGlobalPosition, false);
+            int resetTokenGlobalPosition = GetGlobalPosition(playerId, tempTokenPositionIndex);
+            CheckTokenOnSameSquare(resetTokenGlobalPosition, false);
         }
 
         yield return new WaitForSeconds(0.2f);
@@ -304,8 +304,8 @@ public class OfflineGamePlayManager : MonoBehaviour
         }
         // The capture check runs only once, at the destination, with killing allowed; squares
         // passed along the way are not checked.
-        int movedTokenGlobalPosition1 = GetGlobalPosition(tokenObj.myPlayer.GetComponent<OfflinePlayerManager>().playerId, tokenObj.currentPositionIndex);
-        bool isTokenKilled = CheckTokenOnSameSquare(movedTokenGlobalPosition1, true);
+        int movedTokenGlobalPosition = GetGlobalPosition(tokenObj.myPlayer.GetComponent<OfflinePlayerManager>().playerId, tokenObj.currentPositionIndex);
+        bool isTokenKilled = CheckTokenOnSameSquare(movedTokenGlobalPosition, true);
         if (tokenObj.currentPositionIndex == FINAL_POSITION) {//Token reach at final position
             Debug.Log("Token Reached At FINAL_POSITION");
             SoundManager.instance.PlaySound(SoundManager.instance.tokenReachFinalPosition);
@@ -323,10 +323,10 @@ public class OfflineGamePlayManager : MonoBehaviour
                     // player has won, all four tokens are placed on FINAL_POSITION again and shown
                     // at normal scale.
                     for (int i = 0; i < 4; i++) { //Again set the token at the game board end position because in the quick mode this values were changed
-                        OfflineBoardManager toc = new OfflineBoardManager();
-                        toc.SetTokenAtThePosition(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, i, FINAL_POSITION);
-                        GameObject abc = GetToken(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, i);
-                        abc.transform.localScale = new Vector3(1, 1, 1);
+                        OfflineBoardManager boardObj = new OfflineBoardManager();
+                        boardObj.SetTokenAtThePosition(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, i, FINAL_POSITION);
+                        GameObject token = GetToken(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, i);
+                        token.transform.localScale = new Vector3(1, 1, 1);
                     }
                 }
                 CheckGameOver();
@@ -478,8 +478,8 @@ public class OfflineGamePlayManager : MonoBehaviour
             GameObject boardBlockPathParticle = Instantiate(UIManager.instance.pathBlockImageDestroyParticalPrefabRef, currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.transform.position, Quaternion.identity);
             Destroy(boardBlockPathParticle, 1.5f);
             currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.SetActive(false);
-            OfflineBoardManager abc = new OfflineBoardManager();
-            abc.DoHomePathBlockImageRotateAnimation(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, false);
+            OfflineBoardManager boardObj = new OfflineBoardManager();
+            boardObj.DoHomePathBlockImageRotateAnimation(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, false);
         }
         int tempTokenPositionIndex = tokenObj.currentPositionIndex;
         tokenObj.currentPositionIndex = START_POSITION;
@@ -618,13 +618,13 @@ public class OfflineGamePlayManager : MonoBehaviour
             for (int i = 0; i < winPlayerList.Count; i++) { //Here i used for winnerPlayer1.2.3.four
                 Debug.Log("Win Player List of " + i + " = " + winPlayerList[i]);
                 GameObject winnerPlayersInfoParent = UIManager.instance.gameOverPanelParent.transform.Find("Panel_GameOverPanel").GetChild(i).gameObject;
-                string secondPlayerName = winPlayerList[i].GetComponent<OfflinePlayerManager>().myProfileParent.transform.Find("Text_PlayerName").GetComponent<Text>().text;
-                winnerPlayersInfoParent.transform.Find("Text_PlayerName").GetComponent<Text>().text = secondPlayerName;
+                string playerName = winPlayerList[i].GetComponent<OfflinePlayerManager>().myProfileParent.transform.Find("Text_PlayerName").GetComponent<Text>().text;
+                winnerPlayersInfoParent.transform.Find("Text_PlayerName").GetComponent<Text>().text = playerName;
                 winnerPlayersInfoParent.transform.Find("Image_Coin").gameObject.SetActive(false);
                 winnerPlayersInfoParent.transform.Find("Text_CoinAmount").gameObject.SetActive(false);
                 winnerPlayersInfoParent.SetActive(true);
-                RawImage secondPlayerProfilePic = winnerPlayersInfoParent.transform.Find("Image_ProfileBackImage/RawImage_ProfilePic").GetComponent<RawImage>();
-                UserManager.instance.SetFacebookUserDp(string.Empty, secondPlayerProfilePic, 2);
+                RawImage profileImageRef = winnerPlayersInfoParent.transform.Find("Image_ProfileBackImage/RawImage_ProfilePic").GetComponent<RawImage>();
+                UserManager.instance.SetFacebookUserDp(string.Empty, profileImageRef, 2);
             }
             UIManager.instance.CloseAllActivePanels();
             UIManager.instance.OpenPanel(UIManager.instance.gameOverPanelParent);

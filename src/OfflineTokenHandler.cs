@@ -67,7 +67,7 @@ public class OfflineTokenHandler : MonoBehaviour
 
 
         // In quick mode, without home-path entry, reaching 51 exactly sets -2. Going past 51 wraps
-        // round the board: from 48 with a 6, temp_ = 3 and the target is 6 - 3 - 1 = 2.
+        // round the board: from 48 with a 6, stepsToReach51 = 3 and the target is 6 - 3 - 1 = 2.
         if((OfflineGamePlayManager.offlineGamePlayMode == OfflineGamePlayManager.OfflineGamePlayMode.QUICK_MODE) && (!myPlayer.GetComponent<OfflinePlayerManager>().isAllowToEnterTokenIntoHomePath) && (tokenMovePositionIndex >= 51))
         {
             Debug.Log("Into Change TokenReachPositionIndex In The Quick Game Play Mode.");
@@ -77,8 +77,8 @@ public class OfflineTokenHandler : MonoBehaviour
             }
             else
             {
-                int temp_ = 51 - currentPositionIndex;
-                tokenMovePositionIndex = OfflineDiceHandler.diceValue - temp_ - 1;
+                int stepsToReach51 = 51 - currentPositionIndex;
+                tokenMovePositionIndex = OfflineDiceHandler.diceValue - stepsToReach51 - 1;
             }
         }
 

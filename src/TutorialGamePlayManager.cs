@@ -671,9 +671,9 @@ public class TutorialGamePlayManager : MonoBehaviour
             //Hiding the path block image object
             currentPlayerTurn.GetComponent<OfflinePlayerManager>().myPathBlockImage.SetActive(false);
 
-            OfflineBoardManager obj = new OfflineBoardManager();
+            OfflineBoardManager boardObj = new OfflineBoardManager();
             //Playing HomePath UnHideAnimation
-            obj.DoHomePathBlockImageRotateAnimation(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, false);
+            boardObj.DoHomePathBlockImageRotateAnimation(currentPlayerTurn.GetComponent<OfflinePlayerManager>().playerId, false);
         }
 
         int tempTokenPositionIndex = tokenObj.currentPositionIndex;

@@ -1169,12 +1169,12 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            GameObject singlePlayerInfo = winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_SingleInfoPlayerWinPanel/Image_BackRotationImage").gameObject;
-            GameObject firstPlayerInfo = winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_TwoPlayerInfoWinPanel/Panel_SecondPlayerWinInfo/Image_BackRotationImage").gameObject;
-            GameObject secondPlayerInfo = gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo/Image_BackRotationImage").gameObject;
-            LeanTween.cancel(singlePlayerInfo.GetComponent<RectTransform>());
-            LeanTween.cancel(firstPlayerInfo.GetComponent<RectTransform>());
-            LeanTween.cancel(secondPlayerInfo.GetComponent<RectTransform>());
+            GameObject singlePlayerWinInfo = winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_SingleInfoPlayerWinPanel/Image_BackRotationImage").gameObject;
+            GameObject secondPlayerWinInfo = winnerPanelParent.transform.Find("Panel_WinnerPanel/Panel_TwoPlayerInfoWinPanel/Panel_SecondPlayerWinInfo/Image_BackRotationImage").gameObject;
+            GameObject gameOverFirstPlayerWinInfo = gameOverPanelParent.transform.Find("Panel_GameOverPanel/Panel_FirstPlayerWinInfo/Image_BackRotationImage").gameObject;
+            LeanTween.cancel(singlePlayerWinInfo.GetComponent<RectTransform>());
+            LeanTween.cancel(secondPlayerWinInfo.GetComponent<RectTransform>());
+            LeanTween.cancel(gameOverFirstPlayerWinInfo.GetComponent<RectTransform>());
         }
     }
 
