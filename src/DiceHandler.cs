@@ -87,7 +87,6 @@ public class DiceHandler : MonoBehaviour
         }
         else
         {
-            PlayerManager player1ManagerRef = GamePlayManager.instance.GetPlayer(0).GetComponent<PlayerManager>();
             UnityEngine.Debug.Log("--> Last2DiceValues => 0 - " + GamePlayManager.instance.last2DiceValueArray[0] + " & 1 - " + GamePlayManager.instance.last2DiceValueArray[1]);
 
             //IF LAST 2 DICE ARE 6 THEN CHOOSE BETWEEN 1 - 5

@@ -374,7 +374,6 @@ public partial class MultiPlayerManager : MonoBehaviour
 
         // Challenge Button
         string gameBuddyFriendIdString = userId;
-        string friendName = userName;
         childObj.transform.Find("Button_Challenge").GetComponent<Button>().onClick.AddListener(() => { UserManager.instance.SendGamePlayRequestToTheFriend(gameBuddyFriendIdString); });
 
         // Remove Buddy Button

@@ -56,7 +56,6 @@ public class OfflineComputerPlayerLogicManager
     public bool CheckIsAnyTokenAtHome(List<GameObject> movableTokensList)
     {
         Debug.Log("===> Into CheckIsAnyTokenAtHome");
-        OfflinePlayerManager tempPlayerManager = OfflineGamePlayManager.currentPlayerTurn.GetComponent<OfflinePlayerManager>();
         for(int i=0;i<movableTokensList.Count;i++)
         {
             // -1 means at home; only the first home token in list order is entered.

@@ -29,8 +29,7 @@ public class StackManager : MonoBehaviour
     {
         if (stack.Count > 0)
         {
-            GameObject obj = stack.Pop();
-            return obj;
+            return stack.Pop();
         }
         Debug.Log("Pool is empty!");
         return null;
@@ -48,8 +47,7 @@ public class StackManager : MonoBehaviour
     {
         if (stack.Count > 0)
         {
-            GameObject obj = stack.Peek();
-            return obj;
+            return stack.Peek();
 
         }
         Debug.Log("Pool is empty!");

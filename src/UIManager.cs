@@ -1385,8 +1385,7 @@ public class UIManager : MonoBehaviour
     {
         Debug.Log("Into PutCommaIntoString = " + stringToPutComma);
         long value = long.Parse(stringToPutComma);
-        string valueString = string.Format("{0:N0}", value);
-        return valueString;
+        return string.Format("{0:N0}", value);
     }
 
     public void DoInviteFriendButtonImageAnimationInInviteFriendPanel(bool flag)

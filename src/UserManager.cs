@@ -480,17 +480,16 @@ public class UserManager : MonoBehaviour
             Dictionary<string, object> user = newFriends[i] as Dictionary<string, object>;
             Debug.Log("ID =" + user["id"] + " || " + "Name =" + user["first_name"] + " || ");
 
-            Dictionary<string, object> data = user["picture"] as Dictionary<string, object>;
+            Dictionary<string, object> picture = user["picture"] as Dictionary<string, object>;
             object e;
-            if (data.TryGetValue("data", out e))
+            if (picture.TryGetValue("data", out e))
             {
-                object data3 = data["data"];
-                Dictionary<string, object> data1 = data3 as Dictionary<string, object>;
-                Debug.Log("Url =" + data1["url"]);
+                Dictionary<string, object> pictureData = picture["data"] as Dictionary<string, object>;
+                Debug.Log("Url =" + pictureData["url"]);
 
                 if (!fbFriendsUrl.ContainsKey(user["id"] as string))
                 {
-                    fbFriendsUrl.Add(user["id"] as string, data1["url"] as string);
+                    fbFriendsUrl.Add(user["id"] as string, pictureData["url"] as string);
                 }
                 Debug.Log("Key already available inside dictionary");
 
